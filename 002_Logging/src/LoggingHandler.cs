@@ -28,7 +28,31 @@ namespace Logging {
         From_ServiceLayer_To_Phone_TCP      = 5,
         From_Phone_To_ServiceLayer_TCP      = 6,
         From_Application_To_ServiceLayer_IPC= 7,
-        From_ServiceLayer_To_Application_IPC= 8
+        From_ServiceLayer_To_Application_IPC= 8,
+        NETWORK_COM                         = 9,
+        INTERNAL                            = 10,
+        DEBUG                               = 11,
+        GUI                                 = 12,
+        UI                                  = 13,
+        COMMUNICATION                       = 14,
+        SoftPhoneServices                   = 15,
+        SERVICELAYER                        = 16,
+        PCM                                 = 17,
+        INTERNAL_INFO                       = 18,
+        INFO                                = 19,
+        OUTLOOK                             = 20,
+        SERVICE_GENERAL                     = 21,
+        RMS                                 = 22,
+        SYSTEM                              = 23,
+        IPCMessage                          = 24,
+        GENERAL                             = 25,
+        IPCReceive                          = 26,
+        USER                                = 27,
+        Security                            = 28,
+        PROGRAM                             = 29,
+        PHONE_COMMUNICATION_MANAGER         = 30,
+        MessageBroker                       = 31,
+        APPLICATION                         = 32
     };
 
     public enum LOGSEVERITY
@@ -46,10 +70,39 @@ namespace Logging {
         Stop = 0x200,
         Resume = 0x800,
         Suspend = 0x400,
-        Transfer = 0x1000
+        Transfer = 0x1000,
+        DEBUG = 0x20,
+        DEBUGGING = DEBUG,
+        MINIMUM = Verbose,
+        VERBOSE = Verbose,
+        DEFAULT = Information,
+        NORMAL = Information,
+        NORMAL_VALUE = Information,
+        INFO = Information,
+        INFORMATION = Information,
+        Informational = Information,
+        EventEditor = Information,
+        WARNING = Warning,
+        WARNING_VALUE = Warning,
+        ERROR = Error,
+        ERROR_ = Error,
+        FATAL = Critical
     };
     public enum EXCEPTIONPOLICY {
-        Default_Policy
+        Default_Policy,
+        DEFAULT = Default_Policy,
+        Continue,
+        INFO,
+        LOGANDSWALLOW,
+        LOGONLY,
+        LOG_ONLY,
+        LogHumanReadable,
+        NO_THROW__LOG,
+        SOFTLOG,
+        _debug,
+        NOTIFY_ONLY,
+        NOTIFY_USER,
+        LogAlwaysNoticeUser
     };
 
 
@@ -97,6 +150,89 @@ namespace Logging {
 
         #region Constructor
         public LoggingHandler() { }
+        #endregion
+
+        #region Public Static Methods
+
+        /// <summary>
+        /// No ordinal: the ordinal argument of Log when the caller has none.
+        /// </summary>
+        public const int NOORT = 0;
+
+        private static readonly object logLock = new object();
+
+        public static void Log(string message)
+        {
+            Log(message, LOGCATEGORY.GENERAL, NOORT, LOGSEVERITY.Information);
+        }
+
+        public static void Log(string message, LOGCATEGORY category, int ordinal, LOGSEVERITY severity)
+        {
+            if (deniedCategories.Contains(category) || (denyAllCategories && !allowedCategories.Contains(category)))
+                return;
+            if (!allowAllCategories && !allowedCategories.Contains(category))
+                return;
+            Write(string.Format("{0:yyyy-MM-dd HH:mm:ss.fff} [{1}] {2} {3} {4}", DateTime.Now,
+                Thread.CurrentThread.ManagedThreadId, category, severity, message));
+        }
+
+        public static void ExceptionLog(Exception exception)
+        {
+            ExceptionLog(exception, EXCEPTIONPOLICY.Default_Policy);
+        }
+
+        public static void ExceptionLog(Exception exception, EXCEPTIONPOLICY policy)
+        {
+            if (exception == null)
+                return;
+            Write(string.Format("{0:yyyy-MM-dd HH:mm:ss.fff} [{1}] EXCEPTION {2}: {3}", DateTime.Now,
+                Thread.CurrentThread.ManagedThreadId, policy, exception));
+            // The notifying policies tell the user, where the program shows a window.
+            if ((policy == EXCEPTIONPOLICY.NOTIFY_ONLY || policy == EXCEPTIONPOLICY.NOTIFY_USER ||
+                 policy == EXCEPTIONPOLICY.LogAlwaysNoticeUser) && System.Windows.Forms.Application.OpenForms.Count > 0)
+            {
+                System.Windows.Forms.MessageBox.Show(exception.Message);
+            }
+        }
+
+        /// <summary>
+        /// The log file of this program in the log folder (the LoggingDirectory setting, else the default).
+        /// </summary>
+        public static string LogFilePath
+        {
+            get
+            {
+                String dir = getLogRootDirectory();
+                if (dir.Length == 0)
+                {
+                    setDefaultLogRootDirectory();
+                    dir = getLogRootDirectory();
+                    if (dir.Length == 0)
+                        dir = Path.Combine(Path.GetTempPath(), "DordeRixManager");
+                }
+                if (appId == null)
+                    appId = Path.GetFileNameWithoutExtension(AppDomain.CurrentDomain.FriendlyName);
+                return Path.Combine(dir, appId + ".log");
+            }
+        }
+
+        private static void Write(string line)
+        {
+            try
+            {
+                lock (logLock)
+                {
+                    string file = LogFilePath;
+                    Directory.CreateDirectory(Path.GetDirectoryName(file));
+                    File.AppendAllText(file, line + Environment.NewLine);
+                    loggingIsEnabled = true;
+                }
+            }
+            catch (Exception)
+            {
+            }
+        }
+
         #endregion
 
         #region Private Static Methods
