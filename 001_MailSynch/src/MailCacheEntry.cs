@@ -594,56 +594,56 @@ namespace MailSynch
 			{
 				key_company = e.Company == this.keyCompany ?
 					KEY_STATE.KEY_RELEQU :
-					KEY_STATE.KEY_REL;
+					KEY_STATE.KEY_RELNEQ;
 			}
 
 			if (e.Mobile != string.Empty && this.keyMobilePhone != string.Empty)
 			{
 				key_mobile = e.Mobile == this.keyMobilePhone ?
 					KEY_STATE.KEY_RELEQU :
-					KEY_STATE.KEY_REL;
+					KEY_STATE.KEY_RELNEQ;
 			}
 
 			if (e.LastName != string.Empty && this.keyLastName != string.Empty)
 			{
 				key_lastname = e.LastName == this.keyLastName ?
 					KEY_STATE.KEY_RELEQU :
-					KEY_STATE.KEY_REL;
+					KEY_STATE.KEY_RELNEQ;
 			}
 
 			if (e.FirstName != string.Empty && this.keyFirstName != string.Empty)
 			{
 				key_firstname = e.FirstName == this.keyFirstName ?
 					KEY_STATE.KEY_RELEQU :
-					KEY_STATE.KEY_REL;
+					KEY_STATE.KEY_RELNEQ;
 			}
 
 			if (e.Position != string.Empty && this.keyJobTitle != string.Empty)
 			{
 				key_position = e.Position == this.keyJobTitle ?
 					KEY_STATE.KEY_RELEQU :
-					KEY_STATE.KEY_REL;
+					KEY_STATE.KEY_RELNEQ;
 			}
 
 			if (e.Business1 != string.Empty && this.keyBusinessPhone != string.Empty)
 			{
 				key_business1 = e.Business1 == this.keyBusinessPhone ?
 					KEY_STATE.KEY_RELEQU :
-					KEY_STATE.KEY_REL;
+					KEY_STATE.KEY_RELNEQ;
 			}
 
 			if (e.Business2 != string.Empty && this.keyBusinessPhone2 != string.Empty)
 			{
 				key_business2 = e.Business2 == this.keyBusinessPhone2 ?
 					KEY_STATE.KEY_RELEQU :
-					KEY_STATE.KEY_REL;
+					KEY_STATE.KEY_RELNEQ;
 			}
 
 			if (e.Private != string.Empty && this.keyHomePhone != string.Empty)
 			{
 				key_private = e.Private == this.keyHomePhone ?
 					KEY_STATE.KEY_RELEQU :
-					KEY_STATE.KEY_REL;
+					KEY_STATE.KEY_RELNEQ;
 			}
 
 
@@ -656,30 +656,30 @@ namespace MailSynch
 				{
 					key_email = e.Email == this.keyEmailSelected
 						? KEY_STATE.KEY_RELEQU
-						: KEY_STATE.KEY_REL;
+						: KEY_STATE.KEY_RELNEQ;
 				}
 				else if (this.keyEmail != string.Empty)
 				{
 					key_email = e.Email == this.keyEmail
 						? KEY_STATE.KEY_RELEQU
-						: KEY_STATE.KEY_REL;
+						: KEY_STATE.KEY_RELNEQ;
 				}
 				else if (this.keyEmail2 != string.Empty)
 				{
 					key_email = e.Email == this.keyEmail2
 						? KEY_STATE.KEY_RELEQU
-						: KEY_STATE.KEY_REL;
+						: KEY_STATE.KEY_RELNEQ;
 				}
 				else if (this.keyEmail3 != string.Empty)
 				{
 					key_email = e.Email == this.keyEmail3
 						? KEY_STATE.KEY_RELEQU
-						: KEY_STATE.KEY_REL;
+						: KEY_STATE.KEY_RELNEQ;
 				}
 			}
 
 
-			// Any field that was compared and differs (KEY_REL) makes the whole result false.
+			// Any field that was compared and differs (KEY_RELNEQ) makes the whole result false.
 			if (
 				(key_company == KEY_STATE.KEY_RELEQU || key_company == KEY_STATE.KEY_NOTREL) &&
 				(key_mobile == KEY_STATE.KEY_RELEQU || key_mobile == KEY_STATE.KEY_NOTREL) &&

@@ -72,17 +72,19 @@ namespace MailSynch
         public override void CloseAccess()
 		{
 			// Items and folder references are released before the namespace and application, and
-			// the namespace is logged off before it is released.
-			if (olContactFolder != null)
+			// the namespace is logged off before it is released. Only COM objects are released (the
+			// Outlook stand-in's are plain objects).
+			if (olContactFolder != null && Marshal.IsComObject(olContactFolder))
 				Marshal.FinalReleaseComObject(olContactFolder);
-			if (olContactFolderItems != null)
+			if (olContactFolderItems != null && Marshal.IsComObject(olContactFolderItems))
 				Marshal.FinalReleaseComObject(olContactFolderItems);
 			if (olNS != null)
 			{
 				olNS.Logoff();
-				Marshal.FinalReleaseComObject(olNS);
+				if (Marshal.IsComObject(olNS))
+					Marshal.FinalReleaseComObject(olNS);
 			}
-			if (olApp != null)
+			if (olApp != null && Marshal.IsComObject(olApp))
 				Marshal.FinalReleaseComObject(olApp);
 
 			// The fields are cleared so the next access re-resolves the folder instead of using a
