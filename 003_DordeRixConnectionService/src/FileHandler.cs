@@ -5,6 +5,7 @@ using System.Timers;
 using System.Threading;
 using System.Xml;
 using System.Xml.Schema;
+using DordeRixConnectionService;
 
 public class FileHandler : IDisposable
 {

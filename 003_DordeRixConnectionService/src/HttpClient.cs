@@ -5,6 +5,7 @@ using System.ComponentModel;
 using System.Security.Cryptography.X509Certificates;
 using System.Security.Principal;
 using Microsoft.Win32;
+using DordeRixConnectionService;
 
 public class HttpClient
 {
@@ -133,12 +134,49 @@ public class HttpClient
     public event HttpClientDownloadProgress_EventHandler DownloadProgressChanged;
     #endregion
 
+    /// <summary>
+    /// Starts downloading address into fileName; DownloadProgressChanged and DownloadFileCompleted
+    /// report the transfer, userToken comes back in their UserState. False while another transfer
+    /// runs.
+    /// </summary>
+    public bool DownloadFileAsync(Uri address, string fileName, object userToken)
+    {
+        if (webClient.IsBusy)
+        {
+            return false;
+        }
+        webClient.DownloadFileAsync(address, fileName, userToken);
+        return true;
+    }
+
+    /// <summary>
+    /// Cancels the running download or upload; its completed event then reports Cancelled.
+    /// </summary>
+    public void CancelAsync()
+    {
+        webClient.CancelAsync();
+    }
     #endregion
     #region UpLoad
 
     public event HttpClientUploadCompleted_EventHandler UploadFileCompleted;
 
     public event HttpClientUploadProgress_EventHandler UploadProgressChanged;
+
+    /// <summary>
+    /// Starts sending fileName to address with the given HTTP method (as a form upload for POST);
+    /// UploadProgressChanged and UploadFileCompleted report the transfer. False while another
+    /// transfer runs.
+    /// </summary>
+    public bool UploadFileAsync(Uri address, string method, string fileName, object userToken)
+    {
+        if (webClient.IsBusy)
+        {
+            return false;
+        }
+        webClient.UploadFileAsync(address, method, fileName, userToken);
+        return true;
+    }
     #endregion
     #region Local Member Accessor Functions
     /// <summary>

@@ -7,6 +7,7 @@ using System.Runtime.Remoting.Channels.Ipc;
 using RemoteMessageBroker;
 using System.Threading;
 using Logging;
+using DordeRixConnectionService;
 
 
 /// <summary>

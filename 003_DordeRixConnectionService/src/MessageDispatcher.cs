@@ -5,6 +5,7 @@ using ServiceLayer;
 using System.Xml.Schema;
 using System.IO;
 using Logging;
+using DordeRixConnectionService;
 
 
 

@@ -6,6 +6,7 @@ using System.Xml.Schema;
 using System.Runtime.CompilerServices;
 using Logging;
 using ServiceLayer;
+using DordeRixConnectionService;
 
 /// <summary>
 /// Summary description for PhoneFeatureHandler.

@@ -1,4 +1,5 @@
 using System;
+using DordeRixConnectionService;
 
 public class PhoneServiceEventArg : EventArgs
 {

@@ -10,6 +10,7 @@ using System.Collections.Specialized;
 using Logging;
 using LogHandler = Logging.LoggingHandler;
 using ServiceLayer;
+using DordeRixConnectionService;
 
 #endregion
 
@@ -1292,6 +1293,7 @@ public partial class ServiceRegistry : IDisposable
         InvokedIfcForMethod.Add(IfcCmdName.sSetExtLanguage              , InterfaceName.sOMCSrv[0]);
         InvokedIfcForMethod.Add(IfcCmdName.sGetData                     , InterfaceName.sOMCSrv[0]);
         InvokedIfcForMethod.Add(IfcCmdName.sSetData                     , InterfaceName.sOMCSrv[0]);
+        InvokedIfcForMethod.Add(IfcCmdName.sReadSkinList                , InterfaceName.sOMCSrv[0]);
         InvokedIfcForMethod.Add(IfcCmdName.sGetPathFromType             , InterfaceName.sOMCSrv[0]);
         InvokedIfcForMethod.Add(IfcCmdName.sValidateFile                , InterfaceName.sOMCSrv[0]);
         InvokedIfcForMethod.Add(IfcCmdName.sReadFPKData                 , InterfaceName.sOMCSrv2[0]);

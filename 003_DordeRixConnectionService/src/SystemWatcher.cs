@@ -2,6 +2,7 @@ using System;
 using System.Runtime.CompilerServices;
 using Logging;
 using Microsoft.Win32;
+using DordeRixConnectionService;
 
 /// <summary>
 /// Watches Windows session events for the lifetime of the process. It only logs them, except that a

@@ -1,5 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
+using DordeRixConnectionService;
 
 #if Logger_Integrated_Into_TrayLauncher
     using DordeRixConnectionService.Utilities;

@@ -12,10 +12,10 @@ namespace OperaPhoneManager
     abstract class OsmHelp
     {
         protected string helppath;
-        protected System.Array componentList;
-        protected System.Array subComponentList;
-        protected System.Array componentTopicAssignments;
-        protected System.Array componentMainTopicAssignments;
+        protected dynamic componentList;
+        protected dynamic subComponentList;
+        protected dynamic componentTopicAssignments;
+        protected dynamic componentMainTopicAssignments;
 
         abstract public void initializeTranslation();
         abstract public void display(string actTopic, System.Windows.Forms.Control parent);
@@ -26,6 +26,23 @@ namespace OperaPhoneManager
         public OsmHelp()
         {
             initializeTranslation();
+        }
+
+        /// <summary>
+        /// The name path of the focused control below parent, from parent down, joined by '|'
+        /// (e.g. "OperaForm|controlHostPanel|phoneBookUserControlObj|tabControl"); level counts
+        /// the depth of parent.
+        /// </summary>
+        public string getFocusedItem(System.Windows.Forms.Control parent, int level)
+        {
+            foreach (System.Windows.Forms.Control child in parent.Controls)
+            {
+                if (child.ContainsFocus)
+                {
+                    return parent.Name + "|" + getFocusedItem(child, level + 1);
+                }
+            }
+            return parent.Name;
         }
 
         /// <summary>

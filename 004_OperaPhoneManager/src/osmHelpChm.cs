@@ -7,6 +7,14 @@ namespace OperaPhoneManager
     class OsmHelpChm : OsmHelp
     {
         /// <summary>
+        /// The help file ships in the help folder beside the program.
+        /// </summary>
+        public OsmHelpChm()
+        {
+            helppath = Path.Combine(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "help"), "OperaPhoneManager.html");
+        }
+
+        /// <summary>
         /// The index of each componentList entry must match its row in
         /// componentMainTopicAssignments and componentTopicAssignments.
         /// </summary>

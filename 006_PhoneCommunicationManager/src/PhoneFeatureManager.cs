@@ -339,6 +339,12 @@ using Logging;
             return bResultHigherOrEqual;
         }
 
+        //! Empties the local file cache: its files were fetched from the phone known before.
+        private void sweepFileCache()
+        {
+            delTree(PhoneCommunicationManager.FileLinkManager.getRootDirectory());
+        }
+
         //! Method to recursively delete all elements of the target directory,
         // including subordinate directories.
         public static void delTree(String path)

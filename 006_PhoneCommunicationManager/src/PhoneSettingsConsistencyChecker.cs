@@ -132,8 +132,8 @@ public class PhoneSettingsConsistencyChecker
             LoggingHandler.Log(xmlDoc.InnerXml.ToString(), LOGCATEGORY.SERVICELAYER, 0, LOGSEVERITY.DEBUG);
             this.messageMultiplexer.SendMessageToPhone(xmlDoc);
             XmlDocument phonebookResponse = new XmlDocument();
-            phonebookResponse = this.messageMultiplexer.GetPhonebookResponse(worker);
-            // The reply is read through the phonebook-response queue, not the settings one.
+            phonebookResponse = this.messageMultiplexer.GetPhoneSettingsResponse(worker);
+            // The setData reply is read from the settings queue, where it is routed.
             // Success needs the first child of the first child to be exactly "SUCCESS", with no
             // trimming. Any missing node throws and is caught as false.
             if (phonebookResponse.FirstChild.FirstChild.InnerText == "SUCCESS")
@@ -321,9 +321,9 @@ public class PhoneSettingsConsistencyChecker
             LoggingHandler.Log(xmlDoc.InnerXml.ToString(), LOGCATEGORY.SERVICELAYER, 0, LOGSEVERITY.DEBUG);
             this.messageMultiplexer.SendMessageToPhone(xmlDoc);
             XmlDocument phonebookResponse = new XmlDocument();
-            phonebookResponse = this.messageMultiplexer.GetPhonebookResponse(worker);
+            phonebookResponse = this.messageMultiplexer.GetPhoneSettingsResponse(worker);
             // Same success rule as WriteDisplayContrast: exact "SUCCESS" in the first grandchild
-            // of the phonebook response.
+            // of the settings response.
             if (phonebookResponse.FirstChild.FirstChild.InnerText == "SUCCESS")
             {
                 return true;

@@ -170,10 +170,12 @@ namespace DordeRixConnectionService
         /// </summary>
         Default_Settings = 0,
         Custom_Settings = 1,
-        Off = 2
+        Off = 2,
+        System_Settings = 3
     }
 
 
+#if false // the fuller TYPE_INFO of 006 (TYPE_INFO.cs) is built in its place
     [DebugInfoInPDB, MiscellaneousBits(64), CLSCompliant(false), NativeCppClass]
     public struct TYPE_INFO
     {
@@ -205,6 +207,7 @@ namespace DordeRixConnectionService
             VR_PATTERN = 18
         }
     }
+#endif
 
 }
 

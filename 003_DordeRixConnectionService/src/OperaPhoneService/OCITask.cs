@@ -58,6 +58,14 @@ namespace OperaPhoneService
     /// </summary>
     public class InvokerDirService: Invoker
     {
+        public InvokerDirService(ref MessageDispatcher messageDisp)
+        {
+            m_messageDispatcher = messageDisp;
+        }
+
+        public InvokerDirService()
+        {
+        }
 
         #region Method Implementations
 
@@ -82,6 +90,10 @@ namespace OperaPhoneService
     /// </summary>
     public class InvokerFileService : Invoker
     {
+        public InvokerFileService(ref MessageDispatcher messageDisp)
+        {
+            m_messageDispatcher = messageDisp;
+        }
 
         #region Method Implementations
 
@@ -104,6 +116,11 @@ namespace OperaPhoneService
     /// </summary>
     public class InvokerOCMService : Invoker
     {
+        public InvokerOCMService(ref MessageDispatcher messageDisp)
+        {
+            m_messageDispatcher = messageDisp;
+        }
+
         #region Method Implementations
 
         public override void PutMessage(string Message)
@@ -124,6 +141,11 @@ namespace OperaPhoneService
     /// </summary>
     public class InvokerCommsService : Invoker
     {
+        public InvokerCommsService(ref MessageDispatcher messageDisp)
+        {
+            m_messageDispatcher = messageDisp;
+        }
+
         #region Method Implementations
 
         public override void PutMessage(string Message)
@@ -144,6 +166,11 @@ namespace OperaPhoneService
     /// </summary>
     public class InvokerCommExtdService : Invoker
     {
+        public InvokerCommExtdService(ref MessageDispatcher messageDisp)
+        {
+            m_messageDispatcher = messageDisp;
+        }
+
         #region Method Implementations
 
         public override void PutMessage(string Message)
@@ -164,6 +191,11 @@ namespace OperaPhoneService
     /// </summary>
     public class InvokerPhysicService : Invoker
     {
+        public InvokerPhysicService(ref MessageDispatcher messageDisp)
+        {
+            m_messageDispatcher = messageDisp;
+        }
+
         #region Method Implementations
 
         public override void PutMessage(string Message)
@@ -184,6 +216,11 @@ namespace OperaPhoneService
     /// </summary>
     public class InvokerRemoteKeyBService : Invoker
     {
+        public InvokerRemoteKeyBService(ref MessageDispatcher messageDisp)
+        {
+            m_messageDispatcher = messageDisp;
+        }
+
         #region Method Implementations
 
         public override void PutMessage(string Message)
@@ -205,6 +242,11 @@ namespace OperaPhoneService
     /// </summary>
     public class InvokerWebService : Invoker
     {
+        public InvokerWebService(ref MessageDispatcher messageDisp)
+        {
+            m_messageDispatcher = messageDisp;
+        }
+
         #region Method Implementations
 
         public override void PutMessage(string Message)
@@ -225,6 +267,11 @@ namespace OperaPhoneService
     /// </summary>
     public class InvokerCSTAService : Invoker
     {
+        public InvokerCSTAService(ref MessageDispatcher messageDisp)
+        {
+            m_messageDispatcher = messageDisp;
+        }
+
         #region Method Implementations
 
         public override void PutMessage(string Message)
@@ -247,6 +294,15 @@ namespace OperaPhoneService
     /// </summary>
     public class ProxyDirService : Proxy
     {
+        public ProxyDirService(ref MessageDispatcher messageDisp)
+        {
+            m_messageDispatcher = messageDisp;
+        }
+
+        public ProxyDirService()
+        {
+        }
+
         #region Method Implementations
 
         public override void PutMessage(string Message)
@@ -267,6 +323,11 @@ namespace OperaPhoneService
     /// </summary>
     public class ProxyFileService : Proxy
     {
+        public ProxyFileService(ref MessageDispatcher messageDisp)
+        {
+            m_messageDispatcher = messageDisp;
+        }
+
         #region Method Implementations
 
         public override void PutMessage(string Message)
@@ -287,6 +348,11 @@ namespace OperaPhoneService
     /// </summary>
     public class ProxyOCMService : Proxy
     {
+        public ProxyOCMService(ref MessageDispatcher messageDisp)
+        {
+            m_messageDispatcher = messageDisp;
+        }
+
         #region Method Implementations
 
         public override void PutMessage(string Message)
@@ -307,6 +373,11 @@ namespace OperaPhoneService
     /// </summary>
     public class ProxyCommsService : Proxy
     {
+        public ProxyCommsService(ref MessageDispatcher messageDisp)
+        {
+            m_messageDispatcher = messageDisp;
+        }
+
         #region Method Implementations
 
         public override void PutMessage(string Message)
@@ -327,6 +398,11 @@ namespace OperaPhoneService
     /// </summary>
     public class ProxyCommExtdService : Proxy
     {
+        public ProxyCommExtdService(ref MessageDispatcher messageDisp)
+        {
+            m_messageDispatcher = messageDisp;
+        }
+
         #region Method Implementations
 
         public override void PutMessage(string Message)
@@ -347,6 +423,11 @@ namespace OperaPhoneService
     /// </summary>
     public class ProxyPhysicService : Proxy
     {
+        public ProxyPhysicService(ref MessageDispatcher messageDisp)
+        {
+            m_messageDispatcher = messageDisp;
+        }
+
         #region Method Implementations
 
         public override void PutMessage(string Message)
@@ -367,6 +448,11 @@ namespace OperaPhoneService
     /// </summary>
     public class ProxyRemoteKeyBService : Proxy
     {
+        public ProxyRemoteKeyBService(ref MessageDispatcher messageDisp)
+        {
+            m_messageDispatcher = messageDisp;
+        }
+
         #region Method Implementations
 
         public override void PutMessage(string Message)
@@ -388,6 +474,11 @@ namespace OperaPhoneService
     /// </summary>
     public class ProxyWebService : Proxy
     {
+        public ProxyWebService(ref MessageDispatcher messageDisp)
+        {
+            m_messageDispatcher = messageDisp;
+        }
+
         #region Method Implementations
 
         public override void PutMessage(string Message)
@@ -408,6 +499,11 @@ namespace OperaPhoneService
     /// </summary>
     public class ProxyCSTAService : Proxy
     {
+        public ProxyCSTAService(ref MessageDispatcher messageDisp)
+        {
+            m_messageDispatcher = messageDisp;
+        }
+
         #region Method Implementations
 
         public override void PutMessage(string Message)

@@ -1100,7 +1100,7 @@ namespace OperaPhoneManagerGUILib
                         argList.Add(pwddialog.Key);
                         argList.Add(pwddialog.IV);
                         
-                        string rootDirectory = FileLinkManager.getRootDirectory();
+                        string rootDirectory = FileLinkManager.getRootDirectory().TrimEnd('\\', '/') + Path.DirectorySeparatorChar;
                         argList.Add(rootDirectory);
 
                         if (backupDirection_RadioButton.Checked)
@@ -1412,7 +1412,7 @@ namespace OperaPhoneManagerGUILib
         
         private void backgroundWorkerRestore_DoWork(object sender, DoWorkEventArgs e)
         {
-            DordeRixManagerEventArg ev = new DordeRixManagerEventArg(OSM_EVENTSOURCE.BACKUP_RESTORE, OSM_EVENTREASON.BR_RESTORE_STARTED, this);
+            DordeRixManagerEventArg ev = new DordeRixManagerEventArg(OSM_EVENTSOURCE.BACKUPRESTORE_UC, OSM_EVENTREASON.RESTORE_FROM_FILE_STARTED, this);
             this.RaiseDordeRixEvent(this, ref ev);
 
             Restore(this.backgroundWorkerRestore, ref e);
@@ -1476,7 +1476,7 @@ namespace OperaPhoneManagerGUILib
                 this.button3.Enabled = true;
             }
 
-            DordeRixManagerEventArg ev = new DordeRixManagerEventArg(OSM_EVENTSOURCE.BACKUP_RESTORE, OSM_EVENTREASON.BR_RESTORE_FINISHED, this);
+            DordeRixManagerEventArg ev = new DordeRixManagerEventArg(OSM_EVENTSOURCE.BACKUPRESTORE_UC, OSM_EVENTREASON.RESTORE_FROM_FILE_COMPLETED, this);
             this.RaiseDordeRixEvent(this, ref ev);
         }
 
@@ -1529,7 +1529,7 @@ namespace OperaPhoneManagerGUILib
                 myStatusDisplayer.SetStatusBarStateText(resStr);
                 myStatusDisplayer.SetStatusBarProgress(0);
 
-                DordeRixManagerEventArg ev = new DordeRixManagerEventArg(OSM_EVENTSOURCE.BACKUP_RESTORE, OSM_EVENTREASON.BR_BACKUP_FINISHED, this);
+                DordeRixManagerEventArg ev = new DordeRixManagerEventArg(OSM_EVENTSOURCE.BACKUPRESTORE_UC, OSM_EVENTREASON.BACKUP_TO_FILE_COMPLETED, this);
                 this.RaiseDordeRixEvent(this, ref ev);
             }            
             catch (Exception exc)
@@ -2349,6 +2349,38 @@ namespace OperaPhoneManagerGUILib
         }
 
         /// <summary>
+        /// Restore counterpart of CloseBackupStreams: each close is tried on its own and a failure
+        /// only logged. A stream that was never opened (null) is skipped.
+        /// </summary>
+        private void CloseRestoreStreams(BinaryReader binaryReader, CryptoStream cStream, FileStream fStream)
+        {
+            try
+            {
+                if (binaryReader != null) binaryReader.Close();
+            }
+            catch (Exception exc)
+            {
+                LoggingHandler.ExceptionLog(exc, EXCEPTIONPOLICY.LOGONLY);
+            }
+            try
+            {
+                if (cStream != null) cStream.Close();
+            }
+            catch (Exception exc)
+            {
+                LoggingHandler.ExceptionLog(exc, EXCEPTIONPOLICY.LOGONLY);
+            }
+            try
+            {
+                if (fStream != null) fStream.Close();
+            }
+            catch (Exception exc)
+            {
+                LoggingHandler.ExceptionLog(exc, EXCEPTIONPOLICY.LOGONLY);
+            }
+        }
+
+        /// <summary>
         /// Checks the 16-byte MD5 trailer that AddCheckSum appends after the encrypted data. The
         /// work is done on a copy placed under rootDirectory, so the chosen backup file is never
         /// truncated. Returns false, after a message or a log entry, on a mismatch or on any I/O
@@ -2535,7 +2567,7 @@ namespace OperaPhoneManagerGUILib
                     argList.Add(pwddialog.Key);
                     argList.Add(pwddialog.IV);
 
-                    string rootDirectory = FileLinkManager.getRootDirectory();
+                    string rootDirectory = FileLinkManager.getRootDirectory().TrimEnd('\\', '/') + Path.DirectorySeparatorChar;
                     argList.Add(rootDirectory);
 
                     currentSelectedPath = restoreFileNameComboBox.Text;
@@ -2632,7 +2664,7 @@ namespace OperaPhoneManagerGUILib
 				        }
 
                         DoWorkEventArgs myEventArgs = new DoWorkEventArgs(argList);
-                        DordeRixManagerEventArg startedEvent = new DordeRixManagerEventArg(OSM_EVENTSOURCE.BACKUP_RESTORE, OSM_EVENTREASON.BR_RESTORE_STARTED, this);
+                        DordeRixManagerEventArg startedEvent = new DordeRixManagerEventArg(OSM_EVENTSOURCE.BACKUPRESTORE_UC, OSM_EVENTREASON.RESTORE_FROM_FILE_STARTED, this);
                         this.RaiseDordeRixEvent(this, ref startedEvent);
 		                this.Restore(null, ref myEventArgs);
                         groupBoxRestoreInfo.Visible = true;
@@ -2648,20 +2680,20 @@ namespace OperaPhoneManagerGUILib
 		                {
                             if (isFPKEnabled == true)
                             {
-                                DordeRixManagerEventArg finishedEvent = new DordeRixManagerEventArg(OSM_EVENTSOURCE.BACKUP_RESTORE, OSM_EVENTREASON.BR_RESTORE_FINISHED, this);
+                                DordeRixManagerEventArg finishedEvent = new DordeRixManagerEventArg(OSM_EVENTSOURCE.BACKUPRESTORE_UC, OSM_EVENTREASON.RESTORE_FROM_FILE_COMPLETED, this);
                                 this.RaiseDordeRixEvent(this, ref finishedEvent);
                             }
                             else
                             {
-                                DordeRixManagerEventArg activateFpkEvent = new DordeRixManagerEventArg(OSM_EVENTSOURCE.BACKUP_RESTORE, OSM_EVENTREASON.BR_RESTORE_DONE_ACTIVATE_FPK, this);
+                                DordeRixManagerEventArg activateFpkEvent = new DordeRixManagerEventArg(OSM_EVENTSOURCE.BACKUPRESTORE_UC, OSM_EVENTREASON.RESTORE_FROM_FILE_COMPLETED_WITHOUT_FPKS, this);
                                 this.RaiseDordeRixEvent(this, ref activateFpkEvent);
                             }
 		                }
 		                else
 		                {
-                            DordeRixManagerEventArg failedEvent = new DordeRixManagerEventArg(OSM_EVENTSOURCE.BACKUP_RESTORE, OSM_EVENTREASON.BR_RESTORE_FAILED, this);
+                            DordeRixManagerEventArg failedEvent = new DordeRixManagerEventArg(OSM_EVENTSOURCE.BACKUPRESTORE_UC, OSM_EVENTREASON.RESTORE_FROM_FILE_ERROR, this);
                             this.RaiseDordeRixEvent(this, ref failedEvent);
-                            DordeRixManagerEventArg disconnectEvent = new DordeRixManagerEventArg(OSM_EVENTSOURCE.BACKUP_RESTORE, OSM_EVENTREASON.PI_DISCONNECT_PHONE, this);
+                            DordeRixManagerEventArg disconnectEvent = new DordeRixManagerEventArg(OSM_EVENTSOURCE.BACKUPRESTORE_UC, OSM_EVENTREASON.PI_DISCONNECT_PHONE, this);
                             this.RaiseDordeRixEvent(this, ref disconnectEvent);
 		                }
                     }
@@ -2707,7 +2739,7 @@ namespace OperaPhoneManagerGUILib
                     argList.Add(pwddialog.Key);
                     argList.Add(pwddialog.IV);
 
-                    string rootDirectory = FileLinkManager.getRootDirectory();
+                    string rootDirectory = FileLinkManager.getRootDirectory().TrimEnd('\\', '/') + Path.DirectorySeparatorChar;
                     argList.Add(rootDirectory);
 
                     String backupFilePath = this.backupFileNameComboBox.Text;
@@ -2731,7 +2763,7 @@ namespace OperaPhoneManagerGUILib
                     // The arguments must be stored before the event is raised, in case the handler
                     // calls runSaveAndBackupWorker straight away.
                     bkpArgLst = argList;
-                    DordeRixManagerEventArg connectEvent = new DordeRixManagerEventArg(OSM_EVENTSOURCE.BACKUP_RESTORE, OSM_EVENTREASON.BR_BACKUP_PHONE_CONNECT, this);
+                    DordeRixManagerEventArg connectEvent = new DordeRixManagerEventArg(OSM_EVENTSOURCE.BACKUPRESTORE_UC, OSM_EVENTREASON.BACKUP_TO_FILE_STARTED, this);
                     this.RaiseDordeRixEvent(this, ref connectEvent);
                     
                     
@@ -2833,6 +2865,54 @@ namespace OperaPhoneManagerGUILib
             catch (Exception exc)
             {
                 LoggingHandler.ExceptionLog(exc, EXCEPTIONPOLICY.LOGONLY);
+            }
+        }
+
+        /// <summary>
+        /// First step of a restore from the tab page: shows the chosen file and the time of its
+        /// backup (TotalBackup stamps it as the creation time) with the question and the OK and
+        /// escape buttons. The restore itself starts from OK.
+        /// </summary>
+        private void toolStripButtonRestore_Click(object sender, EventArgs e)
+        {
+            try
+            {
+                string restoreFilePath = restoreFileNameComboBox.Text;
+                if (!File.Exists(restoreFilePath))
+                {
+                    localizer.ShowMsgBoxNotOnActiveDeskTop("BRUfileAbsent");
+                    return;
+                }
+                labelRestoreFile.Text = restoreFilePath;
+                labelDateTime.Text = File.GetCreationTime(restoreFilePath).ToString();
+                groupBoxRestoreInfo.Visible = true;
+                label7.Visible = true;
+                labelDateTime.Visible = true;
+                label8.Visible = true;
+                toolStripButtonOkInfoRestore.Visible = true;
+                toolStripButtonEscapeInfoRestore.Visible = true;
+            }
+            catch (Exception exc)
+            {
+                LoggingHandler.ExceptionLog(exc, EXCEPTIONPOLICY.LOGONLY);
+            }
+        }
+
+        /// <summary>
+        /// Same rule as backupFileNameComboBox_TextChanged, for the restore button.
+        /// </summary>
+        private void restoreFileNameComboBox_TextChanged(object sender, EventArgs e)
+        {
+            ComboBox comboBox = (ComboBox)sender;
+            if (comboBox.Text.Length > 0)
+            {
+                string file = Path.GetFileName(comboBox.Text);
+                string path = Path.GetPathRoot(comboBox.Text);
+                toolStripButtonRestore.Enabled = (file.Length > 0 && path.Length > 0);
+            }
+            else
+            {
+                toolStripButtonRestore.Enabled = false;
             }
         }
 

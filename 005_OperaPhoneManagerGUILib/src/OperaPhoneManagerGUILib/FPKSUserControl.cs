@@ -1722,7 +1722,7 @@ namespace OperaPhoneManagerGUILib
 
                 DordeRixManagerEventArg arg;
 
-                arg = new DordeRixManagerEventArg(OSM_EVENTSOURCE.FPKControl, OSM_EVENTREASON.UpdateDataRequest);
+                arg = new DordeRixManagerEventArg(OSM_EVENTSOURCE.FPK_UC, OSM_EVENTREASON.UPDATE_STARTED);
                 // UpdateDataRequest is raised before saving so the host can prepare.
                 // UpdateDataRequestDone is raised below even if the save throws.
                 raise_DordeRixEvent(this, ref arg);
@@ -1743,7 +1743,7 @@ namespace OperaPhoneManagerGUILib
             }
 
             // Update the data
-            DordeRixManagerEventArg myArg = new DordeRixManagerEventArg(OSM_EVENTSOURCE.FPKControl, OSM_EVENTREASON.UpdateDataRequestDone);
+            DordeRixManagerEventArg myArg = new DordeRixManagerEventArg(OSM_EVENTSOURCE.FPK_UC, OSM_EVENTREASON.UPDATE_COMPLETED);
             raise_DordeRixEvent(this, ref myArg);
         }
 
@@ -2877,7 +2877,7 @@ namespace OperaPhoneManagerGUILib
             }
 
             // Raised from the worker thread, before any phone access.
-            DordeRixManagerEventArg arg = new DordeRixManagerEventArg(OSM_EVENTSOURCE.FPKControl, OSM_EVENTREASON.UpdateData);
+            DordeRixManagerEventArg arg = new DordeRixManagerEventArg(OSM_EVENTSOURCE.FPK_UC, OSM_EVENTREASON.FPKFILLDATA_STARTED);
             raise_DordeRixEvent(this, ref arg);
             // With FPKs disabled, nothing is loaded and e.Result stays null. The completion
             // handler logs this and still unlocks the UI.
@@ -2972,10 +2972,10 @@ namespace OperaPhoneManagerGUILib
             // grids.
             SwitchToBusy(false);
 
-            DordeRixManagerEventArg myargDone1 = new DordeRixManagerEventArg(OSM_EVENTSOURCE.FPKControl, OSM_EVENTREASON.UpdateDataDone);
+            DordeRixManagerEventArg myargDone1 = new DordeRixManagerEventArg(OSM_EVENTSOURCE.FPK_UC, OSM_EVENTREASON.FPKFILLDATA_COMPLETED);
             raise_DordeRixEvent(this, ref myargDone1);
 
-            DordeRixManagerEventArg myDoneEFCargDone = new DordeRixManagerEventArg(OSM_EVENTSOURCE.FPKControl, OSM_EVENTREASON.DoneLastOwnAction);
+            DordeRixManagerEventArg myDoneEFCargDone = new DordeRixManagerEventArg(OSM_EVENTSOURCE.FPK_UC, OSM_EVENTREASON.DoneLastOwnAction);
             raise_DordeRixEvent(this, ref myDoneEFCargDone);
 
             LoggingHandler.Log("backgroundWorker_FillFPKData_RunWorkerCompleted completed.", LOGCATEGORY.GUI, 0, LOGSEVERITY.DEFAULT);
@@ -3011,7 +3011,7 @@ namespace OperaPhoneManagerGUILib
                 // raise event with Load
                 if (throwEventUpdate == false)
                 {
-                    DordeRixManagerEventArg arg = new DordeRixManagerEventArg(OSM_EVENTSOURCE.FPKControl, OSM_EVENTREASON.UpdateDataRequest);
+                    DordeRixManagerEventArg arg = new DordeRixManagerEventArg(OSM_EVENTSOURCE.FPK_UC, OSM_EVENTREASON.UPDATE_STARTED);
                     raise_DordeRixEvent(this, ref arg);
                 }
 
@@ -3086,17 +3086,17 @@ namespace OperaPhoneManagerGUILib
             // update request event
             if (useUpdateEventExit && throwEventUpdate == true)
             {
-                DordeRixManagerEventArg arg = new DordeRixManagerEventArg(OSM_EVENTSOURCE.FPKControl, OSM_EVENTREASON.DoneLastOwnActionExit);
+                DordeRixManagerEventArg arg = new DordeRixManagerEventArg(OSM_EVENTSOURCE.FPK_UC, OSM_EVENTREASON.UPDATE_COMPLETED_EXIT);
                 raise_DordeRixEvent(this, ref arg);
             }
 
             if (useUpdateEventExit == false)
             {
                 // raise ready event
-                DordeRixManagerEventArg arg = new DordeRixManagerEventArg(OSM_EVENTSOURCE.FPKControl, OSM_EVENTREASON.UpdateDataRequestDone);
+                DordeRixManagerEventArg arg = new DordeRixManagerEventArg(OSM_EVENTSOURCE.FPK_UC, OSM_EVENTREASON.UPDATE_COMPLETED);
                 raise_DordeRixEvent(this, ref arg);
 
-                DordeRixManagerEventArg myDoneEFCargDone = new DordeRixManagerEventArg(OSM_EVENTSOURCE.FPKControl, OSM_EVENTREASON.DoneLastOwnAction);
+                DordeRixManagerEventArg myDoneEFCargDone = new DordeRixManagerEventArg(OSM_EVENTSOURCE.FPK_UC, OSM_EVENTREASON.DoneLastOwnAction);
                 raise_DordeRixEvent(this, ref myDoneEFCargDone);
             }
         }

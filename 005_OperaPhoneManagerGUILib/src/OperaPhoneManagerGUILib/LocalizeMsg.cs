@@ -19,6 +19,13 @@ namespace OperaPhoneManagerGUILib
             // UI culture decides which resource satellite the ResourceManager picks.
             Thread.CurrentThread.CurrentUICulture = Thread.CurrentThread.CurrentCulture;
         }
+        /// <summary>
+        /// Message boxes of the NotOnActiveDeskTop kind are shown over the window of owner.
+        /// </summary>
+        public LocalizeMsg(Control owner) : this()
+        {
+            this.owner = owner;
+        }
         private void mf()
         {
         }
@@ -146,9 +153,8 @@ namespace OperaPhoneManagerGUILib
                 text2 = text2 + this.GetTextString(sText);
                 num++;
             }
-            // This overload has no owner and no desktop option, so it behaves like an ordinary
-            // message box.
-            MessageBox.Show(text2, "", MessageBoxButtons.OK, MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button1);
+            // This overload has no desktop option; it is shown over the constructor's owner, if any.
+            MessageBox.Show(this.owner, text2, "", MessageBoxButtons.OK, MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button1);
         }
         public void ShowMsgBoxNotOnActiveDeskTop(string sText, string s1)
         {
@@ -169,6 +175,7 @@ namespace OperaPhoneManagerGUILib
         
         // Fields
         private string sDialogCulture;
+        private Control owner;
 
         /// <summary>
         /// Each row pairs a key used by callers with a resource name in LocalizeMsg.resx; keys are

@@ -10,7 +10,7 @@ using System.Collections.Generic;
 using System.Text;
 using Logging;
 using PhoneCommunicationManager;
-using PhoneCommunicationManager.PhoneDataCache;
+using static PhoneCommunicationManager.PhoneDataCache;
 using PhoneCommunicationManager.OperaPhoneBook;
 using PhoneCommunicationManager.OperaConfiguration;
 
@@ -133,9 +133,9 @@ namespace OperaPhoneManagerGUILib
                     
                     sb = new StringBuilder("PBMT:" + pbePhoneEntry.ToString() + "\r\n");
                    
-                        // Only EQID_EQKEY and NOT_FOUND change the cache; any other comparison
+                        // Only EQUID_EQKEY and NOT_FOUND change the cache; any other comparison
                         // result is only logged.
-                        if (cr == MailSynch.COMPARISON_RESULT.EQID_EQKEY)
+                        if (cr == MailSynch.COMPARISON_RESULT.EQUID_EQKEY)
                         {
                             if (mceRemoteEntry != null)
                             {
@@ -454,7 +454,7 @@ namespace OperaPhoneManagerGUILib
         
         /// <summary> Finds the current OCE of the mail cache in the data cache.</summary>
         /// <param name="ReturnRowId">Receives the index of the row holding the UniqueID found.</param>
-        /// <returns>EQID_EQKEY if the UniqueID was found, otherwise NOT_FOUND.</returns>
+        /// <returns>EQUID_EQKEY if the UniqueID was found, otherwise NOT_FOUND.</returns>
         private MailSynch.COMPARISON_RESULT FindOCEInDataCache(ref int ReturnRowId)
         {
             Logging.LoggingHandler.Log("FindOCEInDataCache started.", LOGCATEGORY.UI, 0,
@@ -511,7 +511,7 @@ namespace OperaPhoneManagerGUILib
                             ReturnRowId = i;
                             Logging.LoggingHandler.Log("FindOCEInDataCache completed (EQUID_EQKEY).",
                                 LOGCATEGORY.UI, 0, LOGSEVERITY.DEBUG);
-                            return MailSynch.COMPARISON_RESULT.EQID_EQKEY;
+                            return MailSynch.COMPARISON_RESULT.EQUID_EQKEY;
                         }
                         
                     }
@@ -634,8 +634,8 @@ namespace OperaPhoneManagerGUILib
         private void backgroundWorkerOutlookSynchronisationPhoneToOutlook_Step0_DoWork(object sender, DoWorkEventArgs e)
         {
             Logging.LoggingHandler.Log("PhoneBookUserControl::backgroundWorkerOutlookSynchronisationPhoneToOutlook_Step0_DoWork Begin", LOGCATEGORY.UI, 0, LOGSEVERITY.DEBUG);
-            DordeRixManagerEventArg oArgs = new DordeRixManagerEventArg(OSM_EVENTSOURCE.PhoneBookMaintenanceUserControl,
-                OSM_EVENTREASON.PhoneBookMaintenanceUserControlSaveProgress);
+            DordeRixManagerEventArg oArgs = new DordeRixManagerEventArg(OSM_EVENTSOURCE.PHONEBOOK_UC,
+                OSM_EVENTREASON.SYNC_STARTED);
             raise_DordeRixEvent(this, ref oArgs);
             pbmActionSL.Save(backgroundWorkerOutlookSynchronisationPhoneToOutlook_Step0, e);
             Logging.LoggingHandler.Log("PhoneBookUserControl::backgroundWorkerOutlookSynchronisationPhoneToOutlook_Step0_DoWork End", LOGCATEGORY.UI, 0, LOGSEVERITY.DEBUG);
@@ -765,7 +765,7 @@ namespace OperaPhoneManagerGUILib
             if (loadMapiCacheFailed)
             {
                 displayer.SetStatusBarStateText("GUIActMsgOutlookSyncError");
-                DordeRixManagerEventArg oArgsPBMT3 = new DordeRixManagerEventArg(OSM_EVENTSOURCE.PhoneBookMaintenanceUserControl,
+                DordeRixManagerEventArg oArgsPBMT3 = new DordeRixManagerEventArg(OSM_EVENTSOURCE.PHONEBOOK_UC,
                     OSM_EVENTREASON.OutlookSyncPBMUserControlFilled);
                 raise_DordeRixEvent(this, ref oArgsPBMT3);
             }
@@ -776,13 +776,13 @@ namespace OperaPhoneManagerGUILib
             this.tabControl.Enabled = true;
             this.Cursor = Cursors.Default;
 //perform further handling after synchronizing of phonebook changes with outlookcache is completed
-			DordeRixManagerEventArg oArgsSyncCompO2P = new DordeRixManagerEventArg(OSM_EVENTSOURCE.PhoneBookMaintenanceUserControl,
-																				OSM_EVENTREASON.CacheSynchronisedOutlookToPhone);
+			DordeRixManagerEventArg oArgsSyncCompO2P = new DordeRixManagerEventArg(OSM_EVENTSOURCE.PHONEBOOK_UC,
+																				OSM_EVENTREASON.SYNC_COMPLETED);
 			raise_DordeRixEvent(this, ref oArgsSyncCompO2P);            
-            DordeRixManagerEventArg oArgsGetPBMD = new DordeRixManagerEventArg(OSM_EVENTSOURCE.PhoneBookMaintenanceUserControl,
+            DordeRixManagerEventArg oArgsGetPBMD = new DordeRixManagerEventArg(OSM_EVENTSOURCE.PHONEBOOK_UC,
                 OSM_EVENTREASON.GetPhoneBookMaintenanceData);
             raise_DordeRixEvent(this, ref oArgsGetPBMD);
-            DordeRixManagerEventArg oArgsMaintainContacts = new DordeRixManagerEventArg(OSM_EVENTSOURCE.PhoneBookMaintenanceUserControl,
+            DordeRixManagerEventArg oArgsMaintainContacts = new DordeRixManagerEventArg(OSM_EVENTSOURCE.PHONEBOOK_UC,
                 OSM_EVENTREASON.PhoneBookDataCacheHasChanged);
             raise_DordeRixEvent(this, ref oArgsMaintainContacts);
         }

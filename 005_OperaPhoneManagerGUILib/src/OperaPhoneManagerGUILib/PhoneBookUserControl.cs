@@ -10,7 +10,7 @@ using MailSynch;
 using System.Runtime.InteropServices;
 using System.Threading;
 using PhoneCommunicationManager;
-using PhoneCommunicationManager.PhoneDataCache;
+using static PhoneCommunicationManager.PhoneDataCache;
 using System.Diagnostics;
 using System.Drawing;
 using OperaPhoneManager;
@@ -151,8 +151,8 @@ namespace OperaPhoneManagerGUILib
             }
 
             DordeRixManagerEventArg oPhonebookLoadStartedEventArg =
-                            new DordeRixManagerEventArg(OSM_EVENTSOURCE.PhonebookF,
-                                                         OSM_EVENTREASON.LoadStarting);
+                            new DordeRixManagerEventArg(OSM_EVENTSOURCE.PHONEBOOK_UC,
+                                                         OSM_EVENTREASON.PHONEBOOKFILLDATA_STARTED);
             raise_DordeRixEvent(this, ref oPhonebookLoadStartedEventArg);
             Logging.LoggingHandler.Log("PhoneBookUserControl::~PhoneBookUserControl_Load Begin", LOGCATEGORY.GUI, LoggingHandler.NOORT, LOGSEVERITY.DEBUG);
 
@@ -269,8 +269,8 @@ namespace OperaPhoneManagerGUILib
                 dataGridViewDatas.Cursor = Cursors.Default;
 
                 DordeRixManagerEventArg oPhonebookLoadCompletedEventArg =
-		                new DordeRixManagerEventArg(OSM_EVENTSOURCE.PhonebookF,
-								                 OSM_EVENTREASON.LoadCompleted);
+		                new DordeRixManagerEventArg(OSM_EVENTSOURCE.PHONEBOOK_UC,
+								                 OSM_EVENTREASON.PHONEBOOKFILLDATA_COMPLETED);
                 raise_DordeRixEvent(this, ref oPhonebookLoadCompletedEventArg);
             }
         }
@@ -480,8 +480,8 @@ namespace OperaPhoneManagerGUILib
             if (mthrowEventUpdate == false)
             {
                 DordeRixManagerEventArg oPhonebookUpdateStartedEventArg =
-                                new DordeRixManagerEventArg(OSM_EVENTSOURCE.PhonebookF,
-                                                             OSM_EVENTREASON.UpdateStarting);
+                                new DordeRixManagerEventArg(OSM_EVENTSOURCE.PHONEBOOK_UC,
+                                                             OSM_EVENTREASON.UPDATE_STARTED);
                 raise_DordeRixEvent(this, ref oPhonebookUpdateStartedEventArg);
             }
             else
@@ -575,8 +575,8 @@ namespace OperaPhoneManagerGUILib
                     myInterfaceInstance.SetStatusBarStateText("GUIActMsgReady");
                 }
                 DordeRixManagerEventArg oPhonebookUpdateCompletedEventArg =
-                                new DordeRixManagerEventArg(OSM_EVENTSOURCE.PhonebookF,
-                                                             OSM_EVENTREASON.UpdateCompleted);
+                                new DordeRixManagerEventArg(OSM_EVENTSOURCE.PHONEBOOK_UC,
+                                                             OSM_EVENTREASON.UPDATE_COMPLETED);
                 raise_DordeRixEvent(this, ref oPhonebookUpdateCompletedEventArg);
             }
             else
@@ -599,8 +599,8 @@ namespace OperaPhoneManagerGUILib
             pbmActionSL.Save(backgroundWorkerSaveAll, e);
             // UpdateStarting is raised only after Save has returned.
             DordeRixManagerEventArg oPhonebookUpdateStartedEventArg =
-                                new DordeRixManagerEventArg(OSM_EVENTSOURCE.PhonebookF,
-                                                             OSM_EVENTREASON.UpdateStarting);
+                                new DordeRixManagerEventArg(OSM_EVENTSOURCE.PHONEBOOK_UC,
+                                                             OSM_EVENTREASON.UPDATE_STARTED);
             raise_DordeRixEvent(this, ref oPhonebookUpdateStartedEventArg);
         }
         private void backgroundWorkerSaveAll_ProgressChanged(
@@ -931,10 +931,10 @@ namespace OperaPhoneManagerGUILib
                     iPBM_Row = -1;
                     sTrace = "Outlook entry:"+oce.ToString()+"\r\n";
 
-                    // UiidError is the default result for entries whose unique ID is empty or
+                    // NEW_IN_OUTLOOK is the default result for entries whose unique ID is empty or
                     // already seen. Only the first occurrence of a unique ID is looked up in the
                     // data cache.
-                    cmpRes = COMPARISON_RESULT.UiidError;
+                    cmpRes = COMPARISON_RESULT.NEW_IN_OUTLOOK;
                     if(String.IsNullOrEmpty(oce.UniqueId))
                     {
                         sTrace += "          UniqueID empty!\r\n";
@@ -967,13 +967,13 @@ namespace OperaPhoneManagerGUILib
                     if (peResult == null)
                         continue;
 
-                    if (cmpRes == COMPARISON_RESULT.Equal)
+                    if (cmpRes == COMPARISON_RESULT.EQUID_EQKEY)
                     {
                         // UpdateDataRow
                         UpdatePhoneBookMaintenanceDataRow(ref targetRow, peResult);
                         cx++;
                     }
-                    else if ((cmpRes >= COMPARISON_RESULT.Different) && (cmpRes <= COMPARISON_RESULT.UiidError))
+                    else if ((cmpRes >= COMPARISON_RESULT.NOT_FOUND) && (cmpRes <= COMPARISON_RESULT.NEW_IN_OUTLOOK))
                     {
                         // Insert Into Data Row
                         peResult.ContactImagePath = "";

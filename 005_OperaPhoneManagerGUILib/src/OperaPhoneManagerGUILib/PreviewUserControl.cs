@@ -48,13 +48,12 @@ namespace OperaPhoneManagerGUILib
             string sDC = null;
             try
             {
-                sDC = (string)OsmRegistry.Registry.getValue("Culture", OsmRegistry.RegistrySection.LOCAL_MACHINE);
+                sDC = (string)OsmRegistry.Registry.getValue("Culture", OsmRegistry.RegistrySection.LOCAL_MACHINE) ?? "";
             }
             catch (System.Exception)
             {
                 // If the registry read throws, the value is reset to empty so later runs take the
-                // fallback path instead of failing again. A null result from getValue is not
-                // caught here, so sDC.Length would throw.
+                // fallback path instead of failing again. A missing value counts as empty.
                 OsmRegistry.Registry.setValue("Culture", "", OsmRegistry.RegistrySection.LOCAL_MACHINE);
                 sDC = "";
             }

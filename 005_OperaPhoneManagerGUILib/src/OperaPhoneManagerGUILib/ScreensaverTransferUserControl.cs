@@ -37,7 +37,7 @@ namespace OperaPhoneManagerGUILib
                     "JPegs (*.jpg;*.jpeg)|*.jpg;*.jpeg|" + "Pngs (*.png)|*.png";
             }
 
-            this.ObjectFormat = OBJECT_FORMAT.PICTURE;
+            this.ObjectFormat = PREVIEW_OBJECT_FORMAT.PICTURE;
             // The base class is called last so that it sees the file type, folders, filter and
             // object format set above.
             base.InitData();
@@ -63,8 +63,8 @@ namespace OperaPhoneManagerGUILib
 
         protected override void backgroundWorkerUploadFiles_DoWork(object sender, DoWorkEventArgs e)
         {
-            DordeRixManagerEventArg EventArg = new DordeRixManagerEventArg(OSM_EVENTSOURCE.TransferScreensaverControl,
-                OSM_EVENTREASON.TransferScreensaver_BackgroundWorkerUploadFilesStart);
+            DordeRixManagerEventArg EventArg = new DordeRixManagerEventArg(OSM_EVENTSOURCE.FILETRANSFER_UC,
+                OSM_EVENTREASON.FILE_UPLOAD_STARTED_SCR);
             // The start event is raised before the base upload work, so listeners hear of it
             // before any file is sent.
             this.raise_DordeRixEvent(this, ref EventArg);
@@ -77,14 +77,14 @@ namespace OperaPhoneManagerGUILib
             // The end event is raised only after the base completion handler has run.
             base.backgroundWorkerUploadFiles_RunWorkerCompleted(sender, e);
 
-            DordeRixManagerEventArg EventArg = new DordeRixManagerEventArg(OSM_EVENTSOURCE.TransferScreensaverControl,
-                OSM_EVENTREASON.TransferScreensaver_BackgroundWorkerUploadFilesEnd);
+            DordeRixManagerEventArg EventArg = new DordeRixManagerEventArg(OSM_EVENTSOURCE.FILETRANSFER_UC,
+                OSM_EVENTREASON.FILE_UPLOAD_COMPLETED_SCR);
             this.raise_DordeRixEvent(this, ref EventArg);
         }
 
         protected override void backgroundWorkerDeleteFiles_DoWork(object sender, DoWorkEventArgs e)
         {
-            DordeRixManagerEventArg EventArg = new DordeRixManagerEventArg(OSM_EVENTSOURCE.TransferScreensaverControl, OSM_EVENTREASON.TransferScreensaver_BackgroundWorkerDeleteFilesStart);
+            DordeRixManagerEventArg EventArg = new DordeRixManagerEventArg(OSM_EVENTSOURCE.FILETRANSFER_UC, OSM_EVENTREASON.FILE_DELETE_STARTED_SCR);
             this.raise_DordeRixEvent(this, ref EventArg);
 
             base.backgroundWorkerDeleteFiles_DoWork(sender, e);
@@ -94,7 +94,7 @@ namespace OperaPhoneManagerGUILib
         {
             base.backgroundWorkerDeleteFiles_RunWorkerCompleted(sender, e);
 
-            DordeRixManagerEventArg EventArg = new DordeRixManagerEventArg(OSM_EVENTSOURCE.TransferScreensaverControl, OSM_EVENTREASON.TransferScreensaver_BackgroundWorkerDeleteFilesEnd);
+            DordeRixManagerEventArg EventArg = new DordeRixManagerEventArg(OSM_EVENTSOURCE.FILETRANSFER_UC, OSM_EVENTREASON.FILE_DELETE_COMPLETED_SCR);
             this.raise_DordeRixEvent(this, ref EventArg);
         }
     }

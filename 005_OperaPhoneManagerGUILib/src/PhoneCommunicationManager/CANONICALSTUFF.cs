@@ -155,7 +155,6 @@ namespace PhoneCommunicationManager
             @"<document schema=""canonicalDialSettings"" name=""canonicalDialSettings"">" +
                 @"{0}" +
             @"</document>" +
-        @"</ocms>" +
     @"</ocms>]]></parameter>" +
 @"</opera_method>";
         private static string singledialschema =

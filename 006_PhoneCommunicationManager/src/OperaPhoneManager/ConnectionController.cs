@@ -213,9 +213,9 @@ namespace OperaPhoneManager
         [return: MarshalAs(UnmanagedType.U1)]
         bool CheckServiceLayer()
         {
-            // Counts processes by name only. Any running process called DordeRixConnectionService
-            // counts, whatever session or user owns it.
-            int serviceLayerCount = Process.GetProcessesByName("DordeRixConnectionService").Length;
+            // Counts processes by name, plus those running the service under the Mono runtime.
+            // Any such process counts, whatever session or user owns it.
+            int serviceLayerCount = Process.GetProcessesByName("DordeRixConnectionService").Length + CountRuntimeHostedServiceLayers();
             
             return (serviceLayerCount != 0);
         }

@@ -5,7 +5,7 @@ using System.Windows.Forms;
 
 using PhoneCommunicationManager;
 using PhoneCommunicationManager.AdapterUnified;
-using Registry;
+using Registry = OsmRegistry.Registry;
 using SolbeTix;
 
 using RemoteMessageBroker;
@@ -185,6 +185,12 @@ namespace SolbeTix
         FILE_DELETE_COMPLETED_RINGTONES,
         USERSPACE_UPDATE_DATA,
         AUTO_SYNC_COMPLETED,
-        AUTO_SYNC_FAILED
+        AUTO_SYNC_FAILED,
+        EXIT,
+        PI_DISCONNECT_PHONE,
+        DoneLastOwnAction,
+        OutlookSyncPBMUserControlFilled,
+        GetPhoneBookMaintenanceData,
+        PhoneBookDataCacheHasChanged
     }
 }

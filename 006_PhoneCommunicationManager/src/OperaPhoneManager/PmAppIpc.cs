@@ -177,7 +177,7 @@ namespace OperaPhoneManager
                     BinaryServerFormatterSinkProvider serverProvider = new BinaryServerFormatterSinkProvider();
                     serverProvider.TypeFilterLevel = TypeFilterLevel.Low;
 
-                    chnlRq = new IpcServerChannel(props, serverProvider, null);
+                    chnlRq = new IpcServerChannel(props, serverProvider);
                     ChannelServices.RegisterChannel(chnlRq, false);
                     break;
                 }
@@ -200,7 +200,10 @@ namespace OperaPhoneManager
 
         public int CreateResponseChannel(string URL)
         {
-            chnlRp = new IpcClientChannel();
+            // Named, since Mono gives the server and the client channel the same default name.
+            IDictionary clientProps = new Hashtable();
+            clientProps["name"] = "ipc client";
+            chnlRp = new IpcClientChannel(clientProps, null);
             ChannelServices.RegisterChannel(chnlRp, false);
             m_RequestBroker = (CMessageBroker)Activator.GetObject(typeof(CMessageBroker), URL);
             return 0;
@@ -303,6 +306,42 @@ namespace OperaPhoneManager
         {
             CommonResponseReceiveMessageBuffer.Enqueue(e.EventData);
             WaitHandle.SignalAndWait(responseBufferIsLoaded, processResponseIsInProgress, 1, true);
+        }
+
+        /// <summary>
+        /// Hands a message to the service layer's broker, signed when asked.
+        /// </summary>
+        /// <returns>true when the broker took the request</returns>
+        public bool SendRequest(int appId, string message, bool signIt)
+        {
+            try
+            {
+                int result;
+                if (signIt)
+                {
+                    byte[] signedMessage = SignMessage(message);
+                    if (signedMessage == null)
+                    {
+                        LastErrorMessage = "PCMMsgAuthError";
+                        return false;
+                    }
+                    result = m_RequestBroker.SendRequest(appId, signedMessage, true);
+                }
+                else
+                {
+                    result = m_RequestBroker.SendRequest(appId, message, false);
+                }
+                if (result == 1)
+                {
+                    return true;
+                }
+            }
+            catch (Exception ex)
+            {
+                LoggingHandler.ExceptionLog(ex, EXCEPTIONPOLICY.LOG_ONLY);
+            }
+            LastErrorMessage = "PCMMsgConnPhoneIPCError";
+            return false;
         }
 
         public String GetLastErrorMessage()

@@ -39,7 +39,8 @@ namespace OperaPhoneManager
 		{
 			xDoc.LoadXml(strXML);
 			xDoc.Schemas = sc;
-			xDoc.Validate(new ValidationEventHandler(ValidationCallBack));
+			// The schema is optional (see the constructor); without one there is nothing to validate.
+			if (sc.Count > 0) xDoc.Validate(new ValidationEventHandler(ValidationCallBack));
 			return xDoc;
 			
 		}

@@ -7,6 +7,7 @@ namespace PhoneCommunicationManager
     {
         Added,
         Deleted,
-        Modified
+        Modified,
+        Undefined
     }
 }

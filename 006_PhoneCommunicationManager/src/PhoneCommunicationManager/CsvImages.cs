@@ -11,6 +11,12 @@ namespace PhoneCommunicationManager
     /// </summary>
     public class CsvImages : AbstractCsv
     {
+        public CsvImages(string seperator, bool useColumnLine)
+        {
+            m_Seperator = seperator;
+            m_UseColumnLine = useColumnLine;
+        }
+
         public override bool Load(string fileName, BackgroundWorker worker, DoWorkEventArgs e)
         {
             StreamReader sr = null;

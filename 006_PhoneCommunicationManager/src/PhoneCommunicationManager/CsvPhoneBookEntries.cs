@@ -16,6 +16,13 @@ namespace PhoneCommunicationManager
     {
         NameValueCollection HeaderTrans;
 
+        public CsvPhoneBookEntries(string seperator, bool useColumnLine)
+        {
+            m_Seperator = seperator;
+            m_UseColumnLine = useColumnLine;
+            InitData();
+        }
+
         /// <summary>
         /// Reads a delimited file into phone book rows and returns true when at least one known
         /// column was found and every line was processed. Any exception is logged and yields false;

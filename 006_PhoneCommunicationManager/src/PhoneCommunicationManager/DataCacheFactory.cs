@@ -1018,7 +1018,8 @@ namespace PhoneCommunicationManager
                             if (i < newGroupTable.Rows.Count)
 							{
 								workRow = newGroupTable.Rows[i];
-								if (workRow != null)
+								// a group deleted in the cache is left out; its slot goes out blank
+								if (workRow != null && workRow.RowState != DataRowState.Deleted)
 								{
 									id = workRow["Id"].ToString();
 									uniqueId = workRow["UniqueId"].ToString();
@@ -1126,7 +1127,7 @@ namespace PhoneCommunicationManager
 
 		public XmlDocument MakeXmlDeletedGroupsForSLXmlDoc()
 		{
-			FunctionPointer fnPointer = MakeXmlDeletedEnbEntriesForSL;
+			FunctionPointer fnPointer = MakeXmlDeletedGroupsForSL;
 
 			return MakeXXXForSLXmlDoc(fnPointer);
 		}
@@ -1538,6 +1539,10 @@ namespace PhoneCommunicationManager
 				t.AddDefaultDialImagesTableRow(
 				DefImageType.DF.ToString(),
 				"4"));
+			// no default number (phone's "0"), an unknown one and a not yet chosen one all use the DF row
+			_DefImagesCollection.Add(DefImageType.NONE.ToString(), _DefImagesCollection[DefImageType.DF.ToString()]);
+			_DefImagesCollection.Add(DefImageType.UNDEF.ToString(), _DefImagesCollection[DefImageType.DF.ToString()]);
+			_DefImagesCollection.Add(DefImageType.Empty.ToString(), _DefImagesCollection[DefImageType.DF.ToString()]);
 			
 
 			string uniqueid;

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Data;
 using System.Diagnostics;
+using Logging;
 
 
 using PhoneCommunicationManager;
@@ -359,7 +360,9 @@ public class DataCacheFactoryFPKS
     	// function link.
     	FPKDataCache.FPKFunctionsRow row = GetRowFromFunctionsTableWithFunctionId(functionId);
 
-    	return m_DataSet.FPK_UserConfig_Standard.AddFPK_UserConfig_StandardRow(
+    	// The row is handed back without being added: the loader returns it in its result list
+    	// and the window adds it to the bound table on its own thread.
+    	return m_DataSet.FPK_UserConfig_Standard.NewFPK_UserConfig_StandardRow(
         fpk_Id, 
         fpk_Name,
         fpk_Label,

@@ -55,6 +55,27 @@ public class DataCacheFactorySettings
 		return true;
 	}
 
+	public bool AddSkin ( string skinName, string skinId )
+	{
+		// The first skin creates both lists; they stay aligned by index.
+		if ( skinListIds == null )
+		{
+		skinListIds = new ArrayList();
+		skinListNames = new ArrayList();
+		}
+		skinListIds.Add ( skinId );
+		skinListNames.Add ( skinName );
+		return true;
+	}
+
+	/// <summary>
+	/// Names of the skins the phone offers, in the phone's order; empty before the list is read.
+	/// </summary>
+	public string[] GetSkinNames ()
+	{
+		return skinListNames == null ? new string[0] : (string[])skinListNames.ToArray ( typeof ( string ) );
+	}
+
 	public string FindSkinByName ( string skinName )
 	{
 		try

@@ -91,6 +91,12 @@ namespace PhoneCommunicationManager
 
     public class CsvGroups : AbstractCsv
     {
+        public CsvGroups(string seperator, bool useColumnLine)
+        {
+            m_Seperator = seperator;
+            m_UseColumnLine = useColumnLine;
+        }
+
         #region ICsv Members
 
         /// <summary>

@@ -63,6 +63,41 @@ namespace PhoneCommunicationManager
         }
 
         /// <summary>
+        /// Creates the data caches, connects to the service layer and the phone, and builds the
+        /// checkers and file links on the controller's multiplexer. On a failed connect the
+        /// controller's error is kept; the caller shuts the half-made layer down.
+        /// </summary>
+        private static bool Init()
+        {
+            try
+            {
+                DataCacheFactory.Init(new PhoneDataCache());
+                DataCacheFactorySettings.Init();
+
+                StartupSL._ConnectionControllerInstance = new ConnectionController();
+                StartupSL._ConnectionControllerInstance.DordeRixManagerEvent += new DordeRixManagerEventArg_EventHandler(StartupSL.OnDordeRixEvent);
+                if (!StartupSL._ConnectionControllerInstance.Connect())
+                {
+                    StartupSL.LastErrorMessage = StartupSL._ConnectionControllerInstance.GetLastErrorMessage();
+                    return false;
+                }
+
+                MessageMultiplexer multiplexer = StartupSL._ConnectionControllerInstance.MessageMultiplexerInstance;
+                StartupSL._PhonebookConsistencyChecker = StartupSL._ConnectionControllerInstance.GetPhonebookConsistencyCheckerInstance();
+                StartupSL._FileLinkManager = new FileLinkManager();
+                StartupSL._PhonebookConsistencyChecker.SetFileLinkManagerInstance(StartupSL._FileLinkManager);
+                StartupSL._FPKSConsistencyChecker = new FPKSConsistencyChecker(ref multiplexer);
+                StartupSL._PhoneSettingsConsistencyChecker = new PhoneSettingsConsistencyChecker(ref multiplexer);
+                return true;
+            }
+            catch (Exception ex)
+            {
+                Logging.LoggingHandler.ExceptionLog(ex, Logging.EXCEPTIONPOLICY.LOG_ONLY);
+                return false;
+            }
+        }
+
+        /// <summary>
         /// Disposes the consistency checkers and file links before the connection controller they
         /// use. Each is disposed only if it implements IDisposable, and is nulled so a second call
         /// does nothing.

@@ -6,7 +6,10 @@ namespace PhoneCommunicationManager
 		B1	= 1,
 		B2	= 2,
 		M1	= 3,
-		DF	= 4
+		DF	= 4,
+		NONE	= 5,		// the phone's "0": no default number
+		UNDEF	= 6,		// a value the phone sent that is none of the above
+		Empty	= 7		// not chosen yet
 	}
 	/// <summary>
 	/// Values are explicit, so reordering members keeps their stored numbers.
