@@ -3,7 +3,7 @@ using System;
 namespace OsmRegistry
 {
     /// <summary>
-    /// The program's settings sections; each is a key under Software\DordeRix of its hive.
+    /// The program's settings sections, under HKEY_CURRENT_USER\Software\DordeRix.
     /// </summary>
     public enum RegistrySection
     {
@@ -28,22 +28,23 @@ namespace OsmRegistry
 
         private static Microsoft.Win32.RegistryKey OpenSection(RegistrySection section, bool write)
         {
-            Microsoft.Win32.RegistryKey hive = Microsoft.Win32.Registry.CurrentUser;
+            // The program's own settings (Culture, LoggingDirectory …) are one key, whichever name
+            // a part uses for it; the other sections are keys below it.
             string path = ROOT;
             switch (section)
             {
-                case RegistrySection.LocalMachine:
-                case RegistrySection.LOCAL_MACHINE:
-                    hive = Microsoft.Win32.Registry.LocalMachine;
-                    break;
                 case RegistrySection.DORDERIX:
                 case RegistrySection.CurrentUser:
                 case RegistrySection.HKEY_CURRENT_USER:
+                case RegistrySection.LocalMachine:
+                case RegistrySection.LOCAL_MACHINE:
+                case RegistrySection.PHONE_LINK:
                     break;
                 default:
                     path = ROOT + "\\" + section.ToString();
                     break;
             }
+            Microsoft.Win32.RegistryKey hive = Microsoft.Win32.Registry.CurrentUser;
             return write ? hive.CreateSubKey(path) : hive.OpenSubKey(path);
         }
 

@@ -69,13 +69,16 @@ namespace OperaPhoneManager
 
                     case OSM_EVENTREASON.RESTORE_FROM_FILE_COMPLETED:
                     case OSM_EVENTREASON.RESTORE_FROM_FILE_COMPLETED_WITHOUT_FPKS:
+                        // The panel has put the file's data into the window: it goes to the phone.
                         OperaFormStatus = OSM_OPERA_FORM_STATUS.NOTHING;
                         SetRestorePanelVisible(false);
-                        SetStatusBarStateText("RestoreDone");
-                        UnlockPanels();
+                        bool errorHappened = false;
+                        SaveAllDataAfterRestore(ref errorHappened);
+                        SetStatusBarStateText(errorHappened ? "RestoreError" : "RestoreDone");
                         break;
 
                     case OSM_EVENTREASON.RESTORE_FROM_FILE_ERROR:
+                    case OSM_EVENTREASON.PI_DISCONNECT_PHONE:
                         OperaFormStatus = OSM_OPERA_FORM_STATUS.NOTHING;
                         SetRestorePanelVisible(false);
                         SetStatusBarStateText("RestoreError");
@@ -143,7 +146,6 @@ namespace OperaPhoneManager
                         autoSynchronizationFailed = true;
                         break;
 
-                    case OSM_EVENTREASON.PI_DISCONNECT_PHONE:
                     case OSM_EVENTREASON.EXIT_APPLICATION_WITHOUT_SAVE_CHANGES:
                         // The connection to the phone is gone: the program ends without saving.
                         OperaFormStatus = OSM_OPERA_FORM_STATUS.NOTHING;

@@ -516,7 +516,7 @@ namespace OperaPhoneManager
             try
             {
                 // Read the current culture
-                str = (string)Registry.getValue("Culture", RegistrySection.DORDERIX);
+                str = (string)Registry.getValue("Culture", RegistrySection.DORDERIX) ?? "";
             }
             catch (Exception)
             {
@@ -1063,10 +1063,15 @@ namespace OperaPhoneManager
             // Deletes every file directly in the local working root on exit. Files that are locked
             // (IOException) are left behind. Subfolders are not touched.
             string[] files = Directory.GetFiles(rootDirectory);
-            FileSecurity security = File.GetAccessControl(rootDirectory);
             // Writes back the ACL it just read, so the permissions of the root directory do not
-            // change.
+            // change; skipped where the platform has no access control lists (Mono).
+            try
+            {
+            FileSecurity security = File.GetAccessControl(rootDirectory);
             File.SetAccessControl(rootDirectory, security);
+            }
+            catch (PlatformNotSupportedException)
+            { }
             foreach (string file in files)
             {
                 try
@@ -1471,6 +1476,22 @@ namespace OperaPhoneManager
 
         public void SaveAllDataAfterRestore(ref bool ErrorHappened)
         {
+            try
+            {
+                // Key settings first, then the phone book, as backgroundWorkerSaveAndBackup does.
+                if (StartupSL._ConnectionControllerInstance.GetPhoneFeatureManagerInstance().isFPKEnabled)
+                {
+                    SetRestoreLabel("UploadingKeySettingsAtPhone");
+                    fpksUserControlObj.UpdateFPKSForRestore();
+                }
+                SetRestoreLabel("UpdatingPhonebookAtPhone");
+                phoneBookUserControlObj.UpdatePhoneBook(false);
+            }
+            catch (Exception ex)
+            {
+                ErrorHappened = true;
+                LoggingHandler.ExceptionLog(ex, EXCEPTIONPOLICY.LOG_ONLY);
+            }
         }
 
         /// <summary>

@@ -356,12 +356,17 @@ using Logging;
                 {
                     String[] arrFile = Directory.GetFiles(path);
                     // Reading and writing back the same access control lists leaves permissions as
-                    // they were; an exception from these calls aborts this level and is only
-                    // logged.
+                    // they were; where the platform has no access control lists (Mono) this step
+                    // is skipped.
+                    try
+                    {
                     DirectorySecurity dirSec = Directory.GetAccessControl(path);
                     Directory.SetAccessControl(path, dirSec);
                     FileSecurity ifs = File.GetAccessControl(path);
                     File.SetAccessControl(path, ifs);
+                    }
+                    catch (PlatformNotSupportedException)
+                    { }
 
                     // remove all files in the directory
                     for (int iFile = 0; iFile < arrFile.Length; iFile++)

@@ -218,6 +218,7 @@ namespace PhoneStub
                 case "phone-busy-status": return "false";
                 case "display-contrast": return Section("settings").GetAttribute("contrast");
                 case "display-skin": return Section("settings").GetAttribute("skin");
+                case "default-ringtone": return Section("settings").GetAttribute("ringtone");
                 case "canonicalDialSettings":
                     XmlElement canonical = Section("canonical");
                     StringBuilder sb = new StringBuilder();

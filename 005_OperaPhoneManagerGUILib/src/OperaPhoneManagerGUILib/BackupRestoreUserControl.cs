@@ -288,7 +288,7 @@ namespace OperaPhoneManagerGUILib
 
             try
             {
-                culture = (string)Registry.getValue("Culture", RegistrySection.PHONE_LINK);
+                culture = (string)Registry.getValue("Culture", RegistrySection.PHONE_LINK) ?? "";
             }
             catch (Exception)
             {

@@ -25,6 +25,7 @@ namespace OperaPhoneManagerGUILib
 
         private const string FUNCTION_CAPTION = "Function";
         private const string LABEL_CAPTION = "Label";
+        private const string PARAMETER_CAPTION = "Parameter";
 
         public delegate void FctShiftValueChangedEventHandler(object sender, EventArgs e);
 
@@ -101,6 +102,7 @@ namespace OperaPhoneManagerGUILib
                 grid.Enabled = value;
                 grid.DefaultCellStyle.BackColor = value ? SystemColors.Window : SystemColors.Control;
                 grid.DefaultCellStyle.ForeColor = value ? SystemColors.ControlText : SystemColors.GrayText;
+                grid.Invalidate();
             }
         }
 
@@ -223,6 +225,8 @@ namespace OperaPhoneManagerGUILib
                         {
                             continue;
                         }
+                        string caption = parameter.IsNull("Caption") || parameter.Caption.Length == 0
+                            ? PARAMETER_CAPTION + " " + (int.Parse(parameter.Position) + 1) : parameter.Caption;
                         FPKDataCache.FPKParameterSelListRow[] selList = parameter.GetFPKParameterSelListRows();
                         if (selList.Length > 0)
                         {
@@ -231,11 +235,11 @@ namespace OperaPhoneManagerGUILib
                             {
                                 values.Add(new ListItem(sel.DataValue, sel.DataDisplayValue));
                             }
-                            AddListLine(LineKind.Parameter, column, parameter.Caption, values, CellText(row, column));
+                            AddListLine(LineKind.Parameter, column, caption, values, CellText(row, column));
                         }
                         else
                         {
-                            AddLine(LineKind.Parameter, column, parameter.Caption, CellText(row, column));
+                            AddLine(LineKind.Parameter, column, caption, CellText(row, column));
                         }
                         if (string.Equals(parameter.ReadOnly, "true", StringComparison.OrdinalIgnoreCase))
                         {

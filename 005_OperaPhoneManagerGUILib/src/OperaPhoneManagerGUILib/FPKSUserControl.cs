@@ -1626,7 +1626,7 @@ namespace OperaPhoneManagerGUILib
             // succeed, and the UI culture of the thread is used instead.
             try
             {
-                sValue = (string)OsmRegistry.Registry.getValue("Culture", OsmRegistry.RegistrySection.HKEY_CURRENT_USER);
+                sValue = (string)OsmRegistry.Registry.getValue("Culture", OsmRegistry.RegistrySection.HKEY_CURRENT_USER) ?? "";
             }
             catch (Exception)
             {
@@ -2343,14 +2343,18 @@ namespace OperaPhoneManagerGUILib
                 if (splitContainerFPK.Panel2Collapsed == false)
                 {
                     splitContainerFPK.Panel2Collapsed = true;
+                    // Mono, unlike .NET, lets both panels be collapsed, so the other one is opened here.
+                    splitContainerFPK.Panel1Collapsed = false;
                 }
                 if (splitContainerExt1Root.Panel2Collapsed == false)
                 {
                     splitContainerExt1Root.Panel2Collapsed = true;
+                    splitContainerExt1Root.Panel1Collapsed = false;
                 }
                 if (splitContainerExt2.Panel2Collapsed == false)
                 {
                     splitContainerExt2.Panel2Collapsed = true;
+                    splitContainerExt2.Panel1Collapsed = false;
                 }
             }
             else
@@ -2360,14 +2364,17 @@ namespace OperaPhoneManagerGUILib
                 if (splitContainerFPK.Panel1Collapsed == false)
                 {
                     splitContainerFPK.Panel1Collapsed = true;
+                    splitContainerFPK.Panel2Collapsed = false;
                 }
                 if (splitContainerExt1Root.Panel1Collapsed == false)
                 {
                     splitContainerExt1Root.Panel1Collapsed = true;
+                    splitContainerExt1Root.Panel2Collapsed = false;
                 }
                 if (splitContainerExt2.Panel1Collapsed == false)
                 {
                     splitContainerExt2.Panel1Collapsed = true;
+                    splitContainerExt2.Panel2Collapsed = false;
                 }
             }
         }
@@ -2454,14 +2461,17 @@ namespace OperaPhoneManagerGUILib
                 if (splitContainerFPK.Panel2Collapsed == false)
                 {
                     splitContainerFPK.Panel2Collapsed = true;
+                    splitContainerFPK.Panel1Collapsed = false;
                 }
                 if (splitContainerExt1Root.Panel2Collapsed == false)
                 {
                     splitContainerExt1Root.Panel2Collapsed = true;
+                    splitContainerExt1Root.Panel1Collapsed = false;
                 }
                 if (splitContainerExt2.Panel2Collapsed == false)
                 {
                     splitContainerExt2.Panel2Collapsed = true;
+                    splitContainerExt2.Panel1Collapsed = false;
                 }
             }
             else
@@ -2471,14 +2481,17 @@ namespace OperaPhoneManagerGUILib
                 if (splitContainerFPK.Panel1Collapsed == false)
                 {
                     splitContainerFPK.Panel1Collapsed = true;
+                    splitContainerFPK.Panel2Collapsed = false;
                 }
                 if (splitContainerExt1Root.Panel1Collapsed == false)
                 {
                     splitContainerExt1Root.Panel1Collapsed = true;
+                    splitContainerExt1Root.Panel2Collapsed = false;
                 }
                 if (splitContainerExt2.Panel1Collapsed == false)
                 {
                     splitContainerExt2.Panel1Collapsed = true;
+                    splitContainerExt2.Panel2Collapsed = false;
                 }
             }
         }
@@ -2493,14 +2506,17 @@ namespace OperaPhoneManagerGUILib
             if (splitContainerFPK.Panel1Collapsed == false)
             {
                 splitContainerFPK.Panel1Collapsed = true;
+                splitContainerFPK.Panel2Collapsed = false;
             }
             if (splitContainerExt1Root.Panel1Collapsed == false)
             {
                 splitContainerExt1Root.Panel1Collapsed = true;
+                splitContainerExt1Root.Panel2Collapsed = false;
             }
             if (splitContainerExt2.Panel1Collapsed == false)
             {
                 splitContainerExt2.Panel1Collapsed = true;
+                splitContainerExt2.Panel2Collapsed = false;
             }
         }
 
@@ -2688,8 +2704,11 @@ namespace OperaPhoneManagerGUILib
                 toolStripButtonShiftFPK.Text = resources.GetString("label_sh_fpks.Text");
                 fpksShifted = false;
                 splitContainerFPK.Panel2Collapsed = true;
+                splitContainerFPK.Panel1Collapsed = false;
                 splitContainerExt1Root.Panel2Collapsed = true;
+                splitContainerExt1Root.Panel1Collapsed = false;
                 splitContainerExt2.Panel2Collapsed = true;
+                splitContainerExt2.Panel1Collapsed = false;
             }
         }
 

@@ -108,9 +108,23 @@ namespace OperaPhoneManagerGUILib
             {
                 return false;
             }
-            return fac.GetPhoneBookMaintenanceTable().GetChanges() != null ||
-                   fac.GetGroupTable().GetChanges() != null ||
-                   fac.GetImagesTable().GetChanges() != null;
+            if (fac.GetPhoneBookMaintenanceTable().GetChanges() != null || fac.GetGroupTable().GetChanges() != null)
+            {
+                return true;
+            }
+            // The "not assigned" image row (empty id) that every load adds is no change of the user's.
+            DataTable images = fac.GetImagesTable().GetChanges();
+            if (images != null)
+            {
+                foreach (DataRow row in images.Rows)
+                {
+                    if (row.RowState == DataRowState.Deleted || row["Id"].ToString().Length > 0)
+                    {
+                        return true;
+                    }
+                }
+            }
+            return false;
         }
 
         /// <summary>
@@ -434,6 +448,27 @@ namespace OperaPhoneManagerGUILib
         {
             Logging.LoggingHandler.Log("PhoneBookUserControl data error: " + e.Exception.Message, LOGCATEGORY.GUI, LoggingHandler.NOORT, LOGSEVERITY.DEBUG);
             e.ThrowException = false;
+        }
+
+        /// <summary>
+        /// A new entry starts without default dial and in the not-assigned group (the one with
+        /// unique id "0", as entries read from a file), so that it refers to rows that exist.
+        /// </summary>
+        private void phoneBookMaintenanceTableBindingSource_ListChanged(object sender, ListChangedEventArgs e)
+        {
+            if (e.ListChangedType != ListChangedType.ItemAdded || e.NewIndex < 0 || e.NewIndex >= phoneBookMaintenanceTableBindingSource.Count)
+            {
+                return;
+            }
+            DataRowView row = phoneBookMaintenanceTableBindingSource[e.NewIndex] as DataRowView;
+            if (row == null || !row.IsNew)
+            {
+                return;
+            }
+            GroupTableRow group = DataCacheFactory.GetDataCacheFactory().GetRowFromGroupTableWithUniqueId("0");
+            row["DefDialImageId"] = DefImageType.DF.ToString();
+            row["GroupId"] = group == null ? (object)DBNull.Value : group.Id;
+            row["ImageId"] = DBNull.Value;
         }
 
         private void dataGridViewDatas_CellEndEdit(object sender, DataGridViewCellEventArgs e)

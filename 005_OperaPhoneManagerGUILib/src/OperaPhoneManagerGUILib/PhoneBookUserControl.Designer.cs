@@ -315,6 +315,7 @@ namespace OperaPhoneManagerGUILib
                 this.groupIdDataGridViewTextBoxColumn,
                 this.imageIdDataGridViewComboBoxColumn});
             this.dataGridViewDatas.DataSource = this.phoneBookMaintenanceTableBindingSource;
+            this.phoneBookMaintenanceTableBindingSource.ListChanged += new ListChangedEventHandler(this.phoneBookMaintenanceTableBindingSource_ListChanged);
             this.dataGridViewDatas.KeyDown += new KeyEventHandler(this.dataGridViewDatas_KeyDown);
             this.dataGridViewDatas.MouseEnter += new EventHandler(this.dataGridViewDatas_MouseEnter);
             this.dataGridViewDatas.CellEndEdit += new DataGridViewCellEventHandler(this.dataGridViewDatas_CellEndEdit);

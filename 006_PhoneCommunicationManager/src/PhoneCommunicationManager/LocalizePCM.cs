@@ -47,7 +47,7 @@ namespace PhoneCommunicationManager
             {
                 // A missing value is handled only if getValue throws; a null result would make the
                 // Length check below throw.
-                sCulture = (string)OsmRegistry.Registry.getValue("Culture", OsmRegistry.RegistrySection.LocalMachine);
+                sCulture = (string)OsmRegistry.Registry.getValue("Culture", OsmRegistry.RegistrySection.LocalMachine) ?? "";
             }
             catch (Exception)
             {
