@@ -1,0 +1,268 @@
+using System;
+using System.Data;
+using System.Drawing;
+using System.Drawing.Printing;
+using System.IO;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using OperaPhoneManager;
+using OperaPhoneManagerGUILib;
+using PhoneCommunicationManager;
+using SolbeTix;
+using Xunit;
+
+/// <summary>
+/// The main window as the program starts it (on a UI thread of its own, over the service and the
+/// phone stand-in of LayerFixture), with its phone book panel loaded from the phone.
+/// </summary>
+public class PhoneBookWindowFixture : IDisposable
+{
+    public readonly LayerFixture Layer;
+    public OperaForm Form;
+    public PhoneBookUserControl Panel;
+    private readonly Thread ui;
+
+    public PhoneBookWindowFixture()
+    {
+        Layer = new LayerFixture();
+        if (!Layer.Started)
+            throw new InvalidOperationException("service layer did not start: " + StartupSL.GetLastErrorMessage());
+        using (ManualResetEvent shown = new ManualResetEvent(false))
+        {
+            ui = new Thread(delegate ()
+            {
+                Form = new OperaForm();
+                Form.Shown += delegate { shown.Set(); };
+                Application.Run(Form);
+            });
+            ui.SetApartmentState(ApartmentState.STA);
+            ui.Start();
+            Assert.True(shown.WaitOne(60000), "window not shown");
+        }
+        Panel = (PhoneBookUserControl)Field(Form, "phoneBookUserControlObj");
+        // The panel loads the phone book when it is shown.
+        Wait(delegate { return Call(delegate { return Bindings.Count > 0; }); });
+    }
+
+    public BindingSource Bindings
+    {
+        get { return (BindingSource)Field(Panel, "phoneBookMaintenanceTableBindingSource"); }
+    }
+
+    public static object Field(object o, string name)
+    {
+        return o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(o);
+    }
+
+    public T Call<T>(Func<T> f)
+    {
+        return (T)Form.Invoke(f);
+    }
+
+    public void Do(Action a)
+    {
+        Form.Invoke(a);
+    }
+
+    public static void Wait(Func<bool> condition)
+    {
+        DateTime end = DateTime.Now.AddSeconds(60);
+        while (!condition())
+        {
+            Assert.True(DateTime.Now < end, "timed out");
+            Thread.Sleep(100);
+        }
+    }
+
+    /// <summary>
+    /// Runs start on the UI thread and waits for the panel to raise reason.
+    /// </summary>
+    public void RunAndWaitFor(OSM_EVENTREASON reason, Action start)
+    {
+        using (ManualResetEvent raised = new ManualResetEvent(false))
+        {
+            string seen = "";
+            DordeRixManagerEventArg.DordeRixManagerEventArg_EventHandler handler =
+                delegate (object sender, ref DordeRixManagerEventArg e) { seen += e.EventReason + " "; if (e.EventReason == reason) raised.Set(); };
+            Panel.DordeRixEvent += handler;
+            try
+            {
+                Do(start);
+                Assert.True(raised.WaitOne(60000), "no " + reason + ", only: " + seen);
+            }
+            finally
+            {
+                Panel.DordeRixEvent -= handler;
+            }
+        }
+    }
+
+    public DataRowView Row(string lastName)
+    {
+        foreach (DataRowView row in Bindings)
+            if ((string)row["LastName"] == lastName)
+                return row;
+        return null;
+    }
+
+    public void Dispose()
+    {
+        if (Form != null)
+            Form.Invoke(new MethodInvoker(Application.ExitThread));
+        ui.Join(10000);
+        Layer.Dispose();
+    }
+}
+
+public class PhoneBookPanelTests : IClassFixture<PhoneBookWindowFixture>
+{
+    private readonly PhoneBookWindowFixture w;
+
+    public PhoneBookPanelTests(PhoneBookWindowFixture fixture)
+    {
+        w = fixture;
+    }
+
+    [Fact]
+    public void EntriesEditedInTheGridAreSentToThePhoneAndReadBack()
+    {
+        w.Do(delegate
+        {
+            Assert.NotNull(w.Row("Miller"));
+            DataRowView added = (DataRowView)w.Bindings.AddNew();
+            added["LastName"] = "Newman";
+            added["FirstName"] = "Nora";
+            added["Business1"] = "3004";
+            added["DefDialImageId"] = "B1";
+            added.EndEdit();
+            w.Row("Smith")["Business1"] = "3999";
+            w.Bindings.EndEdit();
+            w.Bindings.Remove(w.Row("Miller"));
+            Assert.Single(DataCacheFactory.GetDataCacheFactory().GetPhoneBookMaintenanceTable().GetChanges(DataRowState.Added).Rows);
+        });
+        w.RunAndWaitFor(OSM_EVENTREASON.UPDATE_COMPLETED,
+            delegate { ((ToolStripButton)PhoneBookWindowFixture.Field(w.Panel, "toolStripSendButton")).PerformClick(); });
+
+        string phone = w.Layer.PhoneState();
+        Assert.Contains("Newman", phone);
+        Assert.Contains("3999", phone);
+        Assert.DoesNotContain("Miller", phone);
+
+        // What the phone answered to the save is in the grid: the new entry has the phone's ID.
+        w.Do(delegate
+        {
+            Assert.Null(w.Row("Miller"));
+            Assert.Equal("3999", w.Row("Smith")["Business1"]);
+            Assert.NotEqual("", w.Row("Newman")["Id"]);
+            Assert.Null(DataCacheFactory.GetDataCacheFactory().GetPhoneBookMaintenanceTable().GetChanges());
+        });
+    }
+
+    [Fact]
+    public void ExportedCsvFileImportsAgain()
+    {
+        string file = Path.Combine(Path.GetTempPath(), "phonebook_" + Guid.NewGuid().ToString("N") + ".csv");
+        try
+        {
+            int count = w.Call(delegate { return w.Bindings.Count; });
+            w.RunAndWaitFor(OSM_EVENTREASON.CSVEXPORT_COMPLETED, delegate { w.Panel.ExportCsvFile(file); });
+            string[] lines = File.ReadAllLines(file, System.Text.Encoding.Default);
+            Assert.Equal(count + 1, lines.Length);
+            Assert.Contains(lines, l => l.Contains("Smith"));
+
+            w.RunAndWaitFor(OSM_EVENTREASON.CSVIMPORT_COMPLETED, delegate { w.Panel.ImportCsvFile(file); });
+            w.Do(delegate
+            {
+                Assert.Equal(2 * count, w.Bindings.Count);
+                DataTable added = DataCacheFactory.GetDataCacheFactory().GetPhoneBookMaintenanceTable().GetChanges(DataRowState.Added);
+                Assert.Equal(count, added.Rows.Count);
+                DataCacheFactory.GetDataCacheFactory().GetPhoneBookMaintenanceTable().RejectChanges();
+            });
+        }
+        finally
+        {
+            File.Delete(file);
+        }
+    }
+
+    /// <summary>
+    /// A file that is no CSV file (its first line has no separator) is refused: nothing is added.
+    /// </summary>
+    [Fact]
+    public void ImportOfAFileWithoutSeparatorAddsNothing()
+    {
+        string file = Path.Combine(Path.GetTempPath(), "notes_" + Guid.NewGuid().ToString("N") + ".txt");
+        File.WriteAllText(file, "just some notes\nSmith Bob 3003\n");
+        try
+        {
+            int count = w.Call(delegate { return w.Bindings.Count; });
+            w.RunAndWaitFor(OSM_EVENTREASON.CSVIMPORT_COMPLETED, delegate { w.Panel.ImportCsvFile(file); });
+            w.Do(delegate
+            {
+                Assert.Equal(count, w.Bindings.Count);
+                Assert.Null(DataCacheFactory.GetDataCacheFactory().GetPhoneBookMaintenanceTable().GetChanges());
+            });
+        }
+        finally
+        {
+            File.Delete(file);
+        }
+    }
+
+    /// <summary>
+    /// The window's print handlers draw the phone book on a page that is saved as an image file
+    /// (no printer is needed).
+    /// </summary>
+    [Fact]
+    public void PhoneBookPrintsToAFile()
+    {
+        string file = Path.Combine(Path.GetTempPath(), "phonebook_" + Guid.NewGuid().ToString("N") + ".png");
+        try
+        {
+            bool more = true;
+            using (Bitmap page = new Bitmap(850, 1100))
+            {
+                w.Do(delegate
+                {
+                    object document = PhoneBookWindowFixture.Field(w.Form, "printDocument");
+                    using (Graphics g = Graphics.FromImage(page))
+                    {
+                        g.Clear(Color.White);
+                        PrintPageEventArgs args = new PrintPageEventArgs(g, new Rectangle(50, 50, 750, 1000), new Rectangle(0, 0, 850, 1100), null);
+                        Handler("printDocument_BeginPrint").Invoke(w.Form, new object[] { document, new PrintEventArgs() });
+                        Handler("printDocument_PrintPage").Invoke(w.Form, new object[] { document, args });
+                        more = args.HasMorePages;
+                    }
+                });
+                page.Save(file, System.Drawing.Imaging.ImageFormat.Png);
+            }
+            Assert.False(more);
+            using (Bitmap page = new Bitmap(file))
+            {
+                // Ink on the lines of the header and the entries, none below them.
+                Assert.True(DarkPixels(page, 50, 120) > 50, "nothing printed");
+                Assert.Equal(0, DarkPixels(page, 400, 1100));
+            }
+        }
+        finally
+        {
+            File.Delete(file);
+        }
+    }
+
+    private static MethodInfo Handler(string name)
+    {
+        return typeof(OperaForm).GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic);
+    }
+
+    private static int DarkPixels(Bitmap page, int top, int bottom)
+    {
+        int dark = 0;
+        for (int y = top; y < bottom; y++)
+            for (int x = 0; x < page.Width; x++)
+                if (page.GetPixel(x, y).GetBrightness() < 0.5f)
+                    dark++;
+        return dark;
+    }
+}
