@@ -37,6 +37,8 @@ public class WindowFixture : IDisposable
         Registry.setDwordValue("PhonePort", port, RegistrySection.OSM_COMMUNICATION);
         Registry.setDwordValue("PhoneHttpPort", httpPort, RegistrySection.OSM_COMMUNICATION);
         Registry.setValue("Culture", "en-GB", RegistrySection.DORDERIX);
+        // The Outlook stand-in keeps its contacts in a fresh folder of this run.
+        Environment.SetEnvironmentVariable("OUTLOOK_STANDIN_DIR", Path.Combine(PhoneFolder, "outlook"));
         Start(Path.Combine(root, "stubs", "Phone"), "PhoneStub.exe", "--port " + port + " --http-port " + httpPort + " --capacity 4194304 --data \"" + PhoneFolder + "\"", "listening");
         Start(Path.Combine(root, "003_DordeRixConnectionService"), "DordeRixConnectionService.exe", "", " running");
 

@@ -887,11 +887,20 @@ namespace OperaPhoneManagerGUILib
             e.Result = e.Argument;
             DataCacheFactory fac = DataCacheFactory.GetDataCacheFactory();
             ArrayList pairs = new ArrayList();
+            // The phone keeps the hash of the contact's EntryID as ExternalID: the mail cache
+            // gives the EntryID back.
+            Hashtable entryIds = new Hashtable();
+            for (pOutlookSynch.CacheReset(); pOutlookSynch.CacheMoveNext(); )
+            {
+                MailSynch.MailCacheEntry mce = (MailSynch.MailCacheEntry)pOutlookSynch.CacheCurrent;
+                if (!String.IsNullOrEmpty(mce.keyEntryIdHash))
+                    entryIds[mce.keyEntryIdHash] = mce.EntryId;
+            }
             foreach (PhoneBookMaintenanceTableRow row in fac.GetPhoneBookMaintenanceTable().Rows)
             {
                 if (row.RowState != DataRowState.Deleted && !String.IsNullOrEmpty(row.ExternalID) && !String.IsNullOrEmpty(row.Id))
                 {
-                    pairs.Add(new string[] { row.ExternalID, row.Id });
+                    pairs.Add(new string[] { (string)entryIds[row.ExternalID] ?? row.ExternalID, row.Id });
                 }
             }
             if (pairs.Count == 0)
