@@ -91,7 +91,7 @@ public class LayerFixture : IDisposable
             + "<JobFunction/><VoiceDial>false</VoiceDial><Picture/><ExternalID/></Entry>";
     }
 
-    private static Process StartMono(string projectFolder, string exe, string arguments, ManualResetEvent running)
+    internal static Process StartMono(string projectFolder, string exe, string arguments, ManualResetEvent running)
     {
         string path = Directory.GetFiles(Path.Combine(projectFolder, "bin"), exe, SearchOption.AllDirectories)[0];
         ProcessStartInfo start = new ProcessStartInfo("mono", "\"" + path + "\" " + arguments);
@@ -119,7 +119,7 @@ public class LayerFixture : IDisposable
         return process;
     }
 
-    private static void Stop(Process process)
+    internal static void Stop(Process process)
     {
         if (process == null)
             return;
@@ -134,7 +134,7 @@ public class LayerFixture : IDisposable
         }
     }
 
-    private static int FreePort()
+    internal static int FreePort()
     {
         TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
         listener.Start();
@@ -143,7 +143,7 @@ public class LayerFixture : IDisposable
         return port;
     }
 
-    private static void WaitForPort(int port)
+    internal static void WaitForPort(int port)
     {
         for (int i = 0; i < 100; i++)
         {
@@ -162,7 +162,7 @@ public class LayerFixture : IDisposable
         }
     }
 
-    private static string RepositoryRoot()
+    internal static string RepositoryRoot()
     {
         string dir = AppDomain.CurrentDomain.BaseDirectory;
         while (!File.Exists(Path.Combine(dir, "Directory.Build.props")))

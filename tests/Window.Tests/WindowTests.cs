@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
@@ -13,8 +11,6 @@ using PhoneCommunicationManager;
 using Xunit;
 using Xunit.Abstractions;
 using Xunit.Sdk;
-
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
 /// Starts the phone stand-in and the service, then OperaPhoneManager.exe's own Main on a UI
@@ -29,18 +25,21 @@ public class WindowFixture : IDisposable
 
     public WindowFixture()
     {
-        string root = AppDomain.CurrentDomain.BaseDirectory;
-        while (!File.Exists(Path.Combine(root, "Directory.Build.props")))
-            root = Path.GetDirectoryName(root.TrimEnd(Path.DirectorySeparatorChar));
-        int port = FreePort(), httpPort = FreePort();
+        string root = LayerFixture.RepositoryRoot();
+        int port = LayerFixture.FreePort(), httpPort = LayerFixture.FreePort();
         Registry.setValue("PhoneAddress", "127.0.0.1", RegistrySection.OSM_COMMUNICATION);
         Registry.setDwordValue("PhonePort", port, RegistrySection.OSM_COMMUNICATION);
         Registry.setDwordValue("PhoneHttpPort", httpPort, RegistrySection.OSM_COMMUNICATION);
         Registry.setValue("Culture", "en-GB", RegistrySection.DORDERIX);
         // The Outlook stand-in keeps its contacts in a fresh folder of this run.
         Environment.SetEnvironmentVariable("OUTLOOK_STANDIN_DIR", Path.Combine(PhoneFolder, "outlook"));
-        Start(Path.Combine(root, "stubs", "Phone"), "PhoneStub.exe", "--port " + port + " --http-port " + httpPort + " --capacity 4194304 --data \"" + PhoneFolder + "\"", "listening");
-        Start(Path.Combine(root, "003_DordeRixConnectionService"), "DordeRixConnectionService.exe", "", " running");
+        processes.Add(LayerFixture.StartMono(Path.Combine(root, "stubs", "Phone"), "PhoneStub.exe", "--port " + port + " --http-port " + httpPort + " --capacity 4194304 --data \"" + PhoneFolder + "\"", null));
+        LayerFixture.WaitForPort(port);
+        using (ManualResetEvent running = new ManualResetEvent(false))
+        {
+            processes.Add(LayerFixture.StartMono(Path.Combine(root, "003_DordeRixConnectionService"), "DordeRixConnectionService.exe", "", running));
+            running.WaitOne(30000);
+        }
 
         MethodInfo main = typeof(OperaPhoneManager.OperaForm).Assembly.EntryPoint;
         UiThread = new Thread(() => main.Invoke(null, main.GetParameters().Length == 0 ? null : new object[] { new string[0] }));
@@ -81,39 +80,8 @@ public class WindowFixture : IDisposable
             Window.BeginInvoke(new MethodInvoker(Application.Exit));
         UiThread.Join(10000);
         foreach (Process p in processes)
-        {
-            try { if (!p.HasExited) p.Kill(); } catch (InvalidOperationException) { }
-        }
+            LayerFixture.Stop(p);
         try { Directory.Delete(PhoneFolder, true); } catch (IOException) { }
-    }
-
-    private void Start(string projectFolder, string exe, string arguments, string readyText)
-    {
-        string path = Directory.GetFiles(Path.Combine(projectFolder, "bin"), exe, SearchOption.AllDirectories)[0];
-        ProcessStartInfo start = new ProcessStartInfo("mono", "\"" + path + "\" " + arguments);
-        start.UseShellExecute = false;
-        start.RedirectStandardOutput = true;
-        start.RedirectStandardError = true;
-        start.WorkingDirectory = Path.GetDirectoryName(path);
-        start.EnvironmentVariables["MONO_IOMAP"] = "all";
-        ManualResetEvent ready = new ManualResetEvent(false);
-        Process process = Process.Start(start);
-        DataReceivedEventHandler output = (s, e) => { if (e.Data != null && e.Data.Contains(readyText)) ready.Set(); };
-        process.OutputDataReceived += output;
-        process.ErrorDataReceived += output;
-        process.BeginOutputReadLine();
-        process.BeginErrorReadLine();
-        processes.Add(process);
-        ready.WaitOne(30000);
-    }
-
-    private static int FreePort()
-    {
-        TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-        listener.Stop();
-        return port;
     }
 }
 
