@@ -6,8 +6,11 @@ using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
+using System.Xml.Linq;
+using OperaPhoneManagerGUILib;
 using OsmRegistry;
 using PhoneCommunicationManager;
+using SolbeTix;
 using Xunit;
 using Xunit.Abstractions;
 using Xunit.Sdk;
@@ -33,6 +36,8 @@ public class WindowFixture : IDisposable
         Registry.setValue("Culture", "en-GB", RegistrySection.DORDERIX);
         // The Outlook stand-in keeps its contacts in a fresh folder of this run.
         Environment.SetEnvironmentVariable("OUTLOOK_STANDIN_DIR", Path.Combine(PhoneFolder, "outlook"));
+        // No sync direction left over from an earlier run (the sync tests choose one).
+        Registry.setDwordValue("Last synchronize", 0, RegistrySection.PhoneBookMaintenance);
         processes.Add(LayerFixture.StartMono(Path.Combine(root, "stubs", "Phone"), "PhoneStub.exe", "--port " + port + " --http-port " + httpPort + " --capacity 4194304 --data \"" + PhoneFolder + "\"", null));
         LayerFixture.WaitForPort(port);
         using (ManualResetEvent running = new ManualResetEvent(false))
@@ -41,8 +46,9 @@ public class WindowFixture : IDisposable
             running.WaitOne(30000);
         }
 
-        MethodInfo main = typeof(OperaPhoneManager.OperaForm).Assembly.EntryPoint;
-        UiThread = new Thread(() => main.Invoke(null, main.GetParameters().Length == 0 ? null : new object[] { new string[0] }));
+        // Run as the entry assembly: the layer signs messages with a certificate the exe carries.
+        string exe = typeof(OperaPhoneManager.OperaForm).Assembly.FullName;
+        UiThread = new Thread(() => AppDomain.CurrentDomain.ExecuteAssemblyByName(exe));
         UiThread.SetApartmentState(ApartmentState.STA);
         UiThread.IsBackground = true;
         UiThread.Start();
@@ -189,6 +195,159 @@ public class WindowTests : IClassFixture<WindowFixture>
             if (busy.FILLDATA) return true;
         }
         return !OperaPhoneManagerGUILib.LoadDataSynchronization.IsLoadAllDataFinished();
+    }
+
+    // Outlook sync (job W5) through the phone book panel's synchronise split button.
+
+    private string OutlookContacts
+    {
+        get { return Path.Combine(app.PhoneFolder, "outlook", "Contacts"); }
+    }
+
+    private void PutContact(string entryId, params object[] content)
+    {
+        Directory.CreateDirectory(OutlookContacts);
+        new XElement("ContactItem", content).Save(Path.Combine(OutlookContacts, entryId + ".xml"));
+    }
+
+    private XElement Contact(string lastName)
+    {
+        return Directory.GetFiles(OutlookContacts, "*.xml").Select(XElement.Load).SingleOrDefault(c => (string)c.Element("LastName") == lastName);
+    }
+
+    // The phone book entries the phone stand-in has stored.
+    private XElement PhoneEntry(string surname)
+    {
+        XElement state = WindowFixture.WaitFor(() => XElement.Load(Path.Combine(app.PhoneFolder, "data", "phone.xml")), 10);
+        return state.Descendants("phonebook").Elements("Entry").SingleOrDefault(e => (string)e.Element("Surname") == surname);
+    }
+
+    private PhoneBookUserControl PhoneBook
+    {
+        get { return WindowFixture.Field<PhoneBookUserControl>(app.Window, "phoneBookUserControlObj"); }
+    }
+
+    // Clicks a drop-down item of the synchronise split button (or the button itself when item is
+    // null) when the panel is idle, and waits for the panel to raise until.
+    private void Synchronise(string item, OSM_EVENTREASON until)
+    {
+        ToolStripSplitButton button = WindowFixture.Field<ToolStripSplitButton>(PhoneBook, "toolStripSplitButtonSynchronize");
+        Assert.NotNull(WindowFixture.WaitFor(() => (bool)app.OnUi(() => button.Enabled) && !StillLoading() ? "" : null, 60));
+        using (ManualResetEvent raised = new ManualResetEvent(false))
+        {
+            string seen = "";
+            DordeRixManagerEventArg.DordeRixManagerEventArg_EventHandler handler =
+                delegate (object sender, ref DordeRixManagerEventArg e) { seen += e.EventReason + " "; if (e.EventReason == until) raised.Set(); };
+            PhoneBook.DordeRixEvent += handler;
+            try
+            {
+                app.OnUi(() =>
+                {
+                    if (item == null) button.PerformButtonClick();
+                    else button.DropDownItems[item].PerformClick();
+                    return null;
+                });
+                Assert.True(raised.WaitOne(60000), "no " + until + ", only: " + seen);
+            }
+            finally
+            {
+                PhoneBook.DordeRixEvent -= handler;
+            }
+        }
+    }
+
+    private void EditPhoneBookRow(string lastName, string column, string value)
+    {
+        app.OnUi(() =>
+        {
+            BindingSource rows = WindowFixture.Field<BindingSource>(PhoneBook, "phoneBookMaintenanceTableBindingSource");
+            System.Data.DataRowView row = rows.Cast<System.Data.DataRowView>().Single(r => (string)r["LastName"] == lastName);
+            row[column] = value;
+            row.EndEdit();
+            rows.EndEdit();
+            return null;
+        });
+    }
+
+    [Fact]
+    public void F_OutlookToPhoneBringsTwoContactsToThePhone()
+    {
+        PutContact("alpha", new XElement("LastName", "Alpha"), new XElement("FirstName", "Ada"), new XElement("BusinessTelephoneNumber", "3001"));
+        PutContact("beta", new XElement("LastName", "Beta"), new XElement("FirstName", "Bob"), new XElement("MobileTelephoneNumber", "3002"),
+            new XElement("CompanyName", "ACME"));
+        // Outlook to phone ends with the phone book saved to the phone.
+        Synchronise("toolStripMenuItemSynchO2P", OSM_EVENTREASON.UPDATE_COMPLETED);
+        XElement alpha = PhoneEntry("Alpha"), beta = PhoneEntry("Beta");
+        Assert.Equal("Ada", (string)alpha.Element("Firstname"));
+        Assert.Equal("3001", (string)alpha.Element("Office"));
+        Assert.Equal("3002", (string)beta.Element("Mobile"));
+        Assert.Equal("ACME", (string)beta.Element("Company"));
+        // The contacts get the IDs the phone gave their entries.
+        Assert.Equal((string)alpha.Element("UniqueID"),
+            Contact("Alpha").Elements("UserProperty").Single(p => (string)p.Attribute("Name") == "UniqueId").Value);
+    }
+
+    [Fact]
+    public void G_PhoneToOutlookBringsANewPhoneEntryToOutlook()
+    {
+        app.OnUi(() =>
+        {
+            System.Data.DataTable table = DataCacheFactory.GetDataCacheFactory().GetPhoneBookMaintenanceTable();
+            System.Data.DataRow added = table.NewRow();
+            added["LastName"] = "Gamma";
+            added["FirstName"] = "Gil";
+            added["Business1"] = "3004";
+            added["DefDialImageId"] = "B1";
+            table.Rows.Add(added);
+            return null;
+        });
+        // Phone to Outlook saves the phone book to the phone first, then writes Outlook.
+        Synchronise("toolStripMenuItemSynchP2O", OSM_EVENTREASON.SYNC_COMPLETED);
+        XElement gamma = Contact("Gamma");
+        Assert.NotNull(gamma);
+        Assert.Equal("Gil", (string)gamma.Element("FirstName"));
+        Assert.Equal("3004", (string)gamma.Element("BusinessTelephoneNumber"));
+        Assert.Equal(MailSynch.CommonMailSynch.SIEMENS_PHONE_BOOK_ENTRY, (string)gamma.Element("Categories"));
+        Assert.NotNull(PhoneEntry("Gamma"));
+        // The contacts that are on the phone stay in Outlook.
+        Assert.NotNull(Contact("Alpha"));
+        Assert.NotNull(Contact("Beta"));
+    }
+
+    [Fact]
+    public void H_ContactChangedOnBothSidesTakesOutlooksValueWhenSyncingToThePhone()
+    {
+        // Alpha's business number is changed in Outlook and (not yet saved) on the phone book.
+        string file = Directory.GetFiles(OutlookContacts, "*.xml").Single(f => (string)XElement.Load(f).Element("LastName") == "Alpha");
+        XElement alpha = XElement.Load(file);
+        alpha.Element("BusinessTelephoneNumber").Value = "3111";
+        alpha.Save(file);
+        EditPhoneBookRow("Alpha", "Business1", "3222");
+        // Outlook to phone finds the entry by its unique ID (EQUID_EQKEY) and overwrites the
+        // phone's row with the Outlook contact: Outlook wins.
+        Synchronise("toolStripMenuItemSynchO2P", OSM_EVENTREASON.UPDATE_COMPLETED);
+        Assert.Equal("3111", (string)PhoneEntry("Alpha").Element("Office"));
+        Assert.Equal("3111", (string)Contact("Alpha").Element("BusinessTelephoneNumber"));
+        // Gamma, which came from the phone, is in Outlook and so stays on the phone.
+        Assert.NotNull(PhoneEntry("Gamma"));
+    }
+
+    [Fact]
+    public void I_ContactOfAnotherCategoryIsLeftAloneBothWays()
+    {
+        PutContact("poe", new XElement("LastName", "Poe"), new XElement("FirstName", "Pat"),
+            new XElement("BusinessTelephoneNumber", "3005"), new XElement("Categories", "Family"));
+        string before = File.ReadAllText(Path.Combine(OutlookContacts, "poe.xml"));
+        // The split button repeats the last direction chosen (Outlook to phone).
+        Synchronise(null, OSM_EVENTREASON.UPDATE_COMPLETED);
+        Assert.Null(PhoneEntry("Poe"));
+        Assert.NotNull(PhoneEntry("Alpha"));
+        // Phone to Outlook removes the phone book contacts that are not on the phone, but not this one.
+        Synchronise("toolStripMenuItemSynchP2O", OSM_EVENTREASON.SYNC_COMPLETED);
+        Assert.Equal(before, File.ReadAllText(Path.Combine(OutlookContacts, "poe.xml")));
+        Assert.NotNull(Contact("Gamma"));
+        System.Data.DataTable changes = (System.Data.DataTable)app.OnUi(() => DataCacheFactory.GetDataCacheFactory().GetPhoneBookMaintenanceTable().GetChanges());
+        Assert.True(changes == null, changes == null ? "" : string.Join("; ", changes.Rows.Cast<System.Data.DataRow>().Select(r => r.RowState + " " + (r.RowState == System.Data.DataRowState.Deleted ? "" : r["LastName"] + "/" + r["Id"]))));
     }
 
     [Fact]
