@@ -73,6 +73,13 @@ namespace OperaPhoneManager
                         OperaFormStatus = OSM_OPERA_FORM_STATUS.NOTHING;
                         SetRestorePanelVisible(false);
                         bool errorHappened = false;
+                        // A backup with key settings replaces the phone's keys: they are cleared first.
+                        if (e.EventReason == OSM_EVENTREASON.RESTORE_FROM_FILE_COMPLETED &&
+                            StartupSL._ConnectionControllerInstance.GetPhoneFeatureManagerInstance().isFPKEnabled)
+                        {
+                            SetRestoreLabel("DeletingKeySettingsAtPhone");
+                            errorHappened = !StartupSL._FPKSConsistencyChecker.DeleteAllFPKSFromPhone(null, null);
+                        }
                         SaveAllDataAfterRestore(ref errorHappened);
                         SetStatusBarStateText(errorHappened ? "RestoreError" : "RestoreDone");
                         break;
