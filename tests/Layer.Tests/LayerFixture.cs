@@ -165,7 +165,7 @@ public class LayerFixture : IDisposable
     internal static string RepositoryRoot()
     {
         string dir = AppDomain.CurrentDomain.BaseDirectory;
-        while (!File.Exists(Path.Combine(dir, "Directory.Build.props")))
+        while (!File.Exists(Path.Combine(dir, "OperaPhoneManager.sln")))
             dir = Path.GetDirectoryName(dir.TrimEnd(Path.DirectorySeparatorChar));
         return dir;
     }
