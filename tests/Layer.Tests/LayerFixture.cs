@@ -28,6 +28,9 @@ public class LayerFixture : IDisposable
 
     public bool Started { get; private set; }
 
+    /// <summary>The stand-in's data folder.</summary>
+    public string PhoneFolder { get { return folder; } }
+
     public LayerFixture()
     {
         string root = RepositoryRoot();

@@ -3,6 +3,7 @@ using System.Data;
 using System.Drawing;
 using System.Drawing.Printing;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
@@ -124,36 +125,102 @@ public class PhoneBookPanelTests : IClassFixture<PhoneBookWindowFixture>
         w = fixture;
     }
 
-    [Fact]
-    public void EntriesEditedInTheGridAreSentToThePhoneAndReadBack()
+    /// <summary>
+    /// Cells are typed the way the grid takes them from the keyboard: the cell becomes current,
+    /// its editing control gets the text, and moving to another cell ends the edit.
+    /// </summary>
+    private void Type(string grid, int row, string column, string text)
     {
+        DataGridView g = (DataGridView)PhoneBookWindowFixture.Field(w.Panel, grid);
+        w.Do(delegate { g.CurrentCell = g[column, row < 0 ? g.NewRowIndex : row]; });
         w.Do(delegate
         {
-            Assert.NotNull(w.Row("Miller"));
-            DataRowView added = (DataRowView)w.Bindings.AddNew();
-            added["LastName"] = "Newman";
-            added["FirstName"] = "Nora";
-            added["Business1"] = "3004";
-            added["DefDialImageId"] = "B1";
-            added.EndEdit();
-            w.Row("Smith")["Business1"] = "3999";
-            w.Bindings.EndEdit();
+            Assert.True(g.BeginEdit(true));
+            g.EditingControl.Text = text;
+        });
+    }
+
+    private void Click(string grid, int row, string column)
+    {
+        DataGridView g = (DataGridView)PhoneBookWindowFixture.Field(w.Panel, grid);
+        w.Do(delegate { g.CurrentCell = g[column, row < 0 ? g.NewRowIndex : row]; });
+    }
+
+    /// <summary>The entry being typed in: the row above the new row.</summary>
+    private int NewEntry(string grid)
+    {
+        DataGridView g = (DataGridView)PhoneBookWindowFixture.Field(w.Panel, grid);
+        return w.Call(delegate { return g.NewRowIndex - 1; });
+    }
+
+    private int GridRow(string lastName)
+    {
+        DataGridView g = (DataGridView)PhoneBookWindowFixture.Field(w.Panel, "dataGridViewDatas");
+        return w.Call(delegate
+        {
+            foreach (DataGridViewRow row in g.Rows)
+                if (!row.IsNewRow && lastName.Equals(row.Cells["LastName"].FormattedValue))
+                    return row.Index;
+            return -1;
+        });
+    }
+
+    [Fact]
+    public void EntriesAndGroupsTypedIntoTheGridsAreSentToThePhoneAndReadBack()
+    {
+        // The grid shows the phone's entries.
+        Assert.True(GridRow("Miller") >= 0);
+        Type("dataGridViewDatas", GridRow("Smith"), "Business1", "3999");
+        Click("dataGridViewDatas", 0, "LastName");
+        // Into the new row (twice, as a user may click), typed cell by cell, then left.
+        Click("dataGridViewDatas", -1, "LastName");
+        Type("dataGridViewDatas", -1, "LastName", "Newman");
+        Type("dataGridViewDatas", NewEntry("dataGridViewDatas"), "FirstName", "Nora");
+        Type("dataGridViewDatas", NewEntry("dataGridViewDatas"), "Business1", "3004");
+        Click("dataGridViewDatas", 0, "LastName");
+        // The new row entered and left untouched adds nothing.
+        Click("dataGridViewDatas", -1, "LastName");
+        Click("dataGridViewDatas", 0, "LastName");
+        w.Do(delegate
+        {
             w.Bindings.Remove(w.Row("Miller"));
             Assert.Single(DataCacheFactory.GetDataCacheFactory().GetPhoneBookMaintenanceTable().GetChanges(DataRowState.Added).Rows);
         });
+        // A group typed into the groups grid's new row, clicked twice.
+        TabControl tabs = (TabControl)PhoneBookWindowFixture.Field(w.Panel, "tabControl");
+        w.Do(delegate { tabs.SelectedTab = tabs.TabPages["Groups"]; });
+        Click("dataGridViewGroups", -1, "Id");
+        Click("dataGridViewGroups", -1, "Id");
+        Type("dataGridViewGroups", -1, "Id", "Friends");
+        Click("dataGridViewGroups", 0, "Id");
+        // So is an image typed into the images grid, whose new row is left once untouched.
+        w.Do(delegate { tabs.SelectedTab = tabs.TabPages["Images"]; });
+        string image = Path.Combine(Path.GetTempPath(), "logo_" + Guid.NewGuid().ToString("N") + ".png");
+        File.WriteAllBytes(image, LayerFixture.ImageBytes);
+        Click("dataGridViewImages", -1, "Id");
+        Click("dataGridViewImages", 0, "Id");
+        Type("dataGridViewImages", -1, "Id", Path.GetFileName(image));
+        Type("dataGridViewImages", NewEntry("dataGridViewImages"), "SourceFile", image);
+        Click("dataGridViewImages", 0, "Id");
         w.RunAndWaitFor(OSM_EVENTREASON.UPDATE_COMPLETED,
             delegate { ((ToolStripButton)PhoneBookWindowFixture.Field(w.Panel, "toolStripSendButton")).PerformClick(); });
 
         string phone = w.Layer.PhoneState();
-        Assert.Contains("Newman", phone);
+        System.Xml.Linq.XElement newman = System.Xml.Linq.XDocument.Parse(phone).Descendants("Entry").Single(e => (string)e.Element("Surname") == "Newman");
+        Assert.Equal("Nora", (string)newman.Element("Firstname"));
+        Assert.Equal("3004", (string)newman.Element("Office"));
         Assert.Contains("3999", phone);
         Assert.DoesNotContain("Miller", phone);
+        Assert.Contains("<CallGroupName>Friends</CallGroupName>", phone);
+        Assert.True(File.Exists(Path.Combine(w.Layer.PhoneFolder, "files", "images", Path.GetFileName(image))));
 
         // What the phone answered to the save is in the grid: the new entry has the phone's ID.
+        Assert.Equal(-1, GridRow("Miller"));
         w.Do(delegate
         {
-            Assert.Null(w.Row("Miller"));
-            Assert.Equal("3999", w.Row("Smith")["Business1"]);
+            DataGridView g = (DataGridView)PhoneBookWindowFixture.Field(w.Panel, "dataGridViewDatas");
+            Assert.Equal("3999", g["Business1", GridRow("Smith")].FormattedValue);
+            Assert.Equal("Nora", g["FirstName", GridRow("Newman")].FormattedValue);
             Assert.NotEqual("", w.Row("Newman")["Id"]);
             Assert.Null(DataCacheFactory.GetDataCacheFactory().GetPhoneBookMaintenanceTable().GetChanges());
         });

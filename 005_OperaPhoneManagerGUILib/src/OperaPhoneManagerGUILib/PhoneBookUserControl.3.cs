@@ -359,6 +359,9 @@ namespace OperaPhoneManagerGUILib
                 imagesTableBindingSourceForImagesTable.DataMember = "ImagesTable";
                 groupTableBindingSourceForGroupTable.DataSource = ds;
                 groupTableBindingSourceForGroupTable.DataMember = "GroupTable";
+                // Mono's grid binds the columns it already has only when its own data source is set.
+                dataGridViewDatas.DataSource = null;
+                dataGridViewDatas.DataSource = phoneBookMaintenanceTableBindingSource;
                 SetDataSourceForSourceFileComboBox();
             }
             this.Cursor = Cursors.WaitCursor;
@@ -469,6 +472,30 @@ namespace OperaPhoneManagerGUILib
             row["DefDialImageId"] = DefImageType.DF.ToString();
             row["GroupId"] = group == null ? (object)DBNull.Value : group.Id;
             row["ImageId"] = DBNull.Value;
+        }
+
+        /// <summary>
+        /// A new group takes the lowest of the phone's 16 group slots that is free.
+        /// </summary>
+        private void groupTableBindingSourceForGroupTable_ListChanged(object sender, ListChangedEventArgs e)
+        {
+            if (e.ListChangedType != ListChangedType.ItemAdded || e.NewIndex < 0 || e.NewIndex >= groupTableBindingSourceForGroupTable.Count)
+            {
+                return;
+            }
+            DataRowView row = groupTableBindingSourceForGroupTable[e.NewIndex] as DataRowView;
+            if (row == null || !row.IsNew)
+            {
+                return;
+            }
+            for (int slot = 1; slot <= 16; slot++)
+            {
+                if (DataCacheFactory.GetDataCacheFactory().GetRowFromGroupTableWithUniqueId(slot.ToString()) == null)
+                {
+                    row["UniqueId"] = slot.ToString();
+                    return;
+                }
+            }
         }
 
         private void dataGridViewDatas_CellEndEdit(object sender, DataGridViewCellEventArgs e)

@@ -32,7 +32,7 @@ namespace OperaPhoneManagerGUILib
         private TabPage tabPageGroups;
         private TabPage tabPageSynchronisation;
 
-        private DataGridView dataGridViewDatas;
+        private BoundDataGridView dataGridViewDatas;
         private DataGridViewComboBoxColumn defDialImageIdDataGridViewComboBoxColumn;
         private DataGridViewTextBoxColumn lastNameDataGridViewTextBoxColumn;
         private DataGridViewTextBoxColumn firstNameDataGridViewTextBoxColumn;
@@ -50,10 +50,10 @@ namespace OperaPhoneManagerGUILib
         private ContextMenuStrip contextMenuStripDatas;
         private ToolStripMenuItem toolStripMenuItemCall;
 
-        private DataGridView dataGridViewImages;
+        private BoundDataGridView dataGridViewImages;
         private PictureBox pictureBoxImagesTab;
         private SplitContainer splitContainerImages;
-        private DataGridView dataGridViewGroups;
+        private BoundDataGridView dataGridViewGroups;
         private DataGridView dataGridView1;
         private DataGridView dataGridView2;
         private SplitContainer splitContainerSynchronisation;
@@ -166,7 +166,7 @@ namespace OperaPhoneManagerGUILib
             this.tabPageImages = new TabPage();
             this.tabPageGroups = new TabPage();
             this.tabPageSynchronisation = new TabPage();
-            this.dataGridViewDatas = new DataGridView();
+            this.dataGridViewDatas = new BoundDataGridView();
             this.defDialImageIdDataGridViewComboBoxColumn = new DataGridViewComboBoxColumn();
             this.lastNameDataGridViewTextBoxColumn = new DataGridViewTextBoxColumn();
             this.firstNameDataGridViewTextBoxColumn = new DataGridViewTextBoxColumn();
@@ -184,9 +184,9 @@ namespace OperaPhoneManagerGUILib
             this.contextMenuStripDatas = new ContextMenuStrip(this.components);
             this.toolStripMenuItemCall = new ToolStripMenuItem();
             this.splitContainerImages = new SplitContainer();
-            this.dataGridViewImages = new DataGridView();
+            this.dataGridViewImages = new BoundDataGridView();
             this.pictureBoxImagesTab = new PictureBox();
-            this.dataGridViewGroups = new DataGridView();
+            this.dataGridViewGroups = new BoundDataGridView();
             this.splitContainerSynchronisation = new SplitContainer();
             this.dataGridView1 = new DataGridView();
             this.dataGridView2 = new DataGridView();
@@ -367,6 +367,7 @@ namespace OperaPhoneManagerGUILib
             this.dataGridViewGroups.Name = "dataGridViewGroups";
             this.dataGridViewGroups.Dock = DockStyle.Fill;
             this.dataGridViewGroups.DataSource = this.groupTableBindingSourceForGroupTable;
+            this.groupTableBindingSourceForGroupTable.ListChanged += new ListChangedEventHandler(this.groupTableBindingSourceForGroupTable_ListChanged);
             this.dataGridViewGroups.DataError += new DataGridViewDataErrorEventHandler(this.dataGridView_DataError);
             //
             // synchronisation tab: the phone's entries with their IDs and the mail client's cache

@@ -1,0 +1,184 @@
+using System;
+using System.ComponentModel;
+using System.Data;
+using System.Windows.Forms;
+
+namespace OperaPhoneManagerGUILib
+{
+    /// <summary>
+    /// A grid bound to a BindingSource over a data table, whose new row (the one marked *) works
+    /// under Mono as it does on Windows: entering it starts one new entry, the cells typed stay in
+    /// that entry, leaving it untouched adds nothing, and a value the table refuses is reported
+    /// through DataError instead of ending the program. Mono's own DataGridView adds an entry
+    /// through the binding again while it moves onto the entry it has just added (so an empty entry,
+    /// or a second one with the same key, is committed), shows default values in the entry being
+    /// typed, and adds a second grid row when the entry is committed. On Windows the grid is left as
+    /// it is.
+    /// </summary>
+    public class BoundDataGridView : DataGridView
+    {
+        private static readonly bool onMono = Type.GetType("Mono.Runtime") != null;
+
+        private DataRowView pending;
+        private object[] untouched;
+        private bool adding;
+        private bool resync;
+        private BindingSource bindings;
+
+        private bool Active
+        {
+            get { return onMono && bindings != null; }
+        }
+
+        protected override void OnDataSourceChanged(EventArgs e)
+        {
+            base.OnDataSourceChanged(e);
+            if (bindings != null)
+            {
+                bindings.ListChanged -= bindings_ListChanged;
+            }
+            bindings = DataSource as BindingSource;
+            pending = null;
+            if (bindings != null)
+            {
+                bindings.ListChanged += bindings_ListChanged;
+            }
+        }
+
+        /// <summary>
+        /// The new entry becomes a row of its own, above the new row, so the grid treats it as a
+        /// plain row while it is typed.
+        /// </summary>
+        protected override void OnUserAddedRow(DataGridViewRowEventArgs e)
+        {
+            if (!Active)
+            {
+                base.OnUserAddedRow(e);
+                return;
+            }
+            if (adding)
+            {
+                return;
+            }
+            adding = true;
+            try
+            {
+                AllowUserToAddRows = false;
+                bindings.CurrencyManager.AddNew();
+                pending = bindings.Current as DataRowView;
+                untouched = pending == null ? null : pending.Row.ItemArray;
+            }
+            catch (Exception ex)
+            {
+                OnDataError(false, new DataGridViewDataErrorEventArgs(ex, CurrentCellAddress.X, CurrentCellAddress.Y, DataGridViewDataErrorContexts.Commit));
+            }
+            finally
+            {
+                AllowUserToAddRows = true;
+                adding = false;
+            }
+        }
+
+        /// <summary>
+        /// Leaving a new entry that was not typed into removes it; going to the new row from it
+        /// stays in it.
+        /// </summary>
+        protected override bool SetCurrentCellAddressCore(int columnIndex, int rowIndex, bool setAnchorCellAddress, bool validateCurrentCell, bool throughMouseClick)
+        {
+            if (Active && pending != null && !adding && rowIndex >= 0)
+            {
+                int pendingIndex = PendingRowIndex();
+                bool untyped = pendingIndex >= 0 && pending.IsNew && !IsCurrentCellInEditMode && SameValues(pending.Row.ItemArray, untouched);
+                if (pendingIndex < 0 || !pending.IsNew)
+                {
+                    pending = null;
+                }
+                else if (untyped && rowIndex == NewRowIndex)
+                {
+                    rowIndex = pendingIndex;
+                }
+                else if (untyped && rowIndex != pendingIndex)
+                {
+                    DataRowView entry = pending;
+                    pending = null;
+                    adding = true;
+                    try
+                    {
+                        if (bindings.Current == entry)
+                            bindings.CancelEdit();
+                        else
+                            entry.CancelEdit();
+                    }
+                    finally
+                    {
+                        adding = false;
+                    }
+                }
+            }
+            if (!Active)
+            {
+                return base.SetCurrentCellAddressCore(columnIndex, rowIndex, setAnchorCellAddress, validateCurrentCell, throughMouseClick);
+            }
+            try
+            {
+                return base.SetCurrentCellAddressCore(columnIndex, rowIndex, setAnchorCellAddress, validateCurrentCell, throughMouseClick);
+            }
+            catch (Exception ex)
+            {
+                // e.g. a ConstraintException when the entry left is committed
+                OnDataError(false, new DataGridViewDataErrorEventArgs(ex, columnIndex, rowIndex, DataGridViewDataErrorContexts.Commit));
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// Committing a new entry reports it as added a second time; the grid's rows are then
+        /// built again from the list.
+        /// </summary>
+        private void bindings_ListChanged(object sender, ListChangedEventArgs e)
+        {
+            if (!onMono || resync || e.ListChangedType != ListChangedType.ItemAdded || !IsHandleCreated
+                || Rows.Count <= bindings.Count + (AllowUserToAddRows ? 1 : 0))
+            {
+                return;
+            }
+            resync = true;
+            BeginInvoke(new MethodInvoker(delegate
+            {
+                resync = false;
+                if (bindings != null)
+                {
+                    bindings.ResetBindings(false);
+                }
+            }));
+        }
+
+        private int PendingRowIndex()
+        {
+            for (int i = Rows.Count - 1; i >= 0; i--)
+            {
+                if (Rows[i].DataBoundItem == pending)
+                {
+                    return i;
+                }
+            }
+            return -1;
+        }
+
+        private static bool SameValues(object[] values, object[] before)
+        {
+            if (before == null || values.Length != before.Length)
+            {
+                return false;
+            }
+            for (int i = 0; i < values.Length; i++)
+            {
+                if (!Equals(values[i], before[i]))
+                {
+                    return false;
+                }
+            }
+            return true;
+        }
+    }
+}
