@@ -113,7 +113,7 @@ public class BackupRestoreTests : IClassFixture<MainWindowFixture>, IDisposable
     public void ABackupRestoresThePhonesEntriesImagesAndKeys()
     {
         // The phone holds two entries, an image and now a key.
-        w.Do(delegate { FpksTests.SetKey(keys, "FPK2", "1", "Anna", "3002"); });
+        FpksTests.SetKey(w, keys, "FPK2", "1", "Anna", "3002");
         w.RunAndWaitFor(keys, OSM_EVENTREASON.UPDATE_COMPLETED, delegate { Click(keys, "toolStripButtonSaveFPK"); });
         string image = Path.Combine(FileLinkManager.getRootDirectory(), "data", "images", "face.png");
         Assert.Equal(LayerFixture.ImageBytes, File.ReadAllBytes(image));
@@ -132,11 +132,8 @@ public class BackupRestoreTests : IClassFixture<MainWindowFixture>, IDisposable
 
         // The phone changes: the key is cleared, an entry gets another number, the image is gone
         // from the local copy.
-        w.Do(delegate
-        {
-            FpksTests.SetKey(keys, "FPK2", "0", null, null);
-            Entry("Smith").Business1 = "3999";
-        });
+        FpksTests.SetKey(w, keys, "FPK2", "0", null, null);
+        w.Do(delegate { Entry("Smith").Business1 = "3999"; });
         SaveKeysAndPhoneBook();
         Assert.Equal("0", FpksTests.PhoneKey(w.Layer, "101")["functionid"].InnerText);
         Assert.Contains("3999", w.Layer.PhoneState());

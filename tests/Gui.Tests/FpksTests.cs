@@ -126,22 +126,43 @@ public class FpksTests : IClassFixture<MainWindowFixture>
         return (DataGridView)((FPKDataGridViewControl)MainWindowFixture.Field(panel, "fpkDataGridViewControl_" + key)).Controls[0];
     }
 
-    /// <summary>Sets a key as the user does: chooses the function, then types label and first parameter.</summary>
-    internal static void SetKey(FPKSUserControl panel, string key, string functionId, string label, string parameter)
+    /// <summary>
+    /// Sets a key as the user does: chooses the function in the list (the cell takes what its
+    /// editing control hands back), then types label and first parameter.
+    /// </summary>
+    internal static void SetKey(MainWindowFixture w, FPKSUserControl panel, string key, string functionId, string label, string parameter)
     {
         DataGridView grid = Grid(panel, key);
-        DataGridViewComboBoxCell function = (DataGridViewComboBoxCell)grid.Rows[0].Cells[1];
-        object item = null;
-        foreach (object i in function.Items)
-            if ((string)i.GetType().GetField("Value").GetValue(i) == functionId)
-                item = i;
-        Assert.NotNull(item);
-        function.Value = item;
-        ((FPKDataGridViewControl)grid.Parent).UpdateDataConnectionBuildUp();
-        if (label != null)
-            grid.Rows[1].Cells[1].Value = label;
-        if (parameter != null)
-            grid.Rows[2].Cells[1].Value = parameter;
+        w.Do(delegate
+        {
+            grid.CurrentCell = grid.Rows[0].Cells[1];
+            object item = null;
+            foreach (object i in ((DataGridViewComboBoxCell)grid.CurrentCell).Items)
+                if ((string)i.GetType().GetField("Value").GetValue(i) == functionId)
+                    item = i;
+            Assert.NotNull(item);
+            grid.BeginEdit(true);
+            // What a click into the list does.
+            ComboBox list = (ComboBox)grid.EditingControl;
+            list.SelectedItem = item;
+            typeof(ComboBox).GetMethod("OnSelectionChangeCommitted", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(list, new object[] { EventArgs.Empty });
+        });
+        w.Do(delegate { grid.CurrentCell = grid.Rows[0].Cells[0]; });
+        Type(w, grid, 1, label);
+        Type(w, grid, 2, parameter);
+    }
+
+    private static void Type(MainWindowFixture w, DataGridView grid, int line, string text)
+    {
+        if (text == null)
+            return;
+        w.Do(delegate
+        {
+            grid.CurrentCell = grid.Rows[line].Cells[1];
+            grid.BeginEdit(true);
+            grid.EditingControl.Text = text;
+        });
+        w.Do(delegate { grid.CurrentCell = grid.Rows[0].Cells[0]; });
     }
 
     internal static XmlElement PhoneKey(LayerFixture layer, string key)
@@ -159,13 +180,10 @@ public class FpksTests : IClassFixture<MainWindowFixture>
     [Fact]
     public void KeysEditedInThePanelAreSavedReadBackAndDeleted()
     {
-        w.Do(delegate
-        {
-            Assert.Equal("0", CachedKey("101").Fct_ID);
-            SetKey(panel, "FPK1", "18", null, null);
-            SetKey(panel, "FPK2", "1", "Anna", "3002");
-            SetKey(panel, "FPK_Shift2", "1", "Bob", "3003");
-        });
+        w.Do(delegate { Assert.Equal("0", CachedKey("101").Fct_ID); });
+        SetKey(w, panel, "FPK1", "18", null, null);
+        SetKey(w, panel, "FPK2", "1", "Anna", "3002");
+        SetKey(w, panel, "FPK_Shift2", "1", "Bob", "3003");
         w.RunAndWaitFor(panel, OSM_EVENTREASON.UPDATE_COMPLETED,
             delegate { ((ToolStripButton)MainWindowFixture.Field(panel, "toolStripButtonSaveFPK")).PerformClick(); });
 

@@ -87,6 +87,7 @@ namespace OperaPhoneManagerGUILib
             grid.CellValueChanged += new DataGridViewCellEventHandler(grid_CellValueChanged);
             grid.CurrentCellDirtyStateChanged += new EventHandler(grid_CurrentCellDirtyStateChanged);
             grid.DataError += new DataGridViewDataErrorEventHandler(grid_DataError);
+            grid.EditingControlShowing += new DataGridViewEditingControlShowingEventHandler(grid_EditingControlShowing);
             this.Controls.Add(grid);
         }
 
@@ -372,6 +373,22 @@ namespace OperaPhoneManagerGUILib
             }
         }
 
+        private void grid_EditingControlShowing(object sender, DataGridViewEditingControlShowingEventArgs e)
+        {
+            // Mono's list does not mark the cell as changed when an item is chosen, so the choice is taken here.
+            ComboBox list = e.Control as ComboBox;
+            if (list != null)
+            {
+                list.SelectionChangeCommitted -= list_SelectionChangeCommitted;
+                list.SelectionChangeCommitted += list_SelectionChangeCommitted;
+            }
+        }
+
+        private void list_SelectionChangeCommitted(object sender, EventArgs e)
+        {
+            grid.CommitEdit(DataGridViewDataErrorContexts.Commit);
+        }
+
         private void grid_DataError(object sender, DataGridViewDataErrorEventArgs e)
         {
             // A value the list does not offer is not taken; the cell keeps its value.
@@ -398,6 +415,19 @@ namespace OperaPhoneManagerGUILib
                 return;
             }
             object cellValue = grid.Rows[e.RowIndex].Cells[1].Value;
+            DataGridViewComboBoxCell list = grid.Rows[e.RowIndex].Cells[1] as DataGridViewComboBoxCell;
+            if (list != null && cellValue is string)
+            {
+                // Mono's list cell hands back the text shown, not the item chosen.
+                foreach (ListItem item in list.Items)
+                {
+                    if (item.Text == (string)cellValue)
+                    {
+                        cellValue = item;
+                        break;
+                    }
+                }
+            }
             string value = cellValue is ListItem ? ((ListItem)cellValue).Value : Convert.ToString(cellValue);
             string column = lineColumns[e.RowIndex];
             if (CellText(row, column) == value)
