@@ -15,6 +15,11 @@ namespace OperaPhoneManager
     public partial class OperaForm
     {
         /// <summary>
+        /// True while BeforeExitForm waits for the key settings save asked for on exit.
+        /// </summary>
+        private bool bWaitingForKeySave;
+
+        /// <summary>
         /// Creates the colourful bar for the status strip from the blank image under imageKey that
         /// InitializeImageList put into the strip's image list.
         /// </summary>
@@ -116,14 +121,14 @@ namespace OperaPhoneManager
                         break;
 
                     case OSM_EVENTREASON.UPDATE_COMPLETED:
-                        if (ans == DialogResult.Yes && e.EventSource == OSM_EVENTSOURCE.PHONEBOOK_UC)
-                        {
-                            CloseAfterSave();
-                            break;
-                        }
                         if (OperaFormStatus == OSM_OPERA_FORM_STATUS.NOTHING)
                         {
                             UnlockPanels();
+                        }
+                        // A save of the phone book, the keys or the settings asked for on exit.
+                        if (ans == DialogResult.Yes)
+                        {
+                            CloseAfterSave();
                         }
                         break;
 
@@ -182,11 +187,24 @@ namespace OperaPhoneManager
         }
 
         /// <summary>
-        /// The user chose to save on exit and the save has finished: the window closes; its
-        /// closing asks BeforeExitForm again, which now finds nothing changed.
+        /// The user chose to save on exit: once no panel is saving and none holds changes any more,
+        /// the window closes; its closing asks BeforeExitForm again, which then finds nothing changed.
         /// </summary>
         private void CloseAfterSave()
         {
+            if (bWaitingForKeySave)
+            {
+                // BeforeExitForm waits for the key settings and goes on from there.
+                return;
+            }
+            OSM_BACKGROUNDWORKER_ISBUSY busy = new OSM_BACKGROUNDWORKER_ISBUSY();
+            bool changed = phoneBookUserControlObj.CheckChangesBeforeExit(ref busy);
+            changed |= fpksUserControlObj.CheckChangesBeforeExit(ref busy);
+            changed |= phoneSettingsUserControlObj.CheckChangesBeforeExit(ref busy);
+            if (changed || busy.FILLDATA || busy.SAVE || busy.SAVEALL || busy.SYNCHUNIQUEIDS || busy.SAVECANON)
+            {
+                return;
+            }
             ans = DialogResult.None;
             BeginInvoke(new MethodInvoker(Close));
         }

@@ -1215,6 +1215,20 @@ namespace OperaPhoneManager
         }
 
         /// <summary>
+        /// F1 comes here also from a grid cell being edited: under Mono its editing control takes
+        /// every key before the window's key preview.
+        /// </summary>
+        protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
+        {
+            if (keyData == Keys.F1)
+            {
+                OperaForm_KeyDown(this, new KeyEventArgs(keyData));
+                return true;
+            }
+            return base.ProcessCmdKey(ref msg, keyData);
+        }
+
+        /// <summary>
         /// F1 always opens context help. The view shortcuts, Ctrl+F2 to Ctrl+F8, work only while
         /// the top strip is enabled, so a running job cannot switch views. Keys not handled are
         /// passed to the visible panel unless that panel already has focus.
@@ -1438,7 +1452,14 @@ namespace OperaPhoneManager
                             fpksUserControlObj.UpdateFPKS();
                             // Waits up to 30 s for the key settings save to finish before the
                             // phonebook save starts. After a timeout the code goes on regardless.
-                            fpksUserControlObj.fpkSavedBackgroundworkerFinished.WaitOne(30000, false);
+                            // The save finishes on this thread, so its messages are handled meanwhile.
+                            bWaitingForKeySave = true;
+                            for (DateTime end = DateTime.Now.AddSeconds(30);
+                                 !fpksUserControlObj.fpkSavedBackgroundworkerFinished.WaitOne(50, false) && DateTime.Now < end; )
+                            {
+                                Application.DoEvents();
+                            }
+                            bWaitingForKeySave = false;
                         }
                         if (phoneBookChanged)
                         {
@@ -1454,6 +1475,7 @@ namespace OperaPhoneManager
                         // background and the form must stay open until they complete.
                         Cancel = true;
                         bExitHandled = true;
+                        CloseAfterSave();
                     }
                     else if (result == DialogResult.No)
                     {

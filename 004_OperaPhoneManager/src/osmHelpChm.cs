@@ -113,7 +113,10 @@ namespace OperaPhoneManager
                     }
                     else
                     {
-                        System.Windows.Forms.Help.ShowHelp(parent, helppath, actTopic);
+                        // The help is HTML: a topic is a page of its own beside the main page (a
+                        // topic passed on would reach the viewer in the CHM form "file::/topic").
+                        string page = Path.Combine(Path.GetDirectoryName(helppath), actTopic);
+                        System.Windows.Forms.Help.ShowHelp(parent, File.Exists(page) ? page : helppath);
                     }
                 }
             }

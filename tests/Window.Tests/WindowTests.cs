@@ -179,6 +179,21 @@ public class WindowTests : IClassFixture<WindowFixture>
         string called = WindowFixture.WaitFor(() => File.Exists(note) ? File.ReadAllText(note) : null, 10);
         Assert.Contains("help/OperaPhoneManager.html", called);
         Assert.True(File.Exists(called.Trim()));
+        // F1 in the keys panel opens that panel's help page.
+        File.Delete(note);
+        ToolStripButton keys = WindowFixture.Field<ToolStripButton>(app.Window, "toolStripButtonPhoneBookFpks");
+        FPKSUserControl panel = WindowFixture.Field<FPKSUserControl>(app.Window, "fpksUserControlObj");
+        app.OnUi(() =>
+        {
+            keys.PerformClick();
+            WindowFixture.Field<FPKDataGridViewControl>(panel, "fpkDataGridViewControl_FPK1").Controls[0].Focus();
+            typeof(OperaPhoneManager.OperaForm).GetMethod("OperaForm_KeyDown", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(app.Window, new object[] { app.Window, new KeyEventArgs(Keys.F1) });
+            return null;
+        });
+        called = WindowFixture.WaitFor(() => File.Exists(note) ? File.ReadAllText(note) : null, 10);
+        Assert.EndsWith("help/c0219.html", called.Trim());
+        Assert.True(File.Exists(called.Trim()));
         // The window's language (applied to its thread when it shows texts) is the Culture setting.
         Assert.Equal("en-GB", WindowFixture.Field<string>(app.Window, "sDialogCulture"));
     }
@@ -351,13 +366,36 @@ public class WindowTests : IClassFixture<WindowFixture>
     }
 
     [Fact]
-    public void Z_ExitWithNoChangesClosesTheWindow()
+    public void Z_ExitAnsweredYesSavesTheChangesAndClosesTheWindow()
     {
         // A load still running blocks the exit: wait until the panels have read the phone.
         Assert.NotNull(WindowFixture.WaitFor(() => StillLoading() ? null : "", 60));
+        // A key gets a function from its list, and an entry another number; neither is saved.
+        FPKSUserControl keys = WindowFixture.Field<FPKSUserControl>(app.Window, "fpksUserControlObj");
+        DataGridView key = (DataGridView)WindowFixture.Field<FPKDataGridViewControl>(keys, "fpkDataGridViewControl_FPK3").Controls[0];
+        app.OnUi(() =>
+        {
+            WindowFixture.Field<ToolStripButton>(app.Window, "toolStripButtonPhoneBookFpks").PerformClick();
+            key.CurrentCell = key.Rows[0].Cells[1];
+            key.BeginEdit(true);
+            ComboBox list = (ComboBox)key.EditingControl;
+            list.SelectedIndex = list.FindStringExact("DO_NOT_DISTURB");
+            typeof(ComboBox).GetMethod("OnSelectionChangeCommitted", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(list, new object[] { EventArgs.Empty });
+            return null;
+        });
+        EditPhoneBookRow("Beta", "Mobile", "3333");
+
+        // File, Exit asks whether to save; Yes.
         ToolStripMenuItem exit = WindowFixture.Field<ToolStripMenuItem>(app.Window, "exitToolStripMenuItem");
-        app.OnUi(() => { exit.PerformClick(); return null; });
-        Assert.True(app.UiThread.Join(30000));
+        app.Window.BeginInvoke(new MethodInvoker(exit.PerformClick));
+        Form question = WindowFixture.WaitFor(() => (Form)app.OnUi(() => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f != app.Window && f.Visible)), 20);
+        Assert.NotNull(question);
+        app.OnUi(() => { question.Controls.OfType<Button>().Single(b => b.Text.Replace("&", "") == "Yes").PerformClick(); return null; });
+
+        Assert.True(app.UiThread.Join(20000), "window still open");
         Assert.Null(StartupSL._ConnectionControllerInstance);
+        XElement phone = XElement.Load(Path.Combine(app.PhoneFolder, "data", "phone.xml"));
+        Assert.NotEqual("0", (string)phone.Descendants("fpk").Single(f => (string)f.Element("key") == "102").Element("functionid"));
+        Assert.Equal("3333", (string)PhoneEntry("Beta").Element("Mobile"));
     }
 }

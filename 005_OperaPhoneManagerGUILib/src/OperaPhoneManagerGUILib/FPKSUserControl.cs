@@ -1695,8 +1695,8 @@ namespace OperaPhoneManagerGUILib
             _ = tempDatCacheFacFPKS.GetFPK_UserConfig_StandardDataTable();
             _ = tempDatCacheFacFPKS.GetModifiedInUserConfig_StandardDataTable();
 
-            backgroundWorkers.FILLDATA = backgroundWorker_FillFPKData.IsBusy;
-            backgroundWorkers.SAVE = backgroundWorker_SaveFPKData.IsBusy;
+            backgroundWorkers.FILLDATA |= backgroundWorker_FillFPKData.IsBusy;
+            backgroundWorkers.SAVE |= backgroundWorker_SaveFPKData.IsBusy;
 
             // Counts only rows the cache factory reports as modified. An empty or null table means
             // nothing to ask the user.

@@ -271,8 +271,8 @@ namespace OperaPhoneManagerGUILib
             // tabControl
             //
             this.tabControl.Controls.Add(this.tabPagePhoneBook);
-            this.tabControl.Controls.Add(this.tabPageImages);
             this.tabControl.Controls.Add(this.tabPageGroups);
+            this.tabControl.Controls.Add(this.tabPageImages);
             this.tabControl.Controls.Add(this.tabPageSynchronisation);
             this.tabControl.Dock = DockStyle.Fill;
             this.tabControl.Name = "tabControl";

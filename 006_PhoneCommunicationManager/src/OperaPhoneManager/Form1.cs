@@ -65,6 +65,8 @@ namespace OperaPhoneManager
         	// Hides every panel before showing the tagged one, so exactly one panel is visible; an
         	// unknown tag throws KeyNotFoundException after all panels are already hidden.
         	_Items[tag]._Panel.Visible = true;
+        	// Mono leaves the focus in a panel it hides (keys and F1 went there): it goes to the one shown.
+        	_Items[tag]._Panel.Focus();
         }
 
         public bool isGuiVisible(string tag)
