@@ -85,6 +85,13 @@ namespace OperaPhoneManager
                             SetRestoreLabel("DeletingKeySettingsAtPhone");
                             errorHappened = !StartupSL._FPKSConsistencyChecker.DeleteAllFPKSFromPhone(null, null);
                         }
+                        // The phone's phone book, groups and images are replaced by the backup's.
+                        SetRestoreLabel("DeletingPhonebookAtPhone");
+                        errorHappened |= !StartupSL._PhonebookConsistencyChecker.SendDeleteAllPhonebookEntries(null, null);
+                        SetRestoreLabel("DeletingGroupsAtPhone");
+                        errorHappened |= !StartupSL._PhonebookConsistencyChecker.SendDeleteAllGroups(null, null);
+                        SetRestoreLabel("DeletingImagesAtPhone");
+                        errorHappened |= !StartupSL._PhonebookConsistencyChecker.SendDeleteAllImages(null, null);
                         SaveAllDataAfterRestore(ref errorHappened);
                         SetStatusBarStateText(errorHappened ? "RestoreError" : "RestoreDone");
                         break;

@@ -1507,6 +1507,8 @@ namespace OperaPhoneManager
                     fpksUserControlObj.UpdateFPKSForRestore();
                 }
                 SetRestoreLabel("UpdatingPhonebookAtPhone");
+                // The phone book panel sends nothing while its Synchronisation tab is shown.
+                phoneBookUserControlObj.selectPhonebook();
                 phoneBookUserControlObj.UpdatePhoneBook(false);
             }
             catch (Exception ex)

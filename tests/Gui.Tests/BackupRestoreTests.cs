@@ -130,14 +130,30 @@ public class BackupRestoreTests : IClassFixture<MainWindowFixture>, IDisposable
         }
         Assert.True(new FileInfo(file).Length > 16);
 
-        // The phone changes: the key is cleared, an entry gets another number, the image is gone
-        // from the local copy.
+        // The phone changes: the key is cleared, an entry gets another number, another entry is
+        // added, the image is gone from the local copy.
         FpksTests.SetKey(w, keys, "FPK2", "0", null, null);
-        w.Do(delegate { Entry("Smith").Business1 = "3999"; });
+        w.Do(delegate
+        {
+            Entry("Smith").Business1 = "3999";
+            PhoneDataCache.PhoneBookMaintenanceTableDataTable table = DataCacheFactory.GetDataCacheFactory().GetPhoneBookMaintenanceTable();
+            PhoneDataCache.PhoneBookMaintenanceTableRow extra = table.NewPhoneBookMaintenanceTableRow();
+            extra.LastName = "Extra";
+            extra.Business1 = "3555";
+            extra.DefDialImageId = "B1";
+            table.Rows.Add(extra);
+        });
         SaveKeysAndPhoneBook();
         Assert.Equal("0", FpksTests.PhoneKey(w.Layer, "101")["functionid"].InnerText);
         Assert.Contains("3999", w.Layer.PhoneState());
+        Assert.Contains("Extra", w.Layer.PhoneState());
         File.Delete(image);
+        // The phone book panel shows its Synchronisation tab, where it sends nothing itself.
+        w.Do(delegate
+        {
+            TabControl tabs = (TabControl)MainWindowFixture.Field(w.Panel, "tabControl");
+            tabs.SelectedTab = tabs.TabPages["Synchronisation"];
+        });
 
         // Restored from the file; the window sends the restored data to the phone.
         w.Do(delegate
@@ -158,6 +174,8 @@ public class BackupRestoreTests : IClassFixture<MainWindowFixture>, IDisposable
         {
             Assert.Equal("3003", Entry("Smith").Business1);
             Assert.Equal("1", FpksTests.CachedKey("101").Fct_ID);
+            // The keys panel shows the restored key.
+            Assert.Equal("3002", FpksTests.Grid(keys, "FPK2").Rows[2].Cells[1].Value);
         });
 
         Assert.Equal("3002", FpksTests.PhoneKey(w.Layer, "101").SelectSingleNode("fctattributelist/fctattribute/@value").Value);
@@ -165,6 +183,8 @@ public class BackupRestoreTests : IClassFixture<MainWindowFixture>, IDisposable
         Assert.Contains("3003", phone);
         Assert.DoesNotContain("3999", phone);
         Assert.Contains("Miller", phone);
+        // The phone holds the backup's entries only.
+        Assert.DoesNotContain("Extra", phone);
         Assert.Equal(LayerFixture.ImageBytes, File.ReadAllBytes(image));
     }
 

@@ -12,8 +12,8 @@ namespace OperaPhoneManagerGUILib
     /// through DataError instead of ending the program. Mono's own DataGridView adds an entry
     /// through the binding again while it moves onto the entry it has just added (so an empty entry,
     /// or a second one with the same key, is committed), shows default values in the entry being
-    /// typed, and adds a second grid row when the entry is committed. On Windows the grid is left as
-    /// it is.
+    /// typed, and puts entries added to the list in rows of their own after the new row. On Windows
+    /// the grid is left as it is.
     /// </summary>
     public class BoundDataGridView : DataGridView
     {
@@ -56,7 +56,9 @@ namespace OperaPhoneManagerGUILib
                 base.OnUserAddedRow(e);
                 return;
             }
-            if (adding)
+            // The grid also comes to the new row while it follows a change of the list (its rows are
+            // then one more or less than the list's entries and the new row): no entry is started.
+            if (adding || NewRowIndex != bindings.Count)
             {
                 return;
             }
@@ -132,25 +134,39 @@ namespace OperaPhoneManagerGUILib
         }
 
         /// <summary>
-        /// Committing a new entry reports it as added a second time; the grid's rows are then
-        /// built again from the list.
+        /// Mono's grid puts an entry that comes to the list from elsewhere (a load, an import, a
+        /// restore) after the new row, and a committed new entry, which the list reports as added a
+        /// second time, into a row of its own: the rows are then built again from the list.
         /// </summary>
         private void bindings_ListChanged(object sender, ListChangedEventArgs e)
         {
-            if (!onMono || resync || e.ListChangedType != ListChangedType.ItemAdded || !IsHandleCreated
-                || Rows.Count <= bindings.Count + (AllowUserToAddRows ? 1 : 0))
+            if (!onMono || adding || resync || e.ListChangedType != ListChangedType.ItemAdded)
             {
                 return;
             }
             resync = true;
-            BeginInvoke(new MethodInvoker(delegate
+            if (IsHandleCreated)
             {
-                resync = false;
-                if (bindings != null)
-                {
-                    bindings.ResetBindings(false);
-                }
-            }));
+                BeginInvoke(new MethodInvoker(Resync));
+            }
+        }
+
+        protected override void OnHandleCreated(EventArgs e)
+        {
+            base.OnHandleCreated(e);
+            if (resync)
+            {
+                BeginInvoke(new MethodInvoker(Resync));
+            }
+        }
+
+        private void Resync()
+        {
+            resync = false;
+            if (bindings != null)
+            {
+                bindings.ResetBindings(false);
+            }
         }
 
         private int PendingRowIndex()

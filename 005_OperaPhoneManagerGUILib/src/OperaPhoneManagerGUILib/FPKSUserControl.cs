@@ -1735,6 +1735,8 @@ namespace OperaPhoneManagerGUILib
 
                 // Commit GUI changes
                 fpkDataCacheTables.AcceptChanges();
+                // The key grids show the restored keys.
+                UpdateAllControlSettings();
             }
             catch (Exception exp)
             {
