@@ -242,11 +242,12 @@ public class WindowTests : IClassFixture<WindowFixture>
         get { return WindowFixture.Field<PhoneBookUserControl>(app.Window, "phoneBookUserControlObj"); }
     }
 
-    // Clicks a drop-down item of the synchronise split button (or the button itself when item is
-    // null) when the panel is idle, and waits for the panel to raise until.
-    private void Synchronise(string item, OSM_EVENTREASON until)
+    // Clicks a drop-down item of the synchronise split button (or the button itself, or another
+    // button of the panel, when item is null) when the panel is idle, and waits for the panel to
+    // raise until.
+    private void Synchronise(string item, OSM_EVENTREASON until, string buttonName = "toolStripSplitButtonSynchronize")
     {
-        ToolStripSplitButton button = WindowFixture.Field<ToolStripSplitButton>(PhoneBook, "toolStripSplitButtonSynchronize");
+        ToolStripItem button = WindowFixture.Field<ToolStripItem>(PhoneBook, buttonName);
         Assert.NotNull(WindowFixture.WaitFor(() => (bool)app.OnUi(() => button.Enabled) && !StillLoading() ? "" : null, 60));
         using (ManualResetEvent raised = new ManualResetEvent(false))
         {
@@ -258,8 +259,9 @@ public class WindowTests : IClassFixture<WindowFixture>
             {
                 app.OnUi(() =>
                 {
-                    if (item == null) button.PerformButtonClick();
-                    else button.DropDownItems[item].PerformClick();
+                    if (item != null) ((ToolStripSplitButton)button).DropDownItems[item].PerformClick();
+                    else if (button is ToolStripSplitButton) ((ToolStripSplitButton)button).PerformButtonClick();
+                    else button.PerformClick();
                     return null;
                 });
                 Assert.True(raised.WaitOne(60000), "no " + until + ", only: " + seen);
@@ -363,6 +365,37 @@ public class WindowTests : IClassFixture<WindowFixture>
         Assert.NotNull(Contact("Gamma"));
         System.Data.DataTable changes = (System.Data.DataTable)app.OnUi(() => DataCacheFactory.GetDataCacheFactory().GetPhoneBookMaintenanceTable().GetChanges());
         Assert.True(changes == null, changes == null ? "" : string.Join("; ", changes.Rows.Cast<System.Data.DataRow>().Select(r => r.RowState + " " + (r.RowState == System.Data.DataRowState.Deleted ? "" : r["LastName"] + "/" + r["Id"]))));
+    }
+
+    [Fact]
+    public void J_BothWaysBringsNewContactsToEachSideAndDeletesNothing()
+    {
+        // Gross is new on the phone (saved there), Fox new in Outlook.
+        app.OnUi(() =>
+        {
+            PhoneDataCache.PhoneBookMaintenanceTableDataTable table = DataCacheFactory.GetDataCacheFactory().GetPhoneBookMaintenanceTable();
+            PhoneDataCache.PhoneBookMaintenanceTableRow gross = table.NewPhoneBookMaintenanceTableRow();
+            gross.LastName = "Gross";
+            gross.Business1 = "3555";
+            gross.DefDialImageId = "B1";
+            table.Rows.Add(gross);
+            return null;
+        });
+        Synchronise(null, OSM_EVENTREASON.UPDATE_COMPLETED, "toolStripSendButton");
+        PutContact("fox", new XElement("LastName", "Fox"), new XElement("BusinessTelephoneNumber", "3444"));
+        string poe = File.ReadAllText(Path.Combine(OutlookContacts, "poe.xml"));
+
+        // The phone-to-Outlook step ends the run.
+        Synchronise("toolStripMenuItemSynchBoth", OSM_EVENTREASON.PhoneBookDataCacheHasChanged);
+        foreach (string name in new[] { "Alpha", "Beta", "Gamma", "Fox", "Gross" })
+        {
+            Assert.NotNull(PhoneEntry(name));
+            Assert.NotNull(Contact(name));
+        }
+        Assert.Equal("3444", (string)PhoneEntry("Fox").Element("Office"));
+        Assert.Equal("3555", (string)Contact("Gross").Element("BusinessTelephoneNumber"));
+        Assert.Equal(poe, File.ReadAllText(Path.Combine(OutlookContacts, "poe.xml")));
+        Assert.Null(PhoneEntry("Poe"));
     }
 
     [Fact]

@@ -977,6 +977,13 @@ namespace OperaPhoneManagerGUILib
             SetAllowUserToAddRowsInDataGridViewGroups(true);
             phonebookSavedBackgroundworkerFinished.Set();
             RaiseEvent(useUpdateEventExit ? OSM_EVENTREASON.UPDATE_COMPLETED_EXIT : OSM_EVENTREASON.UPDATE_COMPLETED);
+            if (bSynchronizeBoth && e.Error == null)
+            {
+                // Both ways: Outlook to phone is done, phone to Outlook follows.
+                bSynchronizeBoth = false;
+                backgroundWorkerOutlookSynchronisationPhoneToOutlook.RunWorkerAsync(status);
+                return;
+            }
             EndOfChain(e.Error == null);
         }
 
@@ -984,6 +991,11 @@ namespace OperaPhoneManagerGUILib
         /// Locks the controls while a save, synchronisation or CSV action runs; EndOfChain gives
         /// them back.
         /// </summary>
+        /// <summary>
+        /// True from the start of a both-ways synchronisation until its phone-to-Outlook step starts.
+        /// </summary>
+        private bool bSynchronizeBoth;
+
         private void DisableForAction()
         {
             toolStripSendButton.Enabled = false;
@@ -998,6 +1010,7 @@ namespace OperaPhoneManagerGUILib
         /// </summary>
         private void EndOfChain(bool succeeded)
         {
+            bSynchronizeBoth = false;
             if (bButtonEnableAllowed)
             {
                 toolStripSendButton.Enabled = true;

@@ -812,14 +812,15 @@ namespace OperaPhoneManagerGUILib
             }
         }
         /// <summary>
-        /// Starts both sync directions at the same time and returns true at once. The result does
-        /// not say whether either direction succeeded.
+        /// Starts Outlook to phone and returns true at once; phone to Outlook follows when the phone
+        /// holds the result and the contacts have the phone's IDs (the two share the one mail
+        /// cache). The result does not say whether either direction succeeded.
         /// </summary>
         [return: MarshalAs(UnmanagedType.U1)]
         private Boolean SynchronizeBoth()
         {
+            bSynchronizeBoth = true;
             backgroundWorkerOutlookSynchronisationOutlookToPhone.RunWorkerAsync();
-            backgroundWorkerOutlookSynchronisationPhoneToOutlook.RunWorkerAsync();
             return true;
         }
 
@@ -1004,7 +1005,7 @@ namespace OperaPhoneManagerGUILib
                     }
                 }
                 // Delete phonebook entries which had no OCE in OutlookMapping and had no OCE ID 
-                DeleteOldOCEs(arrUpdateUIDs, false);
+                DeleteOldOCEs(arrUpdateUIDs, bSynchronizeBoth);
                 // EQ counts rows updated in place, NF counts rows queued for insertion, and ??
                 // counts any other comparison result.
                 Logging.LoggingHandler.Log(String.Format("Synchronisation to Opera phone finished: EQ {0}, NF {1}, ?? {2}",cx,cs,cc),
