@@ -88,15 +88,23 @@ public class FileTransferTests : IClassFixture<LayerFixture>, IDisposable
         Assert.True(condition(Listed(host)), "listed: " + string.Join(", ", Listed(host)));
     }
 
+    /// <summary>
+    /// A file too big for the phone (16 MB) is named as not uploaded; the files after it that fit
+    /// are uploaded.
+    /// </summary>
     [Fact]
     public void ScreensaversAreUploadedListedPreviewedAndDeleted()
     {
-        string[] images = { Image("sunrise.png", Color.Orange), Image("sea.png", Color.Blue) };
+        string big = Path.Combine(folder, "big.png");
+        File.WriteAllBytes(big, new byte[17 * 1024 * 1024]);
+        string[] images = { big, Image("sunrise.png", Color.Orange), Image("sea.png", Color.Blue) };
         using (PanelHost host = Host(() => new ScreensaverTransferUserControl()))
         {
             host.Invoke(() => ((FileTransferUserControl)host.Panel).UploadFiles(images));
             host.WaitFor(OSM_EVENTREASON.FILE_UPLOAD_COMPLETED_SCR);
             WaitListed(host, l => l.Contains("sunrise.png") && l.Contains("sea.png"));
+            Assert.DoesNotContain("big.png", Listed(host));
+            Assert.Contains("Not uploaded: big.png", host.Invoke(() => host.Find("labelPhoneFolder").Text));
 
             // choosing a file shows it in the preview; Delete removes it from the phone
             object preview = host.Invoke(() =>

@@ -451,6 +451,7 @@ namespace OperaPhoneManagerGUILib
             if (statusDisplayer != null)
             {
                 statusDisplayer.SetStatusBarProgress(0);
+                statusDisplayer.SetStatusBarStateText("GUIActMsgReady");
                 statusDisplayer.SetStatusBarActionText(text);
             }
             labelPhoneFolder.Text = FTGUI_SEL_DIR + (text.Length > 0 ? "   " + text : "");
@@ -666,8 +667,8 @@ namespace OperaPhoneManagerGUILib
         }
 
         /// <summary>
-        /// Copies each file into the local cache folder of FTGUI_SEL_DIR and sends it to the phone,
-        /// as long as the phone has room for it. The result lists the files not uploaded.
+        /// Copies each file into the local cache folder of FTGUI_SEL_DIR and sends it to the phone
+        /// when the phone has room for it. The result lists the files not uploaded.
         /// </summary>
         protected virtual void backgroundWorkerUploadFiles_DoWork(object sender, DoWorkEventArgs e)
         {
@@ -707,9 +708,8 @@ namespace OperaPhoneManagerGUILib
                     File.Delete(localFile);
                     if (result == 0)
                     {
-                        // phone memory full: the remaining files would not fit either
-                        LoggingHandler.Log("FileTransferUserControl: phone memory full at " + name, LOGCATEGORY.GUI, 0, LOGSEVERITY.WARNING);
-                        break;
+                        // no room for this file; a smaller one after it may still fit
+                        LoggingHandler.Log("FileTransferUserControl: no room on the phone for " + name, LOGCATEGORY.GUI, 0, LOGSEVERITY.WARNING);
                     }
                 }
             }
