@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Diagnostics;
 using System.Drawing;
 using System.Drawing.Printing;
 using System.IO;
@@ -278,58 +279,65 @@ public class PhoneBookPanelTests : IClassFixture<PhoneBookWindowFixture>
     }
 
     /// <summary>
-    /// The window's print handlers draw the phone book on a page that is saved as an image file
-    /// (no printer is needed).
+    /// The window's print document, with the handlers the window joins to it, prints the phone
+    /// book to the default printer (CUPS' PDF printer, which writes into ~/PDF of the user):
+    /// every entry, every column inside the page, on more than one page when the entries need it.
     /// </summary>
     [Fact]
-    public void PhoneBookPrintsToAFile()
+    public void PhoneBookIsPrintedOnPagesThatHoldEveryEntry()
     {
-        string file = Path.Combine(Path.GetTempPath(), "phonebook_" + Guid.NewGuid().ToString("N") + ".png");
+        string pdfFolder = Path.Combine(Run("sh", "-c \"getent passwd $(id -u) | cut -d: -f6\"").Trim(), "PDF");
+        DateTime start = DateTime.Now.AddSeconds(-1);
         try
         {
-            bool more = true;
-            using (Bitmap page = new Bitmap(850, 1100))
+            w.Do(delegate
             {
-                w.Do(delegate
+                PhoneCommunicationManager.PhoneDataCache.PhoneBookMaintenanceTableDataTable table = DataCacheFactory.GetDataCacheFactory().GetPhoneBookMaintenanceTable();
+                for (int i = 0; i < 70; i++)
                 {
-                    object document = PhoneBookWindowFixture.Field(w.Form, "printDocument");
-                    using (Graphics g = Graphics.FromImage(page))
-                    {
-                        g.Clear(Color.White);
-                        PrintPageEventArgs args = new PrintPageEventArgs(g, new Rectangle(50, 50, 750, 1000), new Rectangle(0, 0, 850, 1100), null);
-                        Handler("printDocument_BeginPrint").Invoke(w.Form, new object[] { document, new PrintEventArgs() });
-                        Handler("printDocument_PrintPage").Invoke(w.Form, new object[] { document, args });
-                        more = args.HasMorePages;
-                    }
-                });
-                page.Save(file, System.Drawing.Imaging.ImageFormat.Png);
-            }
-            Assert.False(more);
-            using (Bitmap page = new Bitmap(file))
+                    PhoneCommunicationManager.PhoneDataCache.PhoneBookMaintenanceTableRow row = table.NewPhoneBookMaintenanceTableRow();
+                    row.LastName = "Printed" + i;
+                    row.FirstName = "Pat";
+                    row.Business1 = "4" + i.ToString("000");
+                    row.Company = "A company with a rather long name";
+                    table.Rows.Add(row);
+                }
+                ((PrintDocument)PhoneBookWindowFixture.Field(w.Form, "printDocument")).Print();
+            });
+            string pdf = null;
+            PhoneBookWindowFixture.Wait(delegate
             {
-                // Ink on the lines of the header and the entries, none below them.
-                Assert.True(DarkPixels(page, 50, 120) > 50, "nothing printed");
-                Assert.Equal(0, DarkPixels(page, 400, 1100));
-            }
+                pdf = Directory.Exists(pdfFolder) ? Directory.GetFiles(pdfFolder, "*.pdf").Where(f => File.GetLastWriteTime(f) > start).OrderBy(File.GetLastWriteTime).LastOrDefault() : null;
+                return pdf != null && Run("pdfinfo", "\"" + pdf + "\"").Contains("Pages:");
+            });
+            string text = Run("pdftotext", "-layout \"" + pdf + "\" -");
+            foreach (string name in new[] { "Miller", "Smith", "Jones", "Printed0", "Printed69" })
+                Assert.Contains(name, text);
+            Assert.Contains("Last name", text);
+            // More than one page (pages are separated by form feeds).
+            Assert.True(text.Split('\f').Count(p => p.Trim().Length > 0) > 1, text);
+            // Every word lies inside the page.
+            string boxes = Run("pdftotext", "-bbox \"" + pdf + "\" -");
+            float pageWidth = float.Parse(System.Text.RegularExpressions.Regex.Match(boxes, "<page width=\"([0-9.]+)\"").Groups[1].Value, System.Globalization.CultureInfo.InvariantCulture);
+            foreach (System.Text.RegularExpressions.Match m in System.Text.RegularExpressions.Regex.Matches(boxes, "xMax=\"([0-9.]+)\""))
+                Assert.True(float.Parse(m.Groups[1].Value, System.Globalization.CultureInfo.InvariantCulture) <= pageWidth, m.Value);
         }
         finally
         {
-            File.Delete(file);
+            w.Do(delegate { DataCacheFactory.GetDataCacheFactory().GetPhoneBookMaintenanceTable().RejectChanges(); });
         }
     }
 
-    private static MethodInfo Handler(string name)
+    private static string Run(string program, string arguments)
     {
-        return typeof(OperaForm).GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic);
-    }
-
-    private static int DarkPixels(Bitmap page, int top, int bottom)
-    {
-        int dark = 0;
-        for (int y = top; y < bottom; y++)
-            for (int x = 0; x < page.Width; x++)
-                if (page.GetPixel(x, y).GetBrightness() < 0.5f)
-                    dark++;
-        return dark;
+        ProcessStartInfo start = new ProcessStartInfo(program, arguments);
+        start.UseShellExecute = false;
+        start.RedirectStandardOutput = true;
+        using (Process p = Process.Start(start))
+        {
+            string output = p.StandardOutput.ReadToEnd();
+            p.WaitForExit();
+            return output;
+        }
     }
 }

@@ -136,11 +136,13 @@ namespace OperaPhoneManagerGUILib
         /// <summary>
         /// Mono's grid puts an entry that comes to the list from elsewhere (a load, an import, a
         /// restore) after the new row, and a committed new entry, which the list reports as added a
-        /// second time, into a row of its own: the rows are then built again from the list.
+        /// second time, into a row of its own; entries removed after that leave it with rows the list
+        /// no longer has. The rows are then built again from the list.
         /// </summary>
         private void bindings_ListChanged(object sender, ListChangedEventArgs e)
         {
-            if (!onMono || adding || resync || e.ListChangedType != ListChangedType.ItemAdded)
+            if (!onMono || adding || resync || (e.ListChangedType != ListChangedType.ItemAdded
+                && Rows.Count == bindings.Count + (AllowUserToAddRows && ColumnCount > 0 ? 1 : 0)))
             {
                 return;
             }

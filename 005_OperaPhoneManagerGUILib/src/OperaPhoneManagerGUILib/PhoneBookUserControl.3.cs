@@ -284,38 +284,44 @@ namespace OperaPhoneManagerGUILib
 
         /// <summary>
         /// Prints the phone book entries as the grid sorts and filters them, one line each, with
-        /// as many lines per page as fit.
+        /// as many lines per page as fit. Positions are in points, the page's bounds (hundredths of
+        /// an inch) converted: Mono's printer graphics takes its coordinates as points whatever its
+        /// page unit says.
         /// </summary>
         public void PrintPage(object sender, PrintPageEventArgs e)
         {
             string[] columns = { "LastName", "FirstName", "Business1", "Business2", "Mobile", "Private", "Company" };
             float[] widths = { 0.18f, 0.16f, 0.14f, 0.14f, 0.14f, 0.12f, 0.12f };
+            e.Graphics.PageUnit = GraphicsUnit.Point;
+            RectangleF margins = new RectangleF(e.MarginBounds.X * 0.72f, e.MarginBounds.Y * 0.72f,
+                                                e.MarginBounds.Width * 0.72f, e.MarginBounds.Height * 0.72f);
             using (Font font = new Font(FontFamily.GenericSansSerif, 9f))
             using (Font bold = new Font(FontFamily.GenericSansSerif, 9f, FontStyle.Bold))
             {
                 float lineHeight = font.GetHeight(e.Graphics) + 2;
-                float y = e.MarginBounds.Top;
-                float x = e.MarginBounds.Left;
+                float y = margins.Top;
+                float x = margins.Left;
                 for (int c = 0; c < columns.Length; c++)
                 {
                     DataGridViewColumn col = dataGridViewDatas.Columns[columns[c]];
-                    e.Graphics.DrawString(col.HeaderText, bold, Brushes.Black, x, y);
-                    x += widths[c] * e.MarginBounds.Width;
+                    float w = widths[c] * margins.Width;
+                    e.Graphics.DrawString(FitText(e.Graphics, col.HeaderText, bold, w - 4), bold, Brushes.Black, x, y);
+                    x += w;
                 }
                 y += lineHeight * 1.5f;
                 while (printRowIndex < phoneBookMaintenanceTableBindingSource.Count)
                 {
-                    if (y + lineHeight > e.MarginBounds.Bottom)
+                    if (y + lineHeight > margins.Bottom)
                     {
                         e.HasMorePages = true;
                         return;
                     }
                     DataRowView row = (DataRowView)phoneBookMaintenanceTableBindingSource[printRowIndex];
-                    x = e.MarginBounds.Left;
+                    x = margins.Left;
                     for (int c = 0; c < columns.Length; c++)
                     {
-                        float w = widths[c] * e.MarginBounds.Width;
-                        e.Graphics.DrawString(row[columns[c]].ToString(), font, Brushes.Black, new RectangleF(x, y, w - 4, lineHeight));
+                        float w = widths[c] * margins.Width;
+                        e.Graphics.DrawString(FitText(e.Graphics, row[columns[c]].ToString(), font, w - 4), font, Brushes.Black, x, y);
                         x += w;
                     }
                     y += lineHeight;
@@ -323,6 +329,19 @@ namespace OperaPhoneManagerGUILib
                 }
                 e.HasMorePages = false;
             }
+        }
+
+        /// <summary>
+        /// The text cut to the width of its column (Mono's printer graphics draws nothing into a
+        /// layout rectangle).
+        /// </summary>
+        private static string FitText(Graphics graphics, string text, Font font, float width)
+        {
+            while (text.Length > 0 && graphics.MeasureString(text, font).Width > width)
+            {
+                text = text.Substring(0, text.Length - 1);
+            }
+            return text;
         }
 
         #endregion
