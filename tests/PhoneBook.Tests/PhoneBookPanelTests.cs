@@ -133,7 +133,7 @@ public class PhoneBookPanelTests : IClassFixture<PhoneBookWindowFixture>
     private void Type(string grid, int row, string column, string text)
     {
         DataGridView g = (DataGridView)PhoneBookWindowFixture.Field(w.Panel, grid);
-        w.Do(delegate { g.CurrentCell = g[column, row < 0 ? g.NewRowIndex : row]; });
+        Click(grid, row, column);
         w.Do(delegate
         {
             Assert.True(g.BeginEdit(true));

@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Data;
+using System.Linq;
 using System.Windows.Forms;
 
 namespace OperaPhoneManagerGUILib
@@ -87,10 +88,14 @@ namespace OperaPhoneManagerGUILib
         /// </summary>
         protected override bool SetCurrentCellAddressCore(int columnIndex, int rowIndex, bool setAnchorCellAddress, bool validateCurrentCell, bool throughMouseClick)
         {
-            if (Active && pending != null && !adding && rowIndex >= 0)
+            if (!Active)
+            {
+                return base.SetCurrentCellAddressCore(columnIndex, rowIndex, setAnchorCellAddress, validateCurrentCell, throughMouseClick);
+            }
+            if (pending != null && !adding && rowIndex >= 0)
             {
                 int pendingIndex = PendingRowIndex();
-                bool untyped = pendingIndex >= 0 && pending.IsNew && !IsCurrentCellInEditMode && SameValues(pending.Row.ItemArray, untouched);
+                bool untyped = pendingIndex >= 0 && pending.IsNew && !IsCurrentCellInEditMode && untouched != null && pending.Row.ItemArray.SequenceEqual(untouched);
                 if (pendingIndex < 0 || !pending.IsNew)
                 {
                     pending = null;
@@ -116,10 +121,6 @@ namespace OperaPhoneManagerGUILib
                         adding = false;
                     }
                 }
-            }
-            if (!Active)
-            {
-                return base.SetCurrentCellAddressCore(columnIndex, rowIndex, setAnchorCellAddress, validateCurrentCell, throughMouseClick);
             }
             try
             {
@@ -181,22 +182,6 @@ namespace OperaPhoneManagerGUILib
                 }
             }
             return -1;
-        }
-
-        private static bool SameValues(object[] values, object[] before)
-        {
-            if (before == null || values.Length != before.Length)
-            {
-                return false;
-            }
-            for (int i = 0; i < values.Length; i++)
-            {
-                if (!Equals(values[i], before[i]))
-                {
-                    return false;
-                }
-            }
-            return true;
         }
     }
 }

@@ -478,12 +478,8 @@ namespace OperaPhoneManagerGUILib
         /// </summary>
         private void phoneBookMaintenanceTableBindingSource_ListChanged(object sender, ListChangedEventArgs e)
         {
-            if (e.ListChangedType != ListChangedType.ItemAdded || e.NewIndex < 0 || e.NewIndex >= phoneBookMaintenanceTableBindingSource.Count)
-            {
-                return;
-            }
-            DataRowView row = phoneBookMaintenanceTableBindingSource[e.NewIndex] as DataRowView;
-            if (row == null || !row.IsNew)
+            DataRowView row = StartedRow(phoneBookMaintenanceTableBindingSource, e);
+            if (row == null)
             {
                 return;
             }
@@ -498,12 +494,8 @@ namespace OperaPhoneManagerGUILib
         /// </summary>
         private void groupTableBindingSourceForGroupTable_ListChanged(object sender, ListChangedEventArgs e)
         {
-            if (e.ListChangedType != ListChangedType.ItemAdded || e.NewIndex < 0 || e.NewIndex >= groupTableBindingSourceForGroupTable.Count)
-            {
-                return;
-            }
-            DataRowView row = groupTableBindingSourceForGroupTable[e.NewIndex] as DataRowView;
-            if (row == null || !row.IsNew)
+            DataRowView row = StartedRow(groupTableBindingSourceForGroupTable, e);
+            if (row == null)
             {
                 return;
             }
@@ -515,6 +507,19 @@ namespace OperaPhoneManagerGUILib
                     return;
                 }
             }
+        }
+
+        /// <summary>
+        /// The entry whose start (AddNew) the list change reports, or null.
+        /// </summary>
+        private static DataRowView StartedRow(BindingSource source, ListChangedEventArgs e)
+        {
+            if (e.ListChangedType != ListChangedType.ItemAdded || e.NewIndex < 0 || e.NewIndex >= source.Count)
+            {
+                return null;
+            }
+            DataRowView row = source[e.NewIndex] as DataRowView;
+            return row != null && row.IsNew ? row : null;
         }
 
         private void dataGridViewDatas_CellEndEdit(object sender, DataGridViewCellEventArgs e)
@@ -1007,14 +1012,14 @@ namespace OperaPhoneManagerGUILib
         }
 
         /// <summary>
-        /// Locks the controls while a save, synchronisation or CSV action runs; EndOfChain gives
-        /// them back.
-        /// </summary>
-        /// <summary>
         /// True from the start of a both-ways synchronisation until its phone-to-Outlook step starts.
         /// </summary>
         private bool bSynchronizeBoth;
 
+        /// <summary>
+        /// Locks the controls while a save, synchronisation or CSV action runs; EndOfChain gives
+        /// them back.
+        /// </summary>
         private void DisableForAction()
         {
             toolStripSendButton.Enabled = false;
