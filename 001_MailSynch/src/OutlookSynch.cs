@@ -575,7 +575,7 @@ namespace MailSynch
 
 			try
 			{
-				if (olContactFolder == null)
+				if (olContactFolder == null && olNS != null)
 				{
 					olContactFolder = GetFolder();
 				}

@@ -227,6 +227,97 @@ public class PhoneBookPanelTests : IClassFixture<PhoneBookWindowFixture>
         });
     }
 
+    /// <summary>
+    /// Keys pressed as the window gets them (through its message queue, as X key events):
+    /// Ctrl+C puts the entry on the clipboard as a contact file of the mail client, Ctrl+V adds it
+    /// again (text on the clipboard adds nothing), Ctrl+N starts a new entry in edit, Ctrl+R
+    /// starts editing the current cell.
+    /// </summary>
+    [Fact]
+    public void ShortcutKeysCopyPasteAndStartEntries()
+    {
+        DataGridView g = (DataGridView)PhoneBookWindowFixture.Field(w.Panel, "dataGridViewDatas");
+        try
+        {
+            int count = w.Call(delegate { return w.Bindings.Count; });
+            Click("dataGridViewDatas", GridRow("Smith"), "LastName");
+            Press(g, "^c");
+            w.Do(delegate
+            {
+                System.Collections.Specialized.StringCollection files = Clipboard.GetFileDropList();
+                Assert.Single(files);
+                Assert.Contains("Smith", File.ReadAllText(files[0]));
+            });
+            Press(g, "^v");
+            w.Do(delegate { Assert.Equal(2, w.Bindings.Cast<DataRowView>().Count(r => "Smith".Equals(r["LastName"]))); });
+            w.Do(delegate { Clipboard.SetText("Smith Bob 3003"); });
+            Press(g, "^v");
+            Assert.Equal(count + 1, w.Call(delegate { return w.Bindings.Count; }));
+
+            Click("dataGridViewDatas", 0, "FirstName");
+            Press(g, "^n");
+            Assert.True(w.Call(delegate { return g.IsCurrentCellInEditMode && g.CurrentCell.OwningColumn.Name == "LastName" && ((DataRowView)g.CurrentRow.DataBoundItem).IsNew; }));
+            Press(g, "Newer{TAB}");
+            Click("dataGridViewDatas", 0, "FirstName");
+            Assert.Equal("Newer", w.Call(delegate { return g["LastName", GridRow("Newer")].FormattedValue; }));
+
+            Press(g, "^r");
+            Assert.True(w.Call(delegate { return g.IsCurrentCellInEditMode; }));
+        }
+        finally
+        {
+            w.Do(delegate
+            {
+                g.CancelEdit();
+                DataCacheFactory.GetDataCacheFactory().GetPhoneBookMaintenanceTable().RejectChanges();
+            });
+        }
+    }
+
+    /// <summary>
+    /// The search box is laid out in the tool strip; what is typed into it moves the grid to the
+    /// first entry whose last name, or else first name, starts with it.
+    /// </summary>
+    [Fact]
+    public void SearchBoxIsShownAndFindsEntries()
+    {
+        ToolStripTextBox box = (ToolStripTextBox)PhoneBookWindowFixture.Field(w.Panel, "toolStripTextBoxSearch");
+        Assert.True(w.Call(delegate { return box.TextBox.Width >= 50 && box.Bounds.Right <= box.Owner.Width; }));
+        Press(box.TextBox, "Jo");
+        w.Do(delegate { Assert.Equal("Jo", box.Text); Assert.Equal("Jones", ((DataRowView)w.Bindings.Current)["LastName"]); });
+        Press(box.TextBox, "Zz");
+        w.Do(delegate { Assert.Equal("Jones", ((DataRowView)w.Bindings.Current)["LastName"]); });
+        w.Do(delegate { box.Text = ""; });
+    }
+
+    /// <summary>
+    /// The keys go to the window as X key events (Mono's SendKeys), to the control that has the
+    /// focus, and are handled before this returns. SendKeys sends to the window that has the X
+    /// input focus, which no window manager gives here.
+    /// </summary>
+    private void Press(Control target, string keys)
+    {
+        w.Do(delegate
+        {
+            IntPtr display = XOpenDisplay(null);
+            XSetInputFocus(display, w.Form.Handle, 2, IntPtr.Zero);
+            XCloseDisplay(display);
+            if (!target.ContainsFocus)
+                target.Focus();
+            SendKeys.SendWait(keys);
+        });
+        w.Do(delegate { Application.DoEvents(); });
+    }
+
+    [System.Runtime.InteropServices.DllImport("libX11")]
+    private static extern IntPtr XOpenDisplay(string name);
+
+    [System.Runtime.InteropServices.DllImport("libX11")]
+    private static extern int XSetInputFocus(IntPtr display, IntPtr window, int revertTo, IntPtr time);
+
+    [System.Runtime.InteropServices.DllImport("libX11")]
+    private static extern int XCloseDisplay(IntPtr display);
+
     [Fact]
     public void ExportedCsvFileImportsAgain()
     {
@@ -281,7 +372,8 @@ public class PhoneBookPanelTests : IClassFixture<PhoneBookWindowFixture>
     /// <summary>
     /// The window's print document, with the handlers the window joins to it, prints the phone
     /// book to the default printer (CUPS' PDF printer, which writes into ~/PDF of the user):
-    /// every entry, every column inside the page, on more than one page when the entries need it.
+    /// every entry with its numbers whole, every column inside the page, on more than one page
+    /// when the entries need it.
     /// </summary>
     [Fact]
     public void PhoneBookIsPrintedOnPagesThatHoldEveryEntry()
@@ -298,8 +390,10 @@ public class PhoneBookPanelTests : IClassFixture<PhoneBookWindowFixture>
                     PhoneCommunicationManager.PhoneDataCache.PhoneBookMaintenanceTableRow row = table.NewPhoneBookMaintenanceTableRow();
                     row.LastName = "Printed" + i;
                     row.FirstName = "Pat";
-                    row.Business1 = "4" + i.ToString("000");
-                    row.Company = "A company with a rather long name";
+                    row.Business1 = "+49 89 1234567";
+                    row.Mobile = "0171 1112223";
+                    row.Private = "030 7654321";
+                    row.Company = "Alpha AG";
                     table.Rows.Add(row);
                 }
                 ((PrintDocument)PhoneBookWindowFixture.Field(w.Form, "printDocument")).Print();
@@ -313,7 +407,11 @@ public class PhoneBookPanelTests : IClassFixture<PhoneBookWindowFixture>
             string text = Run("pdftotext", "-layout \"" + pdf + "\" -");
             foreach (string name in new[] { "Miller", "Smith", "Jones", "Printed0", "Printed69" })
                 Assert.Contains(name, text);
-            Assert.Contains("Last name", text);
+            // Headers and values whole (each column as wide as its widest text).
+            foreach (string whole in new[] { "Last name", "First name", "Business 1", "Business 2", "Mobile", "Private", "Company" })
+                Assert.Contains(whole, text);
+            foreach (string whole in new[] { "+49 89 1234567", "0171 1112223", "030 7654321", "Alpha AG" })
+                Assert.Equal(70, System.Text.RegularExpressions.Regex.Matches(text, System.Text.RegularExpressions.Regex.Escape(whole)).Count);
             // More than one page (pages are separated by form feeds).
             Assert.True(text.Split('\f').Count(p => p.Trim().Length > 0) > 1, text);
             // Every word lies inside the page.

@@ -24,6 +24,7 @@ namespace OperaPhoneManagerGUILib
         private object[] untouched;
         private bool adding;
         private bool resync;
+        private bool shortcut;
         private BindingSource bindings;
 
         private bool Active
@@ -80,6 +81,9 @@ namespace OperaPhoneManagerGUILib
                 AllowUserToAddRows = true;
                 adding = false;
             }
+            // An entry started by BindingSource.AddNew (Ctrl+N) is committed by this AddNew, and
+            // Mono's grid gives it a second row.
+            bindings_ListChanged(bindings, new ListChangedEventArgs(ListChangedType.Reset, -1));
         }
 
         /// <summary>
@@ -135,6 +139,39 @@ namespace OperaPhoneManagerGUILib
         }
 
         /// <summary>
+        /// A letter or digit typed with Ctrl or Alt is a shortcut for the grid's KeyDown, as on
+        /// Windows: Mono's grid starts editing the current cell for it as for the key alone, and
+        /// hands the keys that follow to the editing control. Nor does a key's release start
+        /// editing (Mono's grid started it when Ctrl was let go first). Editing started by a
+        /// KeyDown handler still starts.
+        /// </summary>
+        protected override bool ProcessKeyEventArgs(ref Message m)
+        {
+            const int WM_KEYUP = 0x101, WM_SYSKEYUP = 0x105;
+            shortcut = onMono && !IsCurrentCellInEditMode
+                && ((ModifierKeys & (Keys.Control | Keys.Alt)) != 0 || m.Msg == WM_KEYUP || m.Msg == WM_SYSKEYUP);
+            try
+            {
+                return base.ProcessKeyEventArgs(ref m);
+            }
+            finally
+            {
+                shortcut = false;
+            }
+        }
+
+        protected override void OnKeyDown(KeyEventArgs e)
+        {
+            shortcut = false;
+            base.OnKeyDown(e);
+        }
+
+        public override bool BeginEdit(bool selectAll)
+        {
+            return !shortcut && base.BeginEdit(selectAll);
+        }
+
+        /// <summary>
         /// Mono's grid puts an entry that comes to the list from elsewhere (a load, an import, a
         /// restore) after the new row, and a committed new entry, which the list reports as added a
         /// second time, into a row of its own; entries removed after that leave it with rows the list
@@ -142,6 +179,12 @@ namespace OperaPhoneManagerGUILib
         /// </summary>
         private void bindings_ListChanged(object sender, ListChangedEventArgs e)
         {
+            // Mono's BindingSource.AddNew stays on the entry it was on; on Windows it goes to the new one.
+            DataRowView added = e.ListChangedType == ListChangedType.ItemAdded && e.NewIndex < bindings.Count ? bindings[e.NewIndex] as DataRowView : null;
+            if (onMono && !adding && added != null && added.IsNew && bindings.Position != e.NewIndex)
+            {
+                bindings.Position = e.NewIndex;
+            }
             if (!onMono || adding || resync || (e.ListChangedType != ListChangedType.ItemAdded
                 && Rows.Count == bindings.Count + (AllowUserToAddRows && ColumnCount > 0 ? 1 : 0)))
             {
@@ -163,12 +206,26 @@ namespace OperaPhoneManagerGUILib
             }
         }
 
+        /// <summary>
+        /// The current cell keeps its column (Mono's grid goes to the first), and its editing
+        /// when it was being edited (a new entry started by Ctrl+N).
+        /// </summary>
         private void Resync()
         {
             resync = false;
             if (bindings != null)
             {
+                int column = CurrentCellAddress.X;
+                bool editing = IsCurrentCellInEditMode;
                 bindings.ResetBindings(false);
+                if (column >= 0 && CurrentCellAddress.Y >= 0)
+                {
+                    CurrentCell = this[column, CurrentCellAddress.Y];
+                    if (editing)
+                    {
+                        BeginEdit(true);
+                    }
+                }
             }
         }
 

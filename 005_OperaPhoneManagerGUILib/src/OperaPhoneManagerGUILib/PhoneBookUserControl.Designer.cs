@@ -266,6 +266,7 @@ namespace OperaPhoneManagerGUILib
             this.toolStripLabelSearch.Name = "toolStripLabelSearch";
             resources.ApplyResources(this.toolStripLabelSearch, "toolStripLabelSearch");
             this.toolStripTextBoxSearch.Name = "toolStripTextBoxSearch";
+            this.toolStripTextBoxSearch.TextBox.MinimumSize = new System.Drawing.Size(100, 0);
             this.toolStripTextBoxSearch.TextChanged += new EventHandler(this.toolStripTextBoxSearch_TextChanged);
             //
             // tabControl

@@ -33,13 +33,13 @@ namespace OperaPhoneManagerGUILib
                 // Shortcuts apply only to Ctrl without Alt or Shift.
                 if (e.Control && !e.Alt && !e.Shift)
                 {
-                    if (e.KeyValue == 'R')
+                    if (e.KeyCode == Keys.R)
                     {
                         dataGridViewDatas.BeginEdit(true);
                         e.Handled = true;
                     }
 
-                    if (e.KeyValue == 'N')
+                    if (e.KeyCode == Keys.N)
                     {
                         if (!(dataGridViewDatas.IsCurrentCellInEditMode))
                         {
@@ -57,13 +57,13 @@ namespace OperaPhoneManagerGUILib
 
                     // Copy requires a committed row, no cell in edit mode and an installed mail
                     // client synchronisation.
-                    if ((!(dataGridViewDatas.CurrentRow.IsNewRow)) & (e.KeyValue == 'C') && (!(dataGridViewDatas.IsCurrentCellInEditMode)) && (pOutlookSynch.IsInstalled))
+                    if ((!(dataGridViewDatas.CurrentRow.IsNewRow)) & (e.KeyCode == Keys.C) && (!(dataGridViewDatas.IsCurrentCellInEditMode)) && (pOutlookSynch.IsInstalled))
                     {
                         ClipboardCopyFromPhonebookDataTable();
                         e.Handled = true;
                     }
 
-                    if ((e.KeyValue == 'V') && (!(dataGridViewDatas.IsCurrentCellInEditMode)))
+                    if ((e.KeyCode == Keys.V) && (!(dataGridViewDatas.IsCurrentCellInEditMode)))
                     {
                         ClipboardPasteToPhonebookDataTable();
                         // If the pasted result leaves the placeholder row current, its pending
