@@ -280,46 +280,51 @@ namespace OperaPhoneManagerGUILib
         {
             EndGridEditing();
             printRowIndex = 0;
+            printWidths = null;
         }
 
         /// <summary>
         /// Prints the phone book entries as the grid sorts and filters them, one line each, with
         /// as many lines per page as fit. Positions are in points, the page's bounds (hundredths of
         /// an inch) converted: Mono's printer graphics takes its coordinates as points whatever its
-        /// page unit says. Each column is as wide as its widest text; where the columns together
-        /// are wider than the page, the font is made smaller (to 6 pt at least), and then the
+        /// page unit says. Each column is as wide as its widest text (measured on the job's first
+        /// page); where the columns together are wider than the page, the font is made smaller (to 6 pt at least), and then the
         /// columns narrower (Mono draws and measures printer fonts a third larger than their size).
         /// </summary>
         public void PrintPage(object sender, PrintPageEventArgs e)
         {
             string[] columns = { "LastName", "FirstName", "Business1", "Business2", "Mobile", "Private", "Company" };
             const float gap = 8f;
-            float[] widths = new float[columns.Length];
-            float textWidth = 0;
             e.Graphics.PageUnit = GraphicsUnit.Point;
             RectangleF margins = new RectangleF(e.MarginBounds.X * 0.72f, e.MarginBounds.Y * 0.72f,
                                                 e.MarginBounds.Width * 0.72f, e.MarginBounds.Height * 0.72f);
-            using (Font font = new Font(FontFamily.GenericSansSerif, 9f))
-            using (Font bold = new Font(FontFamily.GenericSansSerif, 9f, FontStyle.Bold))
+            if (printWidths == null)
             {
+                float[] widths = new float[columns.Length];
+                float textWidth = 0;
+                using (Font font = new Font(FontFamily.GenericSansSerif, 9f))
+                using (Font bold = new Font(FontFamily.GenericSansSerif, 9f, FontStyle.Bold))
+                {
+                    for (int c = 0; c < columns.Length; c++)
+                    {
+                        widths[c] = e.Graphics.MeasureString(dataGridViewDatas.Columns[columns[c]].HeaderText, bold).Width;
+                        foreach (DataRowView row in phoneBookMaintenanceTableBindingSource)
+                        {
+                            widths[c] = Math.Max(widths[c], e.Graphics.MeasureString(row[columns[c]].ToString(), font).Width);
+                        }
+                        textWidth += widths[c];
+                    }
+                }
+                printFontSize = Math.Max(6f, Math.Min(9f, 9f * (margins.Width - gap * columns.Length) / textWidth));
+                float narrower = Math.Min(1f, margins.Width / (textWidth * printFontSize / 9f + gap * columns.Length));
                 for (int c = 0; c < columns.Length; c++)
                 {
-                    widths[c] = e.Graphics.MeasureString(dataGridViewDatas.Columns[columns[c]].HeaderText, bold).Width;
-                    foreach (DataRowView row in phoneBookMaintenanceTableBindingSource)
-                    {
-                        widths[c] = Math.Max(widths[c], e.Graphics.MeasureString(row[columns[c]].ToString(), font).Width);
-                    }
-                    textWidth += widths[c];
+                    widths[c] = (widths[c] * printFontSize / 9f + gap) * narrower;
                 }
+                printWidths = widths;
             }
-            float size = Math.Max(6f, Math.Min(9f, 9f * (margins.Width - gap * columns.Length) / textWidth));
-            float narrower = Math.Min(1f, margins.Width / (textWidth * size / 9f + gap * columns.Length));
-            for (int c = 0; c < columns.Length; c++)
-            {
-                widths[c] = (widths[c] * size / 9f + gap) * narrower;
-            }
-            using (Font font = new Font(FontFamily.GenericSansSerif, size))
-            using (Font bold = new Font(FontFamily.GenericSansSerif, size, FontStyle.Bold))
+            using (Font font = new Font(FontFamily.GenericSansSerif, printFontSize))
+            using (Font bold = new Font(FontFamily.GenericSansSerif, printFontSize, FontStyle.Bold))
             {
                 float lineHeight = font.GetHeight(e.Graphics) + 2;
                 float y = margins.Top;
@@ -327,8 +332,8 @@ namespace OperaPhoneManagerGUILib
                 for (int c = 0; c < columns.Length; c++)
                 {
                     DataGridViewColumn col = dataGridViewDatas.Columns[columns[c]];
-                    e.Graphics.DrawString(FitText(e.Graphics, col.HeaderText, bold, widths[c] - gap / 2), bold, Brushes.Black, x, y);
-                    x += widths[c];
+                    e.Graphics.DrawString(FitText(e.Graphics, col.HeaderText, bold, printWidths[c] - gap / 2), bold, Brushes.Black, x, y);
+                    x += printWidths[c];
                 }
                 y += lineHeight * 1.5f;
                 while (printRowIndex < phoneBookMaintenanceTableBindingSource.Count)
@@ -342,8 +347,8 @@ namespace OperaPhoneManagerGUILib
                     x = margins.Left;
                     for (int c = 0; c < columns.Length; c++)
                     {
-                        e.Graphics.DrawString(FitText(e.Graphics, row[columns[c]].ToString(), font, widths[c] - gap / 2), font, Brushes.Black, x, y);
-                        x += widths[c];
+                        e.Graphics.DrawString(FitText(e.Graphics, row[columns[c]].ToString(), font, printWidths[c] - gap / 2), font, Brushes.Black, x, y);
+                        x += printWidths[c];
                     }
                     y += lineHeight;
                     printRowIndex++;

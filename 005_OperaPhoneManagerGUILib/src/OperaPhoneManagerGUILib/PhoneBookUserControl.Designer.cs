@@ -101,6 +101,9 @@ namespace OperaPhoneManagerGUILib
         private System.Collections.ArrayList drsToDelete = new System.Collections.ArrayList();
         /// <summary>Index of the next grid row to print.</summary>
         private int printRowIndex;
+        /// <summary>Column widths (points) and font size of the print job, from its first page.</summary>
+        private float[] printWidths;
+        private float printFontSize;
 
         /// <summary>
         /// When true, the end of a save chain started from outside raises UPDATE_COMPLETED_EXIT.
