@@ -126,9 +126,9 @@ namespace MailSynch
 		{
 			string folderEntryID;
 			Outlook.MAPIFolder folder;
-			// PickFolder returns null when the user cancels, so the EntryID read would then throw.
+			// PickFolder returns null when the user cancels, and then null is returned as the id.
 			folder = olNS.PickFolder();
-			folderEntryID = folder.EntryID;
+			folderEntryID = (folder == null) ? null : folder.EntryID;
 			return folderEntryID;
 		}
 
@@ -700,7 +700,10 @@ namespace MailSynch
 				}
 				// GetFirst resets the iteration that GetNextContact continues on the same
 				// olContactFolderItems instance.
-				Outlook.ContactItem olContact = (Outlook.ContactItem)olContactFolderItems.GetFirst();
+				object olItem = olContactFolderItems.GetFirst();
+				while (olItem != null && !(olItem is Outlook.ContactItem))
+					olItem = olContactFolderItems.GetNext();
+				Outlook.ContactItem olContact = (Outlook.ContactItem)olItem;
 				pbe = MappingMSOContactToPBE(olContact);
 
 				return pbe;
@@ -726,7 +729,10 @@ namespace MailSynch
 				}
 				// At the end of the collection GetNext yields null; what the mapper returns for it
 				// decides how the caller detects the end.
-				Outlook.ContactItem olContact = (Outlook.ContactItem)olContactFolderItems.GetNext();
+				object olItem = olContactFolderItems.GetNext();
+				while (olItem != null && !(olItem is Outlook.ContactItem))
+					olItem = olContactFolderItems.GetNext();
+				Outlook.ContactItem olContact = (Outlook.ContactItem)olItem;
 				pbe = MappingMSOContactToPBE(olContact);
 
 				return pbe;
@@ -941,7 +947,7 @@ namespace MailSynch
 				}
 				else
 				{
-					if (oce.FirstName.Length > 0)
+					if (oce.FirstName != null && oce.FirstName.Length > 0)
 						olContact.FirstName = oce.FirstName;
 				}
 				if (oce.BusinessPhone != null)
