@@ -65,8 +65,10 @@ public class Encryption
         CryptoStream cs = new CryptoStream(msEncryptedText, tripleDES.CreateDecryptor(Key, IV), CryptoStreamMode.Read);
 
         byte[] decryptedData = new Byte[Data.Length];
-        cs.Read(decryptedData, 0, decryptedData.Length);
-        decryptedText = new UTF8Encoding().GetString(decryptedData);
+        int totalRead = 0, read;
+        while ((read = cs.Read(decryptedData, totalRead, decryptedData.Length - totalRead)) > 0)
+            totalRead += read;
+        decryptedText = new UTF8Encoding().GetString(decryptedData, 0, totalRead);
 
         return decryptedText;
     }
