@@ -96,14 +96,14 @@ public class HttpClient
 
         if (proxyState == ProxyState.System_Settings)
         {
-            // The cast assumes the system default proxy is a WebProxy; if it is any other
-            // IWebProxy this throws InvalidCastException. The credentials are set on that shared
-            // default object, so they reach every request that uses it.
-            webProxy = (WebProxy)WebRequest.DefaultWebProxy;
+            // The system default proxy is used through IWebProxy, whatever its concrete type.
+            // The credentials are set on that shared default object, so they reach every request
+            // that uses it.
+            IWebProxy systemProxy = WebRequest.DefaultWebProxy;
 
-            webProxy.Credentials = networkCredential;
+            systemProxy.Credentials = networkCredential;
 
-            webClient.Proxy = webProxy;
+            webClient.Proxy = systemProxy;
         }
         else if (proxyState == ProxyState.Off)
         {
