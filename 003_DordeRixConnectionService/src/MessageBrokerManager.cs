@@ -337,11 +337,12 @@ public class MessageBrokerManager : IDisposable
 		try
 		{
 			// The index ranges over distinct keys, and each key is one application id. A send that
-			// fails twice unregisters its application during the loop, which shifts the remaining
-			// keys down by one.
-			for (i = 0; i < m_RegisteredApplications.Count; i++)
+			// fails twice unregisters its application during the loop; AllKeys is a snapshot, so
+			// the remaining keys are still visited.
+			string[] arrKeys = m_RegisteredApplications.AllKeys;
+			for (i = 0; i < arrKeys.Length; i++)
 			{
-				SendRequest(Convert.ToInt32(m_RegisteredApplications.GetKey(i)), rq);
+				SendRequest(Convert.ToInt32(arrKeys[i]), rq);
 			}
 		}
 		catch (Exception x_Exception)
