@@ -63,6 +63,7 @@ using DordeRixConnectionService;
 			}
 			catch (Exception x_exception)
 			{
+				LoggingHandler.Log("Sending a message through the comms channel failed: " + x_exception.Message, LOGCATEGORY.SoftPhoneServices, 0, LOGSEVERITY.WARNING);
 			}
 		}
 
