@@ -1059,6 +1059,11 @@ namespace OperaPhoneManager
                 e.Cancel = eventArg.Cancel;
             }
 
+            if (e.Cancel)
+            {
+                return;
+            }
+
             string rootDirectory = FileLinkManager.getRootDirectory();
             // Deletes every file directly in the local working root on exit. Files that are locked
             // (IOException) are left behind. Subfolders are not touched.
@@ -1311,7 +1316,7 @@ namespace OperaPhoneManager
                             }
                             break;
                         case Keys.F8:
-                            if (!_GuiController.isGuiVisible("PhoneSettings"))
+                            if (toolStripButtonPhoneSettings.Available && !_GuiController.isGuiVisible("PhoneSettings"))
                             {
                                 SetSelectedBopButtonImage("PhoneSettings");
                                 _GuiController.SetGuiViaTag("PhoneSettings");

@@ -149,6 +149,13 @@ public class WindowTests : IClassFixture<WindowFixture>
         ToolStripButton sharing = WindowFixture.Field<ToolStripButton>(app.Window, "toolStripButtonResourceSharing");
         app.OnUi(() => { sharing.PerformClick(); return null; });
         Assert.False((bool)app.OnUi(() => app.Window.TopMost));
+        // Ctrl+F8 opens the phone settings only in expert mode (after the admin password).
+        PhoneSettingsUserControl settings = WindowFixture.Field<PhoneSettingsUserControl>(app.Window, "phoneSettingsUserControlObj");
+        ToolStrip views = WindowFixture.Field<ToolStrip>(app.Window, "toolStripTop");
+        Assert.NotNull(WindowFixture.WaitFor(() => !StillLoading() && (bool)app.OnUi(() => views.Enabled) ? "" : null, 60));
+        app.OnUi(() => typeof(OperaPhoneManager.OperaForm).GetMethod("OperaForm_KeyDown", BindingFlags.Instance | BindingFlags.NonPublic)
+            .Invoke(app.Window, new object[] { app.Window, new KeyEventArgs(Keys.Control | Keys.F8) }));
+        Assert.False((bool)app.OnUi(() => settings.Visible));
     }
 
     [Fact]
@@ -418,17 +425,31 @@ public class WindowTests : IClassFixture<WindowFixture>
         });
         EditPhoneBookRow("Beta", "Mobile", "3333");
 
+        // Closing the window asks whether to save; Cancel keeps the window and its working files.
+        string working = Path.Combine(FileLinkManager.getRootDirectory(), "working.tmp");
+        File.WriteAllText(working, "");
+        app.Window.BeginInvoke(new MethodInvoker(app.Window.Close));
+        Answer("Cancel");
+        Assert.NotNull(WindowFixture.WaitFor(() => (Form)app.OnUi(() => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f != app.Window && f.Visible)) == null ? "" : null, 20));
+        Assert.True((bool)app.OnUi(() => app.Window.Visible));
+        Assert.True(File.Exists(working));
+
         // File, Exit asks whether to save; Yes.
         ToolStripMenuItem exit = WindowFixture.Field<ToolStripMenuItem>(app.Window, "exitToolStripMenuItem");
         app.Window.BeginInvoke(new MethodInvoker(exit.PerformClick));
-        Form question = WindowFixture.WaitFor(() => (Form)app.OnUi(() => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f != app.Window && f.Visible)), 20);
-        Assert.NotNull(question);
-        app.OnUi(() => { question.Controls.OfType<Button>().Single(b => b.Text.Replace("&", "") == "Yes").PerformClick(); return null; });
+        Answer("Yes");
 
         Assert.True(app.UiThread.Join(20000), "window still open");
         Assert.Null(StartupSL._ConnectionControllerInstance);
         XElement phone = XElement.Load(Path.Combine(app.PhoneFolder, "data", "phone.xml"));
         Assert.NotEqual("0", (string)phone.Descendants("fpk").Single(f => (string)f.Element("key") == "102").Element("functionid"));
         Assert.Equal("3333", (string)PhoneEntry("Beta").Element("Mobile"));
+    }
+
+    private void Answer(string button)
+    {
+        Form question = WindowFixture.WaitFor(() => (Form)app.OnUi(() => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f != app.Window && f.Visible)), 20);
+        Assert.NotNull(question);
+        app.OnUi(() => { question.Controls.OfType<Button>().Single(b => b.Text.Replace("&", "") == button).PerformClick(); return null; });
     }
 }
