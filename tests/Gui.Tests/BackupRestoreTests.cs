@@ -118,6 +118,8 @@ public class BackupRestoreTests : IClassFixture<MainWindowFixture>, IDisposable
         string image = Path.Combine(FileLinkManager.getRootDirectory(), "data", "images", "face.png");
         Assert.Equal(LayerFixture.ImageBytes, File.ReadAllBytes(image));
 
+        // The backup goes over an older, longer file, which it replaces.
+        File.WriteAllBytes(file, new byte[1 << 20]);
         using (ManualResetEvent written = new ManualResetEvent(false))
         {
             DordeRixManagerEventArg.DordeRixManagerEventArg_EventHandler handler =
@@ -128,7 +130,7 @@ public class BackupRestoreTests : IClassFixture<MainWindowFixture>, IDisposable
             Assert.True(written.WaitOne(120000), "backup not written");
             panel.DordeRixEvent -= handler;
         }
-        Assert.True(new FileInfo(file).Length > 16);
+        Assert.InRange(new FileInfo(file).Length, 17, (1 << 20) - 1);
 
         // The phone changes: the key is cleared, an entry gets another number, another entry is
         // added, the image is gone from the local copy.

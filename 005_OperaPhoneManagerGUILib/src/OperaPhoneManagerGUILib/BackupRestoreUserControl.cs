@@ -1935,13 +1935,13 @@ namespace OperaPhoneManagerGUILib
 			                Directory.CreateDirectory(ringtonesPath);
 		                }                       
                         
-                        // An existing file is opened with FileMode.Open, not truncated. Its
+                        // An existing file is opened with FileMode.Create, which truncates it. Its
                         // creation time is set to now so the file carries the time of this backup.
                         if (File.Exists(FileFullName))
                         {
                             DateTime creationDate = DateTime.Now;
                             File.SetCreationTime(FileFullName, creationDate);
-                            fileStream   = File.Open(FileFullName, System.IO.FileMode.Open);
+                            fileStream   = File.Open(FileFullName, System.IO.FileMode.Create);
                         }
                         else
                         {
@@ -1971,12 +1971,12 @@ namespace OperaPhoneManagerGUILib
                         worker.ReportProgress(0, "GUIActMsgCreatingBackupFile");
                         myDataCacheFactory.SavePhoneBookMaintananceTable(memStreamPhoneBookMaintananceTable);
                         backupWriter.Write("PhoneBookMaintananceTable");
-                        // The recorded length is the length of the stream's whole underlying
-                        // buffer, and exactly that buffer is written. Restore reads back precisely
+                        // The recorded length is the length of the data written to the stream,
+                        // and exactly that data is written. Restore reads back precisely
                         // this many bytes, so the length string and the written bytes must always
                         // come from the same source.
-                        backupWriter.Write(Convert.ToString(memStreamPhoneBookMaintananceTable.GetBuffer().Length));
-                        backupWriter.Write(memStreamPhoneBookMaintananceTable.GetBuffer());
+                        backupWriter.Write(Convert.ToString(memStreamPhoneBookMaintananceTable.Length));
+                        backupWriter.Write(memStreamPhoneBookMaintananceTable.ToArray());
                         backupWriter.Flush();
 
                         memStreamPhoneBookMaintananceTable.Dispose();
@@ -1989,8 +1989,8 @@ namespace OperaPhoneManagerGUILib
                         memStreamPhoneBookMaintananceTable = new System.IO.MemoryStream();
                         myDataCacheFactory.SaveImagesTable(memStreamPhoneBookMaintananceTable);
                         backupWriter.Write("ImagesTable");
-                        backupWriter.Write(Convert.ToString(memStreamPhoneBookMaintananceTable.GetBuffer().Length));
-                        backupWriter.Write(memStreamPhoneBookMaintananceTable.GetBuffer());
+                        backupWriter.Write(Convert.ToString(memStreamPhoneBookMaintananceTable.Length));
+                        backupWriter.Write(memStreamPhoneBookMaintananceTable.ToArray());
                         backupWriter.Flush();
                         memStreamPhoneBookMaintananceTable.Dispose();
 
@@ -1999,8 +1999,8 @@ namespace OperaPhoneManagerGUILib
                         memStreamPhoneBookMaintananceTable = new System.IO.MemoryStream();
                         myDataCacheFactory.SaveDefaultDialImagesTable(memStreamPhoneBookMaintananceTable);
                         backupWriter.Write("DefaultDialImagesTable");
-                        backupWriter.Write(Convert.ToString(memStreamPhoneBookMaintananceTable.GetBuffer().Length));
-                        backupWriter.Write(memStreamPhoneBookMaintananceTable.GetBuffer());
+                        backupWriter.Write(Convert.ToString(memStreamPhoneBookMaintananceTable.Length));
+                        backupWriter.Write(memStreamPhoneBookMaintananceTable.ToArray());
                         backupWriter.Flush();
                         memStreamPhoneBookMaintananceTable.Dispose();
 
@@ -2009,8 +2009,8 @@ namespace OperaPhoneManagerGUILib
                         memStreamPhoneBookMaintananceTable = new System.IO.MemoryStream();
                         myDataCacheFactory.SaveGroupTable(memStreamPhoneBookMaintananceTable);
                         backupWriter.Write("GroupTable");
-                        backupWriter.Write(Convert.ToString(memStreamPhoneBookMaintananceTable.GetBuffer().Length));
-                        backupWriter.Write(memStreamPhoneBookMaintananceTable.GetBuffer());
+                        backupWriter.Write(Convert.ToString(memStreamPhoneBookMaintananceTable.Length));
+                        backupWriter.Write(memStreamPhoneBookMaintananceTable.ToArray());
                         backupWriter.Flush();
                         memStreamPhoneBookMaintananceTable.Dispose();
 
@@ -2024,8 +2024,8 @@ namespace OperaPhoneManagerGUILib
                         // the "DataCacheFpks" name.
                         if (StartupSL._ConnectionControllerInstance.GetPhoneFeatureManagerInstance().isFPKEnabled == true)
                         {
-                            backupWriter.Write(Convert.ToString(memStreamDataCacheFPKS.GetBuffer().Length));
-                            backupWriter.Write(memStreamDataCacheFPKS.GetBuffer());
+                            backupWriter.Write(Convert.ToString(memStreamDataCacheFPKS.Length));
+                            backupWriter.Write(memStreamDataCacheFPKS.ToArray());
                             backupWriter.Flush();
                         }
                         else
