@@ -2948,7 +2948,7 @@ namespace OperaPhoneManagerGUILib
 
             // The worker returns loaded rows instead of adding them itself. Rows are added here on
             // the UI thread, where the bound grids live.
-            ArrayList alFPK_UserConfig_StandardRows = (ArrayList)e.Result;
+            ArrayList alFPK_UserConfig_StandardRows = (e.Error == null && e.Cancelled == false) ? (ArrayList)e.Result : null;
 
             DataCacheFactoryFPKS dcfFPKS = DataCacheFactoryFPKS.GetDataCacheFactory();
 
@@ -3025,8 +3025,8 @@ namespace OperaPhoneManagerGUILib
             LoggingHandler.Log("backgroundWorker_SaveFPKData_DoWork - throwEventUpdate==" + tempThrowEvent, LOGCATEGORY.GUI, 0, LOGSEVERITY.DEFAULT);
             Exception exException = null;
 
-            // Exceptions are logged and not rethrown, so the completion handler sees no Error and
-            // accepts the changes.
+            // Exceptions are logged and rethrown, so the completion handler sees the Error and
+            // does not accept the changes.
             try
             {
                 // raise event with Load
@@ -3047,6 +3047,7 @@ namespace OperaPhoneManagerGUILib
                 exException = exp;
 
                 LoggingHandler.ExceptionLog(exException, EXCEPTIONPOLICY.DEFAULT);
+                throw;
             }
         }
 
