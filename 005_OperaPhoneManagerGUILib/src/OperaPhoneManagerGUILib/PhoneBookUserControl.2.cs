@@ -329,6 +329,18 @@ namespace OperaPhoneManagerGUILib
             }
         }
 
+        /// <summary>
+        /// Phone IDs are compared as numbers when both parse as numbers ("9" before "10"),
+        /// otherwise as strings.
+        /// </summary>
+        private static int CompareUniqueIDs(string id1, string id2)
+        {
+            long lId1, lId2;
+            return (long.TryParse(id1, out lId1) && long.TryParse(id2, out lId2))
+                ? lId1.CompareTo(lId2)
+                : id1.CompareTo(id2);
+        }
+
 		/// <summary>
 		/// <para>Checks the phone contacts against the UniqueIDs read from Outlook during sync Outlook to Phone.</para>
 		/// 
@@ -355,7 +367,7 @@ namespace OperaPhoneManagerGUILib
                 {
                     if (UniqueIDs.Count > 0)
                     {
-                        UniqueIDs.Sort();
+                        UniqueIDs.Sort(Comparer<string>.Create(CompareUniqueIDs));
                         maxUniqueID = (string)UniqueIDs[UniqueIDs.Count-1];
                     }
                     else
@@ -395,12 +407,11 @@ namespace OperaPhoneManagerGUILib
                         Logging.LoggingHandler.Log("New contact in phone found: " +
                             dataRowToString(ref dRow),
                             LOGCATEGORY.UI, 0, LOGSEVERITY.DEBUG);
-                        // IDs are compared as strings, not numbers, so the order matches numeric
-                        // order only when IDs have equal length: "10" sorts below "9". A phone row
-                        // is added to the cache only when both ways are synchronized and its ID
-                        // sorts above maxUniqueID. Every other phone row missing from Outlook is
-                        // marked for deletion, so with bothWays false all of them are marked.
-                        int iresult = pbe1.UniqueID.CompareTo(maxUniqueID);
+                        // A phone row is added to the cache only when both ways are synchronized
+                        // and its ID sorts above maxUniqueID. Every other phone row missing from
+                        // Outlook is marked for deletion, so with bothWays false all of them are
+                        // marked.
+                        int iresult = CompareUniqueIDs(pbe1.UniqueID, maxUniqueID);
                         // my new or edited contact                      
                         if (bothWays&&iresult > 0)
                         {
