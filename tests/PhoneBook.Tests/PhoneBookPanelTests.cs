@@ -228,6 +228,38 @@ public class PhoneBookPanelTests : IClassFixture<PhoneBookWindowFixture>
     }
 
     /// <summary>
+    /// Send takes the value still being typed into a cell; on the Synchronisation tab it sends
+    /// nothing and keeps the entries added in the grid.
+    /// </summary>
+    [Fact]
+    public void SendTakesTheCellBeingTypedAndKeepsNewEntriesOnTheSynchronisationTab()
+    {
+        ToolStripButton send = (ToolStripButton)PhoneBookWindowFixture.Field(w.Panel, "toolStripSendButton");
+        TabControl tabs = (TabControl)PhoneBookWindowFixture.Field(w.Panel, "tabControl");
+        try
+        {
+            Type("dataGridViewDatas", GridRow("Jones"), "FirstName", "Jill");
+            w.RunAndWaitFor(OSM_EVENTREASON.UPDATE_COMPLETED, delegate { send.PerformClick(); });
+            Assert.Contains("<Firstname>Jill</Firstname>", w.Layer.PhoneState());
+
+            Type("dataGridViewDatas", -1, "LastName", "Later");
+            Click("dataGridViewDatas", 0, "LastName");
+            w.Do(delegate { tabs.SelectedTab = tabs.TabPages["Synchronisation"]; });
+            w.RunAndWaitFor(OSM_EVENTREASON.UPDATE_COMPLETED, delegate { send.PerformClick(); });
+            Assert.NotNull(w.Call(delegate { return w.Row("Later"); }));
+            Assert.DoesNotContain("Later", w.Layer.PhoneState());
+        }
+        finally
+        {
+            w.Do(delegate
+            {
+                tabs.SelectedTab = tabs.TabPages["PhoneBook"];
+                DataCacheFactory.GetDataCacheFactory().GetPhoneBookMaintenanceTable().RejectChanges();
+            });
+        }
+    }
+
+    /// <summary>
     /// Keys pressed as the window gets them (through its message queue, as X key events):
     /// Ctrl+C puts the entry on the clipboard as a contact file of the mail client, Ctrl+V adds it
     /// again (text on the clipboard adds nothing), Ctrl+N starts a new entry in edit, Ctrl+R

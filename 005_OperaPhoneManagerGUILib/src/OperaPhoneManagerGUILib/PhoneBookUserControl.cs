@@ -157,8 +157,11 @@ namespace OperaPhoneManagerGUILib
             Logging.LoggingHandler.Log("PhoneBookUserControl::~PhoneBookUserControl_Load Begin", LOGCATEGORY.GUI, LoggingHandler.NOORT, LOGSEVERITY.DEBUG);
 
 
-            toolStripSendButton.Enabled = false;
-            tabControl.Enabled = false;
+            this.Invoke((MethodInvoker)delegate
+            {
+                toolStripSendButton.Enabled = false;
+                tabControl.Enabled = false;
+            });
 
             // The fill worker itself is passed on, and progress is reported through it.
             LoadAsRealSL(backgroundWorkerFillData, e);
@@ -435,8 +438,8 @@ namespace OperaPhoneManagerGUILib
         }
         /// <summary>
         /// Commits pending edits in all three grids. From another thread the UI thread version
-        /// handles all grids in one call. On the UI thread the data grid ends the edit on the
-        /// binding source alone.
+        /// handles all grids in one call. On the UI thread the data grid commits the editing
+        /// control's value to its cell before the edit on the binding source is ended.
         /// </summary>
         private void EndGridEditing()
         {
@@ -445,7 +448,10 @@ namespace OperaPhoneManagerGUILib
                 if (dataGridViewDatas.EditingControl.InvokeRequired)
                     dataGridViewDatas.EditingControl.Invoke(new MyDelegate(GetEditingControlValueThreadSafe));
                 else
+                {
+                    dataGridViewDatas.EndEdit();
                     phoneBookMaintenanceTableBindingSource.EndEdit();
+                }
             }
 
             if (dataGridViewImages.IsCurrentCellInEditMode)
@@ -666,7 +672,7 @@ namespace OperaPhoneManagerGUILib
 
         /// <summary>
         /// Applies a finished save result to the data cache. Returns false without touching the
-        /// cache on error or cancellation, or when an exception is thrown.
+        /// cache on error, cancellation or a missing result, or when an exception is thrown.
         /// </summary>
         [return: MarshalAs(UnmanagedType.U1)]
         private bool FinalizeDCFUpdate(RunWorkerCompletedEventArgs e,
@@ -687,6 +693,10 @@ namespace OperaPhoneManagerGUILib
                     return false;
                 }
                 if (e.Cancelled)
+                {
+                    return false;
+                }
+                if (e.Result == null)
                 {
                     return false;
                 }
