@@ -31,9 +31,11 @@ namespace OperaPhoneManagerGUILib
                 this.mOsmMediaIsPaused = false;
                 
             }
-            catch
+            catch (System.Exception e)
             {
+                LoggingHandler.ExceptionLog(e, EXCEPTIONPOLICY.NO_THROW__LOG);
                 this.Dispose();
+                throw;
             }
         }
 
@@ -271,7 +273,7 @@ namespace OperaPhoneManagerGUILib
         }
         private int SoundPreview()
         {
-            string errorBuffer = string.Empty;
+            System.Text.StringBuilder errorBuffer = new System.Text.StringBuilder(128);
 
             Logging.LoggingHandler.Log(string.Format("Going to play media file ({0}).", this.mObjectLocation), Logging.LOGCATEGORY.RMS, 0, Logging.LOGSEVERITY.DEBUG);
             if (System.IO.File.Exists(this.mObjectLocation))
@@ -289,8 +291,8 @@ namespace OperaPhoneManagerGUILib
                 int hr = mciSendString(MEDIA_OPEN.Replace("%MEDIAFILE%", this.mObjectLocation), null, 0, IntPtr.Zero);
                 if (hr != 0)
                 {
-                    // mciGetErrorString writes into a string passed by value, so errorBuffer stays
-                    // empty in the log line. Only the numeric code hr reaches the log.
+                    // mciGetErrorString writes the error text into errorBuffer, which is logged
+                    // together with the numeric code hr.
                     mciGetErrorString(hr, errorBuffer, 128);
                     Logging.LoggingHandler.Log(string.Format("Error opening media file ({0}:{1}).", hr, errorBuffer), Logging.LOGCATEGORY.RMS, 0, Logging.LOGSEVERITY.ERROR);
                     MessageBox.Show("Media error");
@@ -530,6 +532,9 @@ namespace OperaPhoneManagerGUILib
 
         [DllImport("winmm.DLL", EntryPoint = "mciGetErrorString", SetLastError = true)]
         public static extern bool mciGetErrorString(int fdwError, string lpszErrorText, int cchErrorText);
+
+        [DllImport("winmm.DLL", EntryPoint = "mciGetErrorString", SetLastError = true)]
+        private static extern bool mciGetErrorString(int fdwError, System.Text.StringBuilder lpszErrorText, int cchErrorText);
         
         #endregion
         
