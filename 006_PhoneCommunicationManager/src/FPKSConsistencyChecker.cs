@@ -413,180 +413,203 @@ public class FPKSConsistencyChecker
 
                     writeFPKDataContent.AppendData("</subfunctionid>");
 
-                    // Only non-empty parameters are added, so the positions sent below are
-                    // renumbered from 0 without gaps. For example, if Parameter02 is empty and
-                    // Parameter03 is "x", then "x" is sent at position 0.
+                    // Every parameter keeps its own position, and empty ones are sent as empty
+                    // values. Only trailing empty parameters are left out. For example, if
+                    // Parameter02 is empty and Parameter03 is "x", then "x" is sent at position 1.
                     subParameterList = new System.Collections.ArrayList();
                     try
                     {
-                        if (String.IsNullOrEmpty(s[0].Parameter02) == false) subParameterList.Add(s[0].Parameter02);
+                        subParameterList.Add("" + s[0].Parameter02);
                     }
                     catch (System.Exception exde)
                     {
                         Logging.LoggingHandler.ExceptionLog(exde, Logging.EXCEPTIONPOLICY.LOG_ONLY);
                         s[0].Parameter02 = "";
+                        subParameterList.Add("");
                     }
                     try
                     {
-                        if (String.IsNullOrEmpty(s[0].Parameter03) == false) subParameterList.Add(s[0].Parameter03);
+                        subParameterList.Add("" + s[0].Parameter03);
                     }
                     catch (System.Exception exde)
                     {
                         Logging.LoggingHandler.ExceptionLog(exde, Logging.EXCEPTIONPOLICY.LOG_ONLY);
                         s[0].Parameter03 = "";
+                        subParameterList.Add("");
                     }
                     try
                     {
-                        if (String.IsNullOrEmpty(s[0].Parameter04) == false) subParameterList.Add(s[0].Parameter04);
+                        subParameterList.Add("" + s[0].Parameter04);
                     }
                     catch (System.Exception exde)
                     {
                         Logging.LoggingHandler.ExceptionLog(exde, Logging.EXCEPTIONPOLICY.LOG_ONLY);
                         s[0].Parameter04 = "";
+                        subParameterList.Add("");
                     }
                     try
                     {
-                        if (String.IsNullOrEmpty(s[0].Parameter05) == false) subParameterList.Add(s[0].Parameter05);
+                        subParameterList.Add("" + s[0].Parameter05);
                     }
                     catch (System.Exception exde)
                     {
                         Logging.LoggingHandler.ExceptionLog(exde, Logging.EXCEPTIONPOLICY.LOG_ONLY);
                         s[0].Parameter05 = "";
+                        subParameterList.Add("");
                     }
                     try
                     {
-                        if (String.IsNullOrEmpty(s[0].Parameter06) == false) subParameterList.Add(s[0].Parameter06);
+                        subParameterList.Add("" + s[0].Parameter06);
                     }
                     catch (System.Exception exde)
                     {
                         Logging.LoggingHandler.ExceptionLog(exde, Logging.EXCEPTIONPOLICY.LOG_ONLY);
                         s[0].Parameter06 = "";
+                        subParameterList.Add("");
                     }
                     try
                     {
-                        if (String.IsNullOrEmpty(s[0].Parameter07) == false) subParameterList.Add(s[0].Parameter07);
+                        subParameterList.Add("" + s[0].Parameter07);
                     }
                     catch (System.Exception exde)
                     {
                         Logging.LoggingHandler.ExceptionLog(exde, Logging.EXCEPTIONPOLICY.LOG_ONLY);
                         s[0].Parameter07 = "";
+                        subParameterList.Add("");
                     }
                     try
                     {
-                        if (String.IsNullOrEmpty(s[0].Parameter08) == false) subParameterList.Add(s[0].Parameter08);
+                        subParameterList.Add("" + s[0].Parameter08);
                     }
                     catch (System.Exception exde)
                     {
                         Logging.LoggingHandler.ExceptionLog(exde, Logging.EXCEPTIONPOLICY.LOG_ONLY);
                         s[0].Parameter08 = "";
+                        subParameterList.Add("");
                     }
                     try
                     {
-                        if (String.IsNullOrEmpty(s[0].Parameter09) == false) subParameterList.Add(s[0].Parameter09);
+                        subParameterList.Add("" + s[0].Parameter09);
                     }
                     catch (System.Exception exde)
                     {
                         Logging.LoggingHandler.ExceptionLog(exde, Logging.EXCEPTIONPOLICY.LOG_ONLY);
                         s[0].Parameter09 = "";
+                        subParameterList.Add("");
                     }
                     try
                     {
-                        if (String.IsNullOrEmpty(s[0].Parameter10) == false) subParameterList.Add(s[0].Parameter10);
+                        subParameterList.Add("" + s[0].Parameter10);
                     }
                     catch (System.Exception exde)
                     {
                         Logging.LoggingHandler.ExceptionLog(exde, Logging.EXCEPTIONPOLICY.LOG_ONLY);
                         s[0].Parameter10 = "";
+                        subParameterList.Add("");
                     }
                     try
                     {
-                        if (String.IsNullOrEmpty(s[0].Parameter11) == false) subParameterList.Add(s[0].Parameter11);
+                        subParameterList.Add("" + s[0].Parameter11);
                     }
                     catch (System.Exception exde)
                     {
                         Logging.LoggingHandler.ExceptionLog(exde, Logging.EXCEPTIONPOLICY.LOG_ONLY);
                         s[0].Parameter11 = "";
+                        subParameterList.Add("");
                     }
                     try
                     {
-                        if (String.IsNullOrEmpty(s[0].Parameter12) == false) subParameterList.Add(s[0].Parameter12);
+                        subParameterList.Add("" + s[0].Parameter12);
                     }
                     catch (System.Exception exde)
                     {
                         Logging.LoggingHandler.ExceptionLog(exde, Logging.EXCEPTIONPOLICY.LOG_ONLY);
                         s[0].Parameter12 = "";
+                        subParameterList.Add("");
                     }
                     try
                     {
-                        if (String.IsNullOrEmpty(s[0].Parameter13) == false) subParameterList.Add(s[0].Parameter13);
+                        subParameterList.Add("" + s[0].Parameter13);
                     }
                     catch (System.Exception exde)
                     {
                         Logging.LoggingHandler.ExceptionLog(exde, Logging.EXCEPTIONPOLICY.LOG_ONLY);
                         s[0].Parameter13 = "";
+                        subParameterList.Add("");
                     }
                     try
                     {
-                        if (String.IsNullOrEmpty(s[0].Parameter14) == false) subParameterList.Add(s[0].Parameter14);
+                        subParameterList.Add("" + s[0].Parameter14);
                     }
                     catch (System.Exception exde)
                     {
                         Logging.LoggingHandler.ExceptionLog(exde, Logging.EXCEPTIONPOLICY.LOG_ONLY);
                         s[0].Parameter14 = "";
+                        subParameterList.Add("");
                     }
                     try
                     {
-                        if (String.IsNullOrEmpty(s[0].Parameter15) == false) subParameterList.Add(s[0].Parameter15);
+                        subParameterList.Add("" + s[0].Parameter15);
                     }
                     catch (System.Exception exde)
                     {
                         Logging.LoggingHandler.ExceptionLog(exde, Logging.EXCEPTIONPOLICY.LOG_ONLY);
                         s[0].Parameter15 = "";
+                        subParameterList.Add("");
                     }
                     try
                     {
-                        if (String.IsNullOrEmpty(s[0].Parameter16) == false) subParameterList.Add(s[0].Parameter16);
+                        subParameterList.Add("" + s[0].Parameter16);
                     }
                     catch (System.Exception exde)
                     {
                         Logging.LoggingHandler.ExceptionLog(exde, Logging.EXCEPTIONPOLICY.LOG_ONLY);
                         s[0].Parameter16 = "";
+                        subParameterList.Add("");
                     }
                     try
                     {
-                        if (String.IsNullOrEmpty(s[0].Parameter17) == false) subParameterList.Add(s[0].Parameter17);
+                        subParameterList.Add("" + s[0].Parameter17);
                     }
                     catch (System.Exception exde)
                     {
                         Logging.LoggingHandler.ExceptionLog(exde, Logging.EXCEPTIONPOLICY.LOG_ONLY);
                         s[0].Parameter17 = "";
+                        subParameterList.Add("");
                     }
                     try
                     {
-                        if (String.IsNullOrEmpty(s[0].Parameter18) == false) subParameterList.Add(s[0].Parameter18);
+                        subParameterList.Add("" + s[0].Parameter18);
                     }
                     catch (System.Exception exde)
                     {
                         Logging.LoggingHandler.ExceptionLog(exde, Logging.EXCEPTIONPOLICY.LOG_ONLY);
                         s[0].Parameter18 = "";
+                        subParameterList.Add("");
                     }
                     try
                     {
-                        if (String.IsNullOrEmpty(s[0].Parameter19) == false) subParameterList.Add(s[0].Parameter19);
+                        subParameterList.Add("" + s[0].Parameter19);
                     }
                     catch (System.Exception exde)
                     {
                         Logging.LoggingHandler.ExceptionLog(exde, Logging.EXCEPTIONPOLICY.LOG_ONLY);
                         s[0].Parameter19 = "";
+                        subParameterList.Add("");
                     }
                     try
                     {
-                        if (String.IsNullOrEmpty(s[0].Parameter20) == false) subParameterList.Add(s[0].Parameter20);
+                        subParameterList.Add("" + s[0].Parameter20);
                     }
                     catch (System.Exception exde)
                     {
                         Logging.LoggingHandler.ExceptionLog(exde, Logging.EXCEPTIONPOLICY.LOG_ONLY);
                         s[0].Parameter20 = "";
+                        subParameterList.Add("");
+                    }
+                    while (subParameterList.Count > 0 && String.IsNullOrEmpty((string)subParameterList[subParameterList.Count - 1]))
+                    {
+                        subParameterList.RemoveAt(subParameterList.Count - 1);
                     }
 
                     len = subParameterList.Count;
@@ -607,7 +630,7 @@ public class FPKSConsistencyChecker
                             writeFPKDataContent.AppendData("position=\"" + Convert.ToString(subString) + "\"");
 
                             subString = "" + subParameterList[j];
-                            writeFPKDataContent.AppendData(" value=\"" + GetXmlConfirmedString(subString) + "\"" + "/>");
+                            writeFPKDataContent.AppendData(" value=\"" + GetXmlConfirmedString(subString).Replace("\"", "&quot;") + "\"" + "/>");
                         }
                         writeFPKDataContent.AppendData("</fctattributelist>");
                     }
@@ -736,7 +759,7 @@ public class FPKSConsistencyChecker
                             {
                                 subString = "";
                             }
-                            writeFPKDataContent.AppendData(" value=\"" + GetXmlConfirmedString(subString) + "\"" + "/>");
+                            writeFPKDataContent.AppendData(" value=\"" + GetXmlConfirmedString(subString).Replace("\"", "&quot;") + "\"" + "/>");
                         }
                         writeFPKDataContent.AppendData("</fctattributelist>");
                     }
@@ -1106,8 +1129,8 @@ public class FPKSConsistencyChecker
         // init of the settings for XML writer
         XmlWriterSettings elements = new XmlWriterSettings();
         // The string is written as text into a fragment-level writer, so &, < and > come back
-        // escaped. Quotes are not escaped, although callers also place the result inside attribute
-        // quotes.
+        // escaped. Quotes are not escaped; callers that place the result inside attribute quotes
+        // escape them.
         XmlWriter xw;
         StringWriter sw = new StringWriter();
 
