@@ -95,9 +95,9 @@ namespace OperaPhoneManager
             PhoneDataCache.PhoneBookMaintenanceTableRow[] rows = (PhoneDataCache.PhoneBookMaintenanceTableRow[])((PhoneDataCache)_FilterTargetBindingSource.DataSource).PhoneBookMaintenanceTable.Select(string.Format("{0} LIKE '{1}*'", colName, EscapeFilterValue(searchString)));
             if (rows.Length > 0)
             {
-                // This searches for the exact searchString, not the prefix match found above, so a
-                // partial string gives -1 and the row access below throws.
-                int index = _FilterTargetBindingSource.Find(colName, searchString);
+                // This searches for the exact value of the prefix match found above, so a partial
+                // searchString still locates its row.
+                int index = _FilterTargetBindingSource.Find(colName, rows[0][colName]);
 
                 // The found index is stored in the first name field, overwriting any filter value
                 // held there.
