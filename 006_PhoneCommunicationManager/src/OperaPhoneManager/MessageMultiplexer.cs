@@ -916,11 +916,11 @@ namespace OperaPhoneManager
                         PbNodeMessageRest.AppendChild(cDataEntrySection);
 
                         parameterNodeNew = messageToSendDocument.CreateDocumentFragment();
-                        parameterNodeNew.InnerXml = parameterRest.InnerXml;
+                        parameterNodeNew.InnerXml = parameterTypePdName.InnerXml;
                         messageToSendDocument.DocumentElement.AppendChild(parameterNodeNew);
 
                         parameterNodeNew = messageToSendDocument.CreateDocumentFragment();
-                        parameterNodeNew.InnerXml = parameterTypePdName.InnerXml;
+                        parameterNodeNew.InnerXml = parameterRest.InnerXml;
                         messageToSendDocument.DocumentElement.AppendChild(parameterNodeNew);
 
                         messageToSend = XmlConstructorInstance.CreateXml(messageToSendDocument);
@@ -972,13 +972,14 @@ namespace OperaPhoneManager
                 {
                     // Only the file name part is looked up, so entries that differ only by folder
                     // map to the same replacement.
+                    if (pictureFilter[i]["Picture"] == null)
+                        continue;
                     strPictureFilename = System.IO.Path.GetFileName(pictureFilter[i]["Picture"].InnerText);
                     // Names not found in the collection are left as they are. When a name has
                     // several values, the first one is used.
                     if (collection.GetValues(strPictureFilename) != null)
                     {
-                        // An Entry without a Picture element throws here. The catch then skips the
-                        // write-back below, so the message stays entirely unchanged.
+                        // Entries without a Picture element are skipped above.
                         pictureFilter[i]["Picture"].InnerText = collection.GetValues(strPictureFilename)[0];
                     }
                 }
@@ -1221,7 +1222,7 @@ namespace OperaPhoneManager
 
                             methodNodeList = recvParsedMessage.GetElementsByTagName("opera_method");
                             // Messages without opera_method are routed nowhere. They raise the
-                            // fatal-error event only once shutdown has begun.
+                            // fatal-error event only while shutdown has not begun.
                             if (methodNodeList.Count != 0)
                             {
                                 messageType = methodNodeList[0].Attributes.GetNamedItem("method").InnerText;
@@ -1370,7 +1371,7 @@ namespace OperaPhoneManager
                                     Logging.LoggingHandler.Log("MessageMultiplexer:ReceiverLoop: Unknown XML Response message type! Message dropped...", LOGCATEGORY.INTERNAL, 0, LOGSEVERITY.ERROR);
                                 }
                             }
-                            else if (bShutdown == true)
+                            else if (bShutdown == false)
                             {
                                 XmlNodeList errorMessageList = recvParsedMessage.GetElementsByTagName("opera_error_message");
                                 if (errorMessageList.Count != 0)
