@@ -943,6 +943,7 @@ namespace OperaPhoneManager
             catch (System.Exception Exception)
             {
                 LoggingHandler.ExceptionLog(Exception, EXCEPTIONPOLICY.LOGANDSWALLOW);
+                result = false;
             }
 
             return result;
