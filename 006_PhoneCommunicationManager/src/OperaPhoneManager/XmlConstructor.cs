@@ -17,7 +17,7 @@ namespace OperaPhoneManager
 		{
 			sc = new XmlSchemaSet();
 		
-			sc.Add("urn:enbwrite-schema", @"schemas\enbwrite.xsd");
+			sc.Add("urn:enbwrite-schema", System.IO.Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, @"schemas\enbwrite.xsd"));
 
 		}
 		public string CreateXml(XmlDocument docXML)
