@@ -84,8 +84,11 @@ public class DataCacheTests
 
         cache.GetRowFromPhoneBookMaintenanceTableWithId("12").LastName = "Jonas";
         cache.GetRowFromPhoneBookMaintenanceTableWithId("11").Delete();
+        // an image the phone deleted is marked removed, and only that image
+        cache.ImageRowToBeDeletedFromDataCache(new ArrayList(), "face.png", "/data/images/face.png");
         ArrayList added = new ArrayList();
         cache.PBERowsToBeAddedToDataCache(added, "", DefImageType.B1, "Young", "Carl", "3004", "", "", "", "", "", "", "", "", "2", false, "", "");
+        Assert.False(((EntryDataStore)added[0]).Removed);
         ((EntryDataStore)added[0]).AddEntryToDataStore();
 
         XmlNode changed = Inner(cache.MakeXmlModifiedEnbEntriesForSL()).SelectSingleNode("phonebook/Entry");

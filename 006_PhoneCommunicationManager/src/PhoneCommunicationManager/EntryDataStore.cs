@@ -54,10 +54,9 @@ namespace PhoneCommunicationManager
 		}
 
 		/// <summary>
-		/// Because the field is static, setting Removed on any one entry changes the value that
-		/// every entry of every derived type reads.
+		/// Holds whether this entry has been removed; each entry keeps its own value.
 		/// </summary>
-		private static bool removed = false ;
+		private bool removed = false ;
 		public bool Removed
 		{
 			get { return removed; } 
