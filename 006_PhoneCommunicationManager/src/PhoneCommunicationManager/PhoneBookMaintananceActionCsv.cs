@@ -34,9 +34,20 @@ namespace PhoneCommunicationManager
             {
                 string csvImageSeparater = GetSeperaterOfCsv(filenameImagesEntries);
                 // An empty separator means the file is missing, unreadable or has no ';' or ',' in
-                // its first line. "ERROR_ACCESS" is longer than one character, so here it is
-                // treated as a separator.
-                if (csvImageSeparater.Length >= 1)
+                // its first line. "ERROR_ACCESS" is longer than one character, so it is tested
+                // before the length check.
+                if (csvImageSeparater.Equals("ERROR_ACCESS") == true)
+                {
+                    if (worker != null)
+                    {
+                        worker.ReportProgress(0, "GUIActMsgFileAccessError");
+                    }
+                    if (e.Result == null)
+                    {
+                        e.Result = new System.Collections.ArrayList();
+                    }
+                }
+                else if (csvImageSeparater.Length >= 1)
                 {
                     CsvImages csvImage = new CsvImages(csvImageSeparater, true);
 
@@ -63,7 +74,18 @@ namespace PhoneCommunicationManager
             if (filenameGroupsEntries != null)
             {
                 string csvGroupSeparater = GetSeperaterOfCsv(filenameGroupsEntries);
-                if (csvGroupSeparater.Length >= 1)
+                if (csvGroupSeparater.Equals("ERROR_ACCESS") == true)
+                {
+                    if (worker != null)
+                    {
+                        worker.ReportProgress(0, "GUIActMsgFileAccessError");
+                    }
+                    if (e.Result == null)
+                    {
+                        e.Result = new System.Collections.ArrayList();
+                    }
+                }
+                else if (csvGroupSeparater.Length >= 1)
                 {
                     CsvGroups csvGroup = new CsvGroups(csvGroupSeparater, true);
 
@@ -88,7 +110,18 @@ namespace PhoneCommunicationManager
             if (filenamePhoneBookEntries != null)
             {
                 string csvPbeSeparater = GetSeperaterOfCsv(filenamePhoneBookEntries);
-                if (csvPbeSeparater.Length >= 1)
+                if (csvPbeSeparater.Equals("ERROR_ACCESS") == true)
+                {
+                    if (worker != null)
+                    {
+                        worker.ReportProgress(0, "GUIActMsgFileAccessError");
+                    }
+                    if (e.Result == null)
+                    {
+                        e.Result = new System.Collections.ArrayList();
+                    }
+                }
+                else if (csvPbeSeparater.Length >= 1)
                 {
                     CsvPhoneBookEntries csvPbe = new CsvPhoneBookEntries(csvPbeSeparater, true);
 
