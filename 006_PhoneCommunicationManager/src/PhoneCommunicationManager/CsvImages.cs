@@ -83,16 +83,18 @@ namespace PhoneCommunicationManager
                 DataCacheFactory.GetDataCacheFactory().GetModifiedToImagesTable(),
                 DataCacheFactory.GetDataCacheFactory().GetDeletedToImagesTable()};
 
+            bool ret = true;
             int idx = 0;
 
             do
             {
-                SaveXXX(worker, e, appendTxt[idx], tables[idx]);
+                if ((tables[idx] != null) && (SaveXXX(worker, e, appendTxt[idx], tables[idx]) != true))
+                    ret = false;
                 idx++;
             }
             while (idx < 3);
 
-            return true;
+            return ret;
         }
     }
 }

@@ -161,15 +161,17 @@ namespace PhoneCommunicationManager
             csvDataTables[1] = DataCacheFactoryInstance.GetModifiedToGroupTable();
             csvDataTables[2] = DataCacheFactoryInstance.GetDeletedToGroupTable();
             
+            bool ret = true;
             for (int i=0; i<3; i++)
             {
-                // The result of each write is ignored, so Save returns true even if one of the
-                // files failed to write.
-                SaveXXX(worker, e, csvFileNames[i], csvDataTables[i]);
+                // A missing table writes no file; a failed write of a present table makes
+                // Save return false, while the remaining files are still written.
+                if ((csvDataTables[i] != null) && (SaveXXX(worker, e, csvFileNames[i], csvDataTables[i]) != true))
+                    ret = false;
             }
             
             
-            return true;
+            return ret;
         }
 
         #endregion
