@@ -82,6 +82,7 @@ namespace PhoneCommunicationManager
                 {
                     Module1.ec(ref Doc);
                     string generatedReturnValue = XmlConverter.MakeStringConversion(Doc, Xsl);
+                    conversionErrorCount = 0;
                     return generatedReturnValue;
                 }
             }
