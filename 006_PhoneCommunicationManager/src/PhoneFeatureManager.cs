@@ -154,7 +154,7 @@ using Logging;
         {
             // These checks compare the unmapped type string, so each reported alias has to be
             // listed explicitly.
-            if (hwType == "DordeRix 20" || hwType == "DordeRix 20E")
+            if (hwType == "DordeRix 20" || hwType == "DordeRix 20E" || hwType == "Desk Phone IP 35")
             {
                 return false;
             }
