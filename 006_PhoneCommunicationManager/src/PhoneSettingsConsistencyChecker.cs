@@ -73,6 +73,10 @@ public class PhoneSettingsConsistencyChecker
                     Module1.PhoneSettingsRequestOk = false;
                 }
             }
+            else if (str == "Value")
+            {
+                // The value itself is read by SaveDisplayContrast.
+            }
             else if (str != "OCMSTag")
             {
                 Module1.PhoneSettingsRequestOk = false;
@@ -256,6 +260,10 @@ public class PhoneSettingsConsistencyChecker
                     LoggingHandler.Log("PhoneSettingsConsistencyChecker::SendRequestToDownloadPhoneSkinList: Receiving ReadPhoneSkinList data was not SUCCESSFUL.", LOGCATEGORY.SERVICELAYER, 0, LOGSEVERITY.WARNING);
                     Module1.PhoneSettingsRequestOk = false;
                 }
+            }
+            else if (str == "Value")
+            {
+                // The value itself is read by SavePhoneSkin.
             }
             else if (str != "OCMSTag")
             {
