@@ -88,7 +88,7 @@ namespace PhoneCommunicationManager
 
             do
             {
-                if ((tables[idx] != null) && (SaveXXX(worker, e, appendTxt[idx], tables[idx]) != true))
+                if ((tables[idx] != null) && (SaveTable(worker, e, appendTxt[idx], tables[idx]) != true))
                     ret = false;
                 idx++;
             }

@@ -341,7 +341,7 @@ namespace PhoneCommunicationManager
 
         /// <summary>
         /// Writes every cached phone book row as one table row with all canonical columns, then
-        /// hands the table to SaveXXX for output. Any exception yields false without logging.
+        /// hands the table to SaveTable for output. Any exception yields false without logging.
         /// </summary>
         public override bool Save(string fileName, BackgroundWorker worker, DoWorkEventArgs e)
         {
@@ -437,7 +437,7 @@ namespace PhoneCommunicationManager
                     }
                     datatb.Rows.Add(datar);
                 }
-                return SaveXXX(worker, e, fileName, datatb);
+                return SaveTable(worker, e, fileName, datatb);
             }
             catch (Exception)
             {

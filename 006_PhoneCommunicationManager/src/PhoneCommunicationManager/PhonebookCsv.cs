@@ -23,7 +23,7 @@ namespace PhoneCommunicationManager
         /// quoted or escaped, so a value that contains the separator or a line break breaks the
         /// columns. Returns false for a null table or an empty name, or when writing fails.
         /// </summary>
-        protected virtual bool SaveXXX(BackgroundWorker worker, DoWorkEventArgs e, string csvFileName, DataTable csvDataTable)
+        protected virtual bool SaveTable(BackgroundWorker worker, DoWorkEventArgs e, string csvFileName, DataTable csvDataTable)
         {
             if ((csvDataTable != null) && (string.IsNullOrEmpty(csvFileName) != true))
             {
@@ -166,7 +166,7 @@ namespace PhoneCommunicationManager
             {
                 // A missing table writes no file; a failed write of a present table makes
                 // Save return false, while the remaining files are still written.
-                if ((csvDataTables[i] != null) && (SaveXXX(worker, e, csvFileNames[i], csvDataTables[i]) != true))
+                if ((csvDataTables[i] != null) && (SaveTable(worker, e, csvFileNames[i], csvDataTables[i]) != true))
                     ret = false;
             }
             
