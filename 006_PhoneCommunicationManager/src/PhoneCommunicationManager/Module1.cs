@@ -24,7 +24,7 @@ public static class Module1
     /// Error correction before a second conversion try: drops the characters XML 1.0 does not
     /// allow, which make the transform fail.
     /// </summary>
-    public static void ec(ref string doc)
+    public static void RemoveInvalidXmlChars(ref string doc)
     {
         if (doc == null)
         {

@@ -16,7 +16,7 @@ namespace PhoneCommunicationManager
     {
         /// <summary>
         /// The count is shared by all calls; a value of 1 allows exactly one retry after the input
-        /// has been passed to Module1.ec.
+        /// has been passed to Module1.RemoveInvalidXmlChars.
         /// </summary>
         private static int conversionErrorCount = 0;
 
@@ -80,7 +80,7 @@ namespace PhoneCommunicationManager
                 // through, resets it to 0 and returns "".
                 if (conversionErrorCount == 1)
                 {
-                    Module1.ec(ref Doc);
+                    Module1.RemoveInvalidXmlChars(ref Doc);
                     string generatedReturnValue = XmlConverter.MakeStringConversion(Doc, Xsl);
                     conversionErrorCount = 0;
                     return generatedReturnValue;
