@@ -187,7 +187,7 @@ namespace PhoneCommunicationManager
 		/// requested kind. asDatagram must be true for deleted rows, because a plain WriteXml
 		/// cannot read the values of deleted rows.
 		/// </summary>
-		public String MakeXXXForSL(DataTable table, string xslt, bool asDatagram)
+		public String MakeXmlForSL(DataTable table, string xslt, bool asDatagram)
 		{
 			if (table == null) return null;
 
@@ -359,9 +359,9 @@ namespace PhoneCommunicationManager
 		/// <summary>
 		/// This method runs one of the MakeXml...ForSL builders and parses its result. It returns
 		/// null when the builder produced nothing, which happens for example when the table had no
-		/// changes and MakeXXXForSL got null.
+		/// changes and MakeXmlForSL got null.
 		/// </summary>
-		public XmlDocument MakeXXXForSLXmlDoc(FunctionPointer helperPointer)
+		public XmlDocument MakeXmlForSLXmlDoc(FunctionPointer helperPointer)
 		{
 			XmlDocument doc = new XmlDocument();
 			doc.XmlResolver = null;
@@ -382,7 +382,7 @@ namespace PhoneCommunicationManager
 				xml = xml.Replace("<Picture>/data/images//</Picture>", "<Picture></Picture>");
 			}
 
-			LoggingHandler.Log("DataCacheFactory::MakeXXXForSLXmlDoc " + xml);
+			LoggingHandler.Log("DataCacheFactory::MakeXmlForSLXmlDoc " + xml);
 
 			doc.LoadXml(xml);
 			return doc;
@@ -932,7 +932,7 @@ namespace PhoneCommunicationManager
 			}
             PhoneDataCache.PhoneBookMaintenanceTableDataTable newPhoneBookMaintenanceTable = (PhoneDataCache.PhoneBookMaintenanceTableDataTable)(newTable);
 
-            return MakeXXXForSL(newPhoneBookMaintenanceTable, XSL_DS2SL_PBE_ADDED, false);
+            return MakeXmlForSL(newPhoneBookMaintenanceTable, XSL_DS2SL_PBE_ADDED, false);
 			
 		}
 		
@@ -940,7 +940,7 @@ namespace PhoneCommunicationManager
 		{
 			FunctionPointer fnPointer = MakeXmlAddedEnbEntriesForSL;
 
-			return MakeXXXForSLXmlDoc(fnPointer);
+			return MakeXmlForSLXmlDoc(fnPointer);
 		}
 
 		public String MakeXmlModifiedEnbEntriesForSL()
@@ -954,7 +954,7 @@ namespace PhoneCommunicationManager
 			}
             PhoneDataCache.PhoneBookMaintenanceTableDataTable newPhoneBookMaintenanceTable = (PhoneDataCache.PhoneBookMaintenanceTableDataTable)(newTable);
 
-            return MakeXXXForSL(newPhoneBookMaintenanceTable, XSL_DS2SL_PBE_ADDED, false);
+            return MakeXmlForSL(newPhoneBookMaintenanceTable, XSL_DS2SL_PBE_ADDED, false);
 			
 		}
 		
@@ -962,7 +962,7 @@ namespace PhoneCommunicationManager
 		{
 			FunctionPointer fnPointer = MakeXmlModifiedEnbEntriesForSL;
 
-			return MakeXXXForSLXmlDoc(fnPointer);
+			return MakeXmlForSLXmlDoc(fnPointer);
 		}
 
 		public String MakeXmlDeletedEnbEntriesForSL()
@@ -975,14 +975,14 @@ namespace PhoneCommunicationManager
 			}
             PhoneDataCache.PhoneBookMaintenanceTableDataTable newPhoneBookMaintenanceTable = (PhoneDataCache.PhoneBookMaintenanceTableDataTable)(newTable);
 
-			return MakeXXXForSL(newPhoneBookMaintenanceTable, XSL_DS2SL_PBE_DELETED, true);
+			return MakeXmlForSL(newPhoneBookMaintenanceTable, XSL_DS2SL_PBE_DELETED, true);
 		}
 
 		public XmlDocument MakeXmlDeletedEnbEntriesForSLXmlDoc()
 		{
 			FunctionPointer fnPointer = MakeXmlDeletedEnbEntriesForSL;
 
-			return MakeXXXForSLXmlDoc(fnPointer);
+			return MakeXmlForSLXmlDoc(fnPointer);
 		}
 		
 		/// <summary>
@@ -1062,14 +1062,14 @@ namespace PhoneCommunicationManager
 			// the TEMP_RINGER_DIR_TAG placeholder. Groups without a file get an empty directory.
 			String xslCopy = XSL_DS2SL_GROUP_ADDED.Replace("TEMP_RINGER_DIR_TAG", sPhonePathRingtone);
 
-			return MakeXXXForSL(newGroupTable, xslCopy, false);
+			return MakeXmlForSL(newGroupTable, xslCopy, false);
 		}
 
 		public XmlDocument MakeXmlWholeGroupsForSLXmlDoc()
 		{
 			FunctionPointer fnPointer = MakeXmlWholeGroupsForSL;
 
-			return MakeXXXForSLXmlDoc(fnPointer);
+			return MakeXmlForSLXmlDoc(fnPointer);
 		}
 
 		public String MakeXmlAddedGroupsForSL()
@@ -1081,7 +1081,7 @@ namespace PhoneCommunicationManager
 			}
             PhoneDataCache.GroupTableDataTable newGroupTable = (PhoneDataCache.GroupTableDataTable)(newTable);
 
-            return MakeXXXForSL(newGroupTable, XSL_DS2SL_GROUP_ADDED, false);
+            return MakeXmlForSL(newGroupTable, XSL_DS2SL_GROUP_ADDED, false);
 		
 		}
 		
@@ -1089,7 +1089,7 @@ namespace PhoneCommunicationManager
 		{
 			FunctionPointer fnPointer = MakeXmlAddedGroupsForSL;
 
-			return MakeXXXForSLXmlDoc(fnPointer);
+			return MakeXmlForSLXmlDoc(fnPointer);
 		}
 
 		public String MakeXmlModifiedGroupsForSL()
@@ -1101,7 +1101,7 @@ namespace PhoneCommunicationManager
 			}
             PhoneDataCache.GroupTableDataTable newGroupTable = (PhoneDataCache.GroupTableDataTable)(newTable);
 
-            return MakeXXXForSL(newGroupTable, XSL_DS2SL_GROUP_ADDED, false);
+            return MakeXmlForSL(newGroupTable, XSL_DS2SL_GROUP_ADDED, false);
 		
 		}
 		
@@ -1109,7 +1109,7 @@ namespace PhoneCommunicationManager
 		{
 			FunctionPointer fnPointer = MakeXmlModifiedGroupsForSL;
 
-			return MakeXXXForSLXmlDoc(fnPointer);
+			return MakeXmlForSLXmlDoc(fnPointer);
 		}
 
 		public String MakeXmlDeletedGroupsForSL()
@@ -1122,14 +1122,14 @@ namespace PhoneCommunicationManager
 			}
             PhoneDataCache.GroupTableDataTable newGroupTable = (PhoneDataCache.GroupTableDataTable)(newTable);
 
-			return MakeXXXForSL(newGroupTable, XSL_DS2SL_GROUP_DELETED, true);
+			return MakeXmlForSL(newGroupTable, XSL_DS2SL_GROUP_DELETED, true);
 		}
 
 		public XmlDocument MakeXmlDeletedGroupsForSLXmlDoc()
 		{
 			FunctionPointer fnPointer = MakeXmlDeletedGroupsForSL;
 
-			return MakeXXXForSLXmlDoc(fnPointer);
+			return MakeXmlForSLXmlDoc(fnPointer);
 		}
 
 		public void TestTableContent()
