@@ -59,7 +59,6 @@ namespace OperaPhoneManager
         // Set when the exit check has been handled
         private static bool bExitHandled = false;
 
-        public delegate void MyDelegate(object obj);
         public delegate void delegateOfTogglingToolStripButtons(object obj);
 
         public event DordeRixManagerEventArg.DordeRixManagerEventArg_EventHandler DordeRixManagerEvent;
@@ -824,7 +823,7 @@ namespace OperaPhoneManager
                 {
                     // Invoke is synchronous, so the worker waits until the UI thread has applied
                     // the value.
-                    this.Invoke(new MyDelegate(SetStatusBarProgressThreadSafe), new object[] { percent });
+                    this.Invoke(new Action<object>(SetStatusBarProgressThreadSafe), new object[] { percent });
                 }
                 else if (percent >= toolStripProgressBarObj.Minimum && percent <= toolStripProgressBarObj.Maximum)
                 {
@@ -843,7 +842,7 @@ namespace OperaPhoneManager
             {
                 if (this.InvokeRequired)
                 {
-                    this.Invoke(new MyDelegate(SetStatusBarRestoreProgressThreadSafe), new object[] { percent });
+                    this.Invoke(new Action<object>(SetStatusBarRestoreProgressThreadSafe), new object[] { percent });
                 }
                 else
                 {
@@ -864,7 +863,7 @@ namespace OperaPhoneManager
             {
                 if (this.InvokeRequired)
                 {
-                    this.Invoke(new MyDelegate(SetRestoreLabelThreadSafe), new object[] { labelText });
+                    this.Invoke(new Action<object>(SetRestoreLabelThreadSafe), new object[] { labelText });
                 }
                 else
                 {
@@ -885,7 +884,7 @@ namespace OperaPhoneManager
             {
                 if (this.InvokeRequired)
                 {
-                    this.Invoke(new MyDelegate(SetRestoreBigLabelThreadSafe), new object[] { labelText });
+                    this.Invoke(new Action<object>(SetRestoreBigLabelThreadSafe), new object[] { labelText });
                 }
                 else
                 {
@@ -906,7 +905,7 @@ namespace OperaPhoneManager
                 LoggingHandler.Log("SetRestorePanelVisible " + Convert.ToString(isVisible), LOGCATEGORY.GENERAL, 0, LOGSEVERITY.NORMAL);
                 if (this.InvokeRequired)
                 {
-                    this.Invoke(new MyDelegate(SetRestorPanelVisibleThreadSafe), new object[] { isVisible });
+                    this.Invoke(new Action<object>(SetRestorPanelVisibleThreadSafe), new object[] { isVisible });
                 }
                 else
                 {
@@ -986,7 +985,7 @@ namespace OperaPhoneManager
 
                 if (this.InvokeRequired)
                 {
-                    this.Invoke(new MyDelegate(SetPhoneSpaceLabelText), new object[] { text });
+                    this.Invoke(new Action<object>(SetPhoneSpaceLabelText), new object[] { text });
                 }
                 else
                 {
@@ -994,7 +993,7 @@ namespace OperaPhoneManager
                 }
                 if (this.InvokeRequired)
                 {
-                    this.Invoke(new MyDelegate(SetPhoneSpaceProgressBar), new object[] { values });
+                    this.Invoke(new Action<object>(SetPhoneSpaceProgressBar), new object[] { values });
                 }
                 else
                 {
@@ -1008,14 +1007,14 @@ namespace OperaPhoneManager
         }
 
         /// <summary>
-        /// The argument is unused. It exists only to fit MyDelegate so the method can re-invoke
-        /// itself on the UI thread.
+        /// The argument is unused. It exists only so the method can re-invoke itself on the UI
+        /// thread as an Action of one object.
         /// </summary>
         private void updateThisControl(object obj)
         {
             if (this.InvokeRequired)
             {
-                this.Invoke(new MyDelegate(updateThisControl), new object[] { this });
+                this.Invoke(new Action<object>(updateThisControl), new object[] { this });
             }
             else
             {
@@ -1027,7 +1026,7 @@ namespace OperaPhoneManager
         {
             if (this.InvokeRequired)
             {
-                this.Invoke(new MyDelegate(refreshThisControl), new object[] { this });
+                this.Invoke(new Action<object>(refreshThisControl), new object[] { this });
             }
             else
             {

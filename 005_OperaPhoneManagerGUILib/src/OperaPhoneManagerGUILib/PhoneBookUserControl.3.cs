@@ -551,7 +551,7 @@ namespace OperaPhoneManagerGUILib
         private void dataGridViewDatas_CellEndEdit(object sender, DataGridViewCellEventArgs e)
         {
             // After the edit has been committed, the default dial is adapted to the numbers given.
-            this.BeginInvoke(new MyDelegate(HandleCheckAdaptDefDialWithResetBindings));
+            this.BeginInvoke(new MethodInvoker(HandleCheckAdaptDefDialWithResetBindings));
         }
 
         private static DefImageType DefaultDialOf(string business1, string business2, string mobile, string privat)

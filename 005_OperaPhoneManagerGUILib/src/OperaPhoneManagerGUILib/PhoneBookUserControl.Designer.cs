@@ -117,7 +117,6 @@ namespace OperaPhoneManagerGUILib
 
         #endregion
 
-        public delegate void MyDelegate();
         public delegate bool delegateOfUpdatePhoneBookMaintenanceDataRow(ref System.Data.DataRow dr, PhoneBookEntry pbeItem);
 
         public PhoneBookUserControl()

@@ -446,7 +446,7 @@ namespace OperaPhoneManagerGUILib
             if (dataGridViewDatas.IsCurrentCellInEditMode)
             {
                 if (dataGridViewDatas.EditingControl.InvokeRequired)
-                    dataGridViewDatas.EditingControl.Invoke(new MyDelegate(GetEditingControlValueThreadSafe));
+                    dataGridViewDatas.EditingControl.Invoke(new MethodInvoker(GetEditingControlValueThreadSafe));
                 else
                 {
                     dataGridViewDatas.EndEdit();
@@ -457,7 +457,7 @@ namespace OperaPhoneManagerGUILib
             if (dataGridViewImages.IsCurrentCellInEditMode)
             {
                 if (dataGridViewImages.EditingControl.InvokeRequired)
-                    dataGridViewImages.EditingControl.Invoke(new MyDelegate(GetEditingControlValueThreadSafe));
+                    dataGridViewImages.EditingControl.Invoke(new MethodInvoker(GetEditingControlValueThreadSafe));
                 else
                     imagesTableBindingSourceForImagesTable.EndEdit();
             }
@@ -465,7 +465,7 @@ namespace OperaPhoneManagerGUILib
             if (dataGridViewGroups.IsCurrentCellInEditMode)
             {
                 if (dataGridViewGroups.EditingControl.InvokeRequired)
-                    dataGridViewGroups.EditingControl.Invoke(new MyDelegate(GetEditingControlValueThreadSafe));
+                    dataGridViewGroups.EditingControl.Invoke(new MethodInvoker(GetEditingControlValueThreadSafe));
                 else
                     groupTableBindingSourceForGroupTable.EndEdit();
             }
