@@ -701,7 +701,7 @@ public class FPKSConsistencyChecker
                             {
                                 subString = string.Empty;
                             }
-                            #region Replace-Routines for special chars #1498481
+                            #region Replace-Routines for special chars
                             // Boolean values from the cache may be "True"/"False" and are sent to
                             // the phone in lower case. This is a plain substring replace, so it
                             // also changes those words inside any other text value.

@@ -55,8 +55,8 @@ public class DataCacheFactoryFPKS
         m_DataSet.ReadXml(reader);
     }
     /// <summary>
-    /// Issue "Required fields are not properly set(IDs} after importing defaults
-    /// Trial to check this out...
+    /// Marks every key row of the user configuration as modified, so all keys count as changed
+    /// and are sent on the next save.
     /// </summary>
     public void SetDataCacheFactoryFPKSModified()
     {
