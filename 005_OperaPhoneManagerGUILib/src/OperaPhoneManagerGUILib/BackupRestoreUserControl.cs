@@ -431,7 +431,7 @@ namespace OperaPhoneManagerGUILib
             this.backupDirection_RadioButton.Name = "backupDirection_RadioButton";
             this.backupDirection_RadioButton.TabStop = true;
             this.backupDirection_RadioButton.UseVisualStyleBackColor = true;
-            this.backupDirection_RadioButton.CheckedChanged += new System.EventHandler(this.radioButton1_CheckedChanged);
+            this.backupDirection_RadioButton.CheckedChanged += new System.EventHandler(this.backupDirection_RadioButton_CheckedChanged);
             // 
             // restoreDirection_RadioButton
             // 
@@ -1026,7 +1026,7 @@ namespace OperaPhoneManagerGUILib
 
         }
 
-        private void radioButton1_CheckedChanged(object sender, EventArgs e)
+        private void backupDirection_RadioButton_CheckedChanged(object sender, EventArgs e)
         {
             if (backupDirection_RadioButton.Checked)
             {
