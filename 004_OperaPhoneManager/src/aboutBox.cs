@@ -18,13 +18,13 @@ namespace OperaPhoneManager
 		/// Erforderliche Designervariable.
 		/// </summary>
 
-        private System.Windows.Forms.TextBox euliBox;
+        private System.Windows.Forms.TextBox licenseBox;
 
         private System.ComponentModel.Container components;
 
 		string infoText;
 		string captionText;
-		string euliText;
+		string licenseText;
 
 		void destroyComponents()
 		{
@@ -37,7 +37,7 @@ namespace OperaPhoneManager
 		/// The texts are only stored here. The designer placeholders set in InitializeComponent
 		/// stay until the Load handler copies these values into the controls.
 		/// </summary>
-		public aboutBox(string infoText, string captionText, string euliText)
+		public aboutBox(string infoText, string captionText, string licenseText)
 		{
 			//
 			// Erforderlich für die Windows Form-Designerunterstützung
@@ -49,7 +49,7 @@ namespace OperaPhoneManager
 			{
 				this.infoText = infoText;
 				this.captionText = captionText;
-				this.euliText = euliText;
+				this.licenseText = licenseText;
 
 				InitializeComponent();
 				
@@ -71,7 +71,7 @@ namespace OperaPhoneManager
         {
             this.buttonOk = new System.Windows.Forms.Button();
             this.labelInfo = new System.Windows.Forms.Label();
-            this.euliBox = new System.Windows.Forms.TextBox();
+            this.licenseBox = new System.Windows.Forms.TextBox();
             this.SuspendLayout();
             // 
             // buttonOk
@@ -93,22 +93,22 @@ namespace OperaPhoneManager
             this.labelInfo.TabIndex = 1;
             this.labelInfo.Text = "infoText";
             // 
-            // euliBox
+            // licenseBox
             // 
-            this.euliBox.Location = new System.Drawing.Point(12, 164);
-            this.euliBox.Multiline = true;
-            this.euliBox.Name = "euliBox";
-            this.euliBox.ScrollBars = System.Windows.Forms.ScrollBars.Both;
-            this.euliBox.Size = new System.Drawing.Size(288, 128);
-            this.euliBox.TabIndex = 2;
-            this.euliBox.Text = "euliText\r\nzweite Zeile";
+            this.licenseBox.Location = new System.Drawing.Point(12, 164);
+            this.licenseBox.Multiline = true;
+            this.licenseBox.Name = "licenseBox";
+            this.licenseBox.ScrollBars = System.Windows.Forms.ScrollBars.Both;
+            this.licenseBox.Size = new System.Drawing.Size(288, 128);
+            this.licenseBox.TabIndex = 2;
+            this.licenseBox.Text = "euliText\r\nzweite Zeile";
             // 
             // aboutBox
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.ClientSize = new System.Drawing.Size(304, 332);
-            this.Controls.Add(this.euliBox);
+            this.Controls.Add(this.licenseBox);
             this.Controls.Add(this.labelInfo);
             this.Controls.Add(this.buttonOk);
             this.MaximizeBox = false;
@@ -134,12 +134,12 @@ namespace OperaPhoneManager
 		private void aboutBox_Load(object sender, System.EventArgs e)
 		{
             labelInfo.Text = infoText;
-            euliBox.Text = euliText;
+            licenseBox.Text = licenseText;
 			Text = captionText;
 			// A read-only TextBox turns grey by default, so BackColor is reset to Window to keep
 			// the licence text on a white background.
-			euliBox.ReadOnly = true;
-			euliBox.BackColor = System.Drawing.SystemColors.Window;
+			licenseBox.ReadOnly = true;
+			licenseBox.BackColor = System.Drawing.SystemColors.Window;
 		}
 
 		protected override void Dispose( [MarshalAs(UnmanagedType.U1)] bool disposing )
