@@ -1,6 +1,6 @@
 // Stand-in for Microsoft Enterprise Library (Logging, ExceptionHandling, Common.Configuration),
-// which no package registry serves: just the types that 002 LoggingHandler names. The logging
-// itself is LoggingHandler's own code. Compiled into Logging.dll (002_Logging/Logging.csproj).
+// which no package registry serves: just the types that Logging's LoggingHandler names. The logging
+// itself is LoggingHandler's own code. Compiled into Logging.dll (Logging/Logging.csproj).
 namespace Microsoft.Practices.EnterpriseLibrary
 {
 }

@@ -1,5 +1,5 @@
 // Stand-in for Microsoft.Office.Interop.Outlook (Outlook is a host program that no package registry
-// serves): only the types and members 001_MailSynch/OutlookSynch uses. Contacts are kept on disk so
+// serves): only the types and members MailSynch/OutlookSynch uses. Contacts are kept on disk so
 // they last between runs, one XML file per contact:
 //   <root>/Contacts/<EntryID>.xml      the default contacts folder
 //   <root>/<Other>/<EntryID>.xml       further contact folders (any sub-directory of <root>)

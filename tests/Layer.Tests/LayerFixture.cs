@@ -47,7 +47,7 @@ public class LayerFixture : IDisposable
         WaitForPort(port);
         using (ManualResetEvent running = new ManualResetEvent(false))
         {
-            service = StartMono(Path.Combine(root, "003_DordeRixConnectionService"), "DordeRixConnectionService.exe", "", running);
+            service = StartMono(Path.Combine(root, "DordeRixConnectionService"), "DordeRixConnectionService.exe", "", running);
             running.WaitOne(30000);
         }
         Started = StartupSL.StartServiceLayer();

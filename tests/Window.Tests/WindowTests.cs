@@ -42,7 +42,7 @@ public class WindowFixture : IDisposable
         LayerFixture.WaitForPort(port);
         using (ManualResetEvent running = new ManualResetEvent(false))
         {
-            processes.Add(LayerFixture.StartMono(Path.Combine(root, "003_DordeRixConnectionService"), "DordeRixConnectionService.exe", "", running));
+            processes.Add(LayerFixture.StartMono(Path.Combine(root, "DordeRixConnectionService"), "DordeRixConnectionService.exe", "", running));
             running.WaitOne(30000);
         }
 

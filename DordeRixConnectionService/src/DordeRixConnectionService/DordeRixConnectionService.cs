@@ -175,7 +175,7 @@ namespace DordeRixConnectionService
     }
 
 
-#if false // the fuller TYPE_INFO of 006 (TYPE_INFO.cs) is built in its place
+#if false // the fuller TYPE_INFO of PhoneCommunicationManager (TYPE_INFO.cs) is built in its place
     [DebugInfoInPDB, MiscellaneousBits(64), CLSCompliant(false), NativeCppClass]
     public struct TYPE_INFO
     {
