@@ -678,6 +678,17 @@ namespace MailSynch
 			}
 		}	//saveAsPBE
 
+		/// <summary>
+		/// The first contact from olItem on in olContactFolderItems: other items of the folder,
+		/// such as distribution lists, are passed over. Null at the end of the folder.
+		/// </summary>
+		private Outlook.ContactItem FirstContactFrom(object olItem)
+		{
+			while (olItem != null && !(olItem is Outlook.ContactItem))
+				olItem = olContactFolderItems.GetNext();
+			return (Outlook.ContactItem)olItem;
+		}
+
 		public override PhoneBookEntry GetFirstContact()
 		{
 			PhoneBookEntry pbe;
@@ -700,10 +711,7 @@ namespace MailSynch
 				}
 				// GetFirst resets the iteration that GetNextContact continues on the same
 				// olContactFolderItems instance.
-				object olItem = olContactFolderItems.GetFirst();
-				while (olItem != null && !(olItem is Outlook.ContactItem))
-					olItem = olContactFolderItems.GetNext();
-				Outlook.ContactItem olContact = (Outlook.ContactItem)olItem;
+				Outlook.ContactItem olContact = FirstContactFrom(olContactFolderItems.GetFirst());
 				pbe = MappingMSOContactToPBE(olContact);
 
 				return pbe;
@@ -729,10 +737,7 @@ namespace MailSynch
 				}
 				// At the end of the collection GetNext yields null; what the mapper returns for it
 				// decides how the caller detects the end.
-				object olItem = olContactFolderItems.GetNext();
-				while (olItem != null && !(olItem is Outlook.ContactItem))
-					olItem = olContactFolderItems.GetNext();
-				Outlook.ContactItem olContact = (Outlook.ContactItem)olItem;
+				Outlook.ContactItem olContact = FirstContactFrom(olContactFolderItems.GetNext());
 				pbe = MappingMSOContactToPBE(olContact);
 
 				return pbe;
