@@ -38,14 +38,7 @@ namespace PhoneCommunicationManager
                 // before the length check.
                 if (csvImageSeparater.Equals("ERROR_ACCESS") == true)
                 {
-                    if (worker != null)
-                    {
-                        worker.ReportProgress(0, "GUIActMsgFileAccessError");
-                    }
-                    if (e.Result == null)
-                    {
-                        e.Result = new System.Collections.ArrayList();
-                    }
+                    ReportAccessError(worker, e);
                 }
                 else if (csvImageSeparater.Length >= 1)
                 {
@@ -76,14 +69,7 @@ namespace PhoneCommunicationManager
                 string csvGroupSeparater = GetSeperaterOfCsv(filenameGroupsEntries);
                 if (csvGroupSeparater.Equals("ERROR_ACCESS") == true)
                 {
-                    if (worker != null)
-                    {
-                        worker.ReportProgress(0, "GUIActMsgFileAccessError");
-                    }
-                    if (e.Result == null)
-                    {
-                        e.Result = new System.Collections.ArrayList();
-                    }
+                    ReportAccessError(worker, e);
                 }
                 else if (csvGroupSeparater.Length >= 1)
                 {
@@ -112,14 +98,7 @@ namespace PhoneCommunicationManager
                 string csvPbeSeparater = GetSeperaterOfCsv(filenamePhoneBookEntries);
                 if (csvPbeSeparater.Equals("ERROR_ACCESS") == true)
                 {
-                    if (worker != null)
-                    {
-                        worker.ReportProgress(0, "GUIActMsgFileAccessError");
-                    }
-                    if (e.Result == null)
-                    {
-                        e.Result = new System.Collections.ArrayList();
-                    }
+                    ReportAccessError(worker, e);
                 }
                 else if (csvPbeSeparater.Length >= 1)
                 {
@@ -146,6 +125,22 @@ namespace PhoneCommunicationManager
 
             return 0;
         }
+        /// <summary>
+        /// A file of the three that cannot be accessed is reported; like a file without a
+        /// separator, it leaves Result an empty list only if no earlier file filled it.
+        /// </summary>
+        private static void ReportAccessError(BackgroundWorker worker, DoWorkEventArgs e)
+        {
+            if (worker != null)
+            {
+                worker.ReportProgress(0, "GUIActMsgFileAccessError");
+            }
+            if (e.Result == null)
+            {
+                e.Result = new System.Collections.ArrayList();
+            }
+        }
+
         /// <summary>
         /// Loads only the phone book file. A locked file and a file with no usable separator both
         /// end with an empty Result list and Cancel set, so callers must check e.Cancel as well as
