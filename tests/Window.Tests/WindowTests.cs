@@ -46,7 +46,11 @@ public class WindowFixture : IDisposable
             running.WaitOne(30000);
         }
 
-        // Run as the entry assembly: the layer signs messages with a certificate the exe carries.
+        // The layer signs with the certificate of the user's store: import it there, as the README does.
+        string pfx = Path.Combine(root, "PhoneCommunicationManager", "resources", "DordeRixManager.pfx");
+        foreach (string command in new[] { "-add", "-importKey" })
+            Process.Start(new ProcessStartInfo("certmgr", command + " -c -p fc2959831c46c4aa96f2778c My \"" + pfx + "\"") { UseShellExecute = false, RedirectStandardOutput = true }).WaitForExit();
+        // Run as the entry assembly, as the exe starts.
         string exe = typeof(OperaPhoneManager.OperaForm).Assembly.FullName;
         UiThread = new Thread(() => AppDomain.CurrentDomain.ExecuteAssemblyByName(exe));
         UiThread.SetApartmentState(ApartmentState.STA);
@@ -123,6 +127,8 @@ public class WindowTests : IClassFixture<WindowFixture>
         Assert.Contains("FPKSUserControl", panels);
         Assert.Contains("ScreensaverTransferUserControl", panels);
         Assert.Equal(9, panels.Length);
+        // The signing key is not in the exe.
+        Assert.DoesNotContain(app.Window.GetType().Assembly.GetManifestResourceNames(), name => name.Contains("Certificate"));
     }
 
     [Fact]

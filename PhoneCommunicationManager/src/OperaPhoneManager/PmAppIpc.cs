@@ -388,23 +388,23 @@ namespace OperaPhoneManager
 	
 		private X509Certificate2 LoadCertificate()
 		{
-			string password = "";
-			// Compile Zertifikat in den Assemblies Manifestfile
-			// das Password liegt in der Resourcedatei des Assemblies
-
-            Assembly executingAssebmly = Assembly.GetExecutingAssembly();
-
-            ResourceManager localizer_1 = new ResourceManager("PhoneCommunicationManager.LocalizePCM", executingAssebmly);
-            password = localizer_1.GetString("NAME_OSM_CERT_PWD");
-
-			Assembly entryAssembly = Assembly.GetEntryAssembly();
-			ResourceManager rm = new ResourceManager("OperaPhoneManager.Certificate", entryAssembly);
-			
-			byte[] certificate = (byte[])rm.GetObject("DordeRixManager");
-			 
-			X509Certificate2 cert = new X509Certificate2(certificate, password);
-
-			return cert;
+			// The certificate with its private key lies in the user's certificate store, where it
+			// is imported once; the assemblies carry neither the key nor its password.
+			X509Store store = new X509Store(StoreName.My, StoreLocation.CurrentUser);
+			store.Open(OpenFlags.ReadOnly);
+			try
+			{
+				X509Certificate2Collection found = store.Certificates.Find(X509FindType.FindBySubjectName, "DordeRixManager", false);
+				if (found.Count == 0)
+				{
+					throw new CryptographicException("The certificate DordeRixManager is not in the user's certificate store.");
+				}
+				return found[0];
+			}
+			finally
+			{
+				store.Close();
+			}
 		}
 	}
 }
