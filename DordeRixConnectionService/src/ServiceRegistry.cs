@@ -159,11 +159,12 @@ public partial class ServiceRegistry : IDisposable
                 // still finds a running timer for ReadResponseMsg to stop.
                 StartTimeOutTimer(iTimeOutTime * 10);
                 // -------------------------------------------------------------
+                // The registry is marked invalid before the request is sent, so a detail-list
+                // response parsed at once on another thread is not overwritten; EntriesReady
+                // returns false for the whole wait.
+                this.bDataValid = false;
                 // Write the xml data
                 this.RefMsgDispatcher.PutMessage(sXmlMsgResponse);
-                // The registry stays marked invalid until a detail-list response is parsed, so
-                // EntriesReady returns false for the whole wait.
-                this.bDataValid = false;
                 // -------------------------------------------------------------
                 // Log change in service registry handling
                 LogHandler.Log("Service Reg Send Xml Get Details List  /ServiceRegistry::UpdateEntries()/", LOGCATEGORY.INTERNAL_INFO, 0, LOGSEVERITY.DEBUG);
