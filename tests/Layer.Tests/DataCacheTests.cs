@@ -104,6 +104,11 @@ public class DataCacheTests
 
         XmlNodeList deleted = Inner(cache.MakeXmlDeletedEnbEntriesForSL()).SelectNodes("selection/sel");
         Assert.Equal("ID11", deleted.Cast<XmlNode>().Single().Attributes["id"].Value.Trim());
+
+        // the rows of an id are replaced while another row is already marked deleted
+        PhoneDataCache.PhoneBookMaintenanceTableRow jonas = cache.GetRowFromPhoneBookMaintenanceTableWithId("12");
+        cache.ModifyPBE("12");
+        Assert.Equal(System.Data.DataRowState.Deleted, jonas.RowState);
     }
 
     [Fact]

@@ -1343,7 +1343,7 @@ namespace PhoneCommunicationManager
 
 		/// <summary>
 		/// Despite its name, this method deletes every row whose id equals the given id. It walks
-		/// backwards for the same reason as DeleteAddedPBEs.
+		/// backwards and skips rows already marked Deleted for the same reasons as DeleteAddedPBEs.
 		/// </summary>
 		public void ModifyPBE(string id)
 		{
@@ -1354,7 +1354,7 @@ namespace PhoneCommunicationManager
 			for (i = (pbTable.Rows.Count - 1); i >= 0; i--)
 			{
 				pbRow = pbTable.Rows[i];
-				if (object.Equals(pbRow["id"], id))
+				if (pbRow.RowState != DataRowState.Deleted && object.Equals(pbRow["id"], id))
 				{
 					pbRow.Delete();
 				}
