@@ -16,8 +16,6 @@ using System.Text;
 using System.Security.Cryptography;
 using System.Security.Cryptography.Pkcs;
 using System.Security.Cryptography.X509Certificates;
-using System.Reflection;
-using System.Resources;
 
 using Logging;
 
